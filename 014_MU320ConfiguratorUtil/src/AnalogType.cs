@@ -15,6 +15,9 @@ namespace MU320Configurator.Util
         /// <summary>
         /// Voltage type
         /// </summary>
-        Voltage
+        Voltage,
+
+        // The names the callers use.
+        Cur = Current, Volt = Voltage
     }
 }

@@ -21,6 +21,11 @@ namespace MU320Configurator.Util
         /// <summary>
         /// GOOSE type
         /// </summary>
-        Goose
+        Goose,
+
+        // The names the callers use.
+        BI = Input, BinaryInput = Input,
+        BO = Output, BinaryOutput = Output,
+        GOOSE = Goose, Gooseinput = Goose, TYPE_GOOSE_INPUT = Goose
     }
 }

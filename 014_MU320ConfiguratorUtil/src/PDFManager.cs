@@ -1,19 +1,20 @@
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
 using MU320Configurator.Util.Properties;
 using NLog;
-using PdfSharp.Pdf;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Fonts;
+using PdfSharpCore.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Catalog = Components.LanguageResources.Properties.Resources;
 using CultureInfo = System.Globalization.CultureInfo;
-using Document = MigraDoc.DocumentObjectModel.Document;
-using FontEmbedding = PdfSharp.Pdf.PdfFontEmbedding;
-using Section = MigraDoc.DocumentObjectModel.Section;
-using Table = MigraDoc.DocumentObjectModel.Tables.Table;
+using Document = MigraDocCore.DocumentObjectModel.Document;
+using Section = MigraDocCore.DocumentObjectModel.Section;
+using Table = MigraDocCore.DocumentObjectModel.Tables.Table;
 
 namespace MU320Configurator.Util
 {
@@ -36,6 +37,11 @@ namespace MU320Configurator.Util
         {
         }
 
+        static PDFManager()
+        {
+            GlobalFontSettings.FontResolver = new ReportFontResolver();
+        }
+
         #region "Methods"
         /// <summary>
         /// Writes the file in PDF format at the path and with the name provided
@@ -53,7 +59,7 @@ namespace MU320Configurator.Util
                 configVersion = configVersionFile;
 
                 Document document = CreateDocument(pdfPage);
-                PdfDocumentRenderer renderer = new(true, FontEmbedding.Default)
+                PdfDocumentRenderer renderer = new(true)
                 {
                     Document = document
                 };
@@ -578,8 +584,8 @@ namespace MU320Configurator.Util
         {
             // Measures with the given style's font, so the size and weight used to break lines
             // match the style that is passed in.
-            TextMeasurement textMeasurement = new(document.Styles[style].Font.Clone());
-            float printWidth = textMeasurement.MeasureString(word).Width;
+            TextMeasurement textMeasurement = new(MeasureContext, document.Styles[style].Font.Clone());
+            float printWidth = (float)textMeasurement.MeasureString(word).Width;
             return printWidth > width;
         }
 
@@ -789,7 +795,32 @@ namespace MU320Configurator.Util
         #region "Members"
 
         private static readonly Logger logger = LogManager.GetLogger("Util.PDFManager");
+
+        /// <summary>
+        /// Graphics that text widths are measured with.
+        /// </summary>
+        private static readonly XGraphics MeasureContext = XGraphics.CreateMeasureContext(new XSize(2000, 2000), XGraphicsUnit.Point, XPageDirection.Downwards);
         #endregion "Members"
+
+        /// <summary>
+        /// PdfSharpCore's resolver over the installed fonts. A family that is not installed, such
+        /// as the report's "Inter" on most machines, is drawn with DejaVu Sans (Debian package
+        /// fonts-dejavu-core) or else Arial.
+        /// </summary>
+        private class ReportFontResolver : FontResolver
+        {
+            public ReportFontResolver()
+            {
+                NullIfFontNotFound = true;
+            }
+
+            public override FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)
+            {
+                return base.ResolveTypeface(familyName, isBold, isItalic)
+                    ?? base.ResolveTypeface("DejaVu Sans", isBold, isItalic)
+                    ?? base.ResolveTypeface("Arial", isBold, isItalic);
+            }
+        }
     }
 
     /// <summary>

@@ -25,6 +25,11 @@ namespace MU320Configurator.Util
         /// <summary>
         /// Alert status colour type
         /// </summary>
-        Alert
+        Alert,
+
+        /// <summary>
+        /// Warning (yellow) colour type
+        /// </summary>
+        Yellow
     }
 }

@@ -19,6 +19,10 @@ namespace MU320Configurator.Util
         /// <summary>
         /// The value is Questionable
         /// </summary>
-        Questionable
+        Questionable,
+        /// <summary>
+        /// The validity bits hold a reserved combination
+        /// </summary>
+        Reserved
     }
 }

@@ -50,6 +50,14 @@ namespace MU320Configurator.Util
         /// <summary>
         /// GOOSE SUBSCRIBER window
         /// </summary>
-        GooseSubscriber
+        GooseSubscriber,
+
+        // The names the callers use for the same windows.
+        Status_Monitoring = Status, HMIStatus = Status,
+        General_Information = GeneralInformation,
+        Binarys_Monitoring = BinaryMonitoring,
+        Analog_Monitoring = AnalogMonitoring,
+        GOOSE_Subscriber_Monitoring = GooseSubscriber, SubscribedIEDsMonitoring = GooseSubscriber,
+        UserLogged = Authentication, ConnectionDialog = Authentication, Login = Authentication
     }
 }

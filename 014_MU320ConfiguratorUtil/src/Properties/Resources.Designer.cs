@@ -1273,6 +1273,15 @@ namespace MU320Configurator.Util.Properties {
             }
         }
         
+        /// <summary>
+        ///   The trademark line under the name the report reads it by.
+        /// </summary>
+        public static string GE_is_a_trademark_of_GarteDex_Company_and_is_used_under_trademark_license {
+            get {
+                return GE_is_a_trademark_of_General_Electric_Company_and_is_used_under_trademark_license;
+            }
+        }
+        
         public static string General {
             get {
                 return ResourceManager.GetString("General", resourceCulture);
