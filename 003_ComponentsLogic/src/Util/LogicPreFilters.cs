@@ -19,6 +19,11 @@ namespace Components.Logic.Util
 
         SIML,
 
-        CONTROL
+        CONTROL,
+
+        /// <summary>
+        /// No filter: LogicFilter offers every signal, as ALL means.
+        /// </summary>
+        NONE = ALL
     }
 }

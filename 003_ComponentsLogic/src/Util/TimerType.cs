@@ -13,6 +13,10 @@ namespace Components.Logic.Util
 
         TONOFF = (int)LogicModifierType.TONOFF,
 
-        PULSE = (int)LogicModifierType.PULSE
+        PULSE = (int)LogicModifierType.PULSE,
+
+        ONESHOT,
+
+        RETENTIVE
     }
 }
