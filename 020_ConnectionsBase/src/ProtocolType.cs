@@ -1,0 +1,12 @@
+namespace Connections.Base
+{
+    /// <summary>
+    /// The transport a command ran over.
+    /// </summary>
+    public enum ProtocolType
+    {
+        SSH,
+        Telnet,
+        Kermit
+    }
+}
