@@ -5,11 +5,12 @@
 # (configuration, identity, live values) and its log on first run.
 # Run as root; safe to run again. Needs the Debian packages openssh-server, sudo, iputils-ping, python3.
 # Plain passwords: adm -> admpass, cfg -> cfgpass, mon -> monpass. Each account's real password is what
-# the program's Utility.PasswordTransformation (014) makes of the plain one.
+# the program's Utility.PasswordTransformation (014) makes of the plain one; every run sets them back.
+# The state (/var/lib/mu320-standin, /data/log) is kept between runs: delete it to start afresh.
 set -e
 HERE=$(cd "$(dirname "$0")" && pwd)
 STATE=/var/lib/mu320-standin
-ICD=${DEVICE_ICD:-$HERE/../../009_MU320Driver62/src/default.icd}
+ICD=$HERE/../../009_MU320Driver62/src/default.icd
 
 # Lowercase hex MD5 of plain + suffix + "\n", cut to the plain's length (014 Utility.PasswordTransformation).
 transform() { printf '%s%s\n' "$1" '<SEED_SUFFIX>' | md5sum | cut -c1-${#1}; }
@@ -56,7 +57,7 @@ for c in doc.getElementsByTagName('ConnectedAP'):
     ip = {'Ethernet_1': ident['eth0_ip'], 'Ethernet_2': ident['eth1_ip']}.get(c.getAttribute('apName'))
     for p in c.getElementsByTagName('P'):
         if ip and p.getAttribute('type') == 'IP': set_text(p, ip)
-open(sys.argv[2], 'wb').write(doc.toxml(encoding='utf-8'))
+open(sys.argv[2], 'wb').write(doc.toxml(encoding='utf-8').replace(b'?><', b'?>\n<', 1))
 EOF
     hash=$(md5sum < "$STATE/cfg/cfg.cid" | cut -d' ' -f1)
     printf 'PROGRAM %s\n\tVAR\n\n\tEND_VAR\n\nEND_PROGRAM' "$hash" > "$STATE/cfg/logic.st"
