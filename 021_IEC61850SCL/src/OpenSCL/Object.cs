@@ -1,5 +1,7 @@
+using System.Linq;
 using System.Text;
 using System.Xml;
+using System.Xml.Schema;
 using System.Xml.Serialization;
 using IEC61850.SCL;
 
@@ -58,12 +60,18 @@ namespace OpenSCL
         /// </summary>
         public void Serialize(string fileName)
         {
-            XmlSerializerNamespaces namespaces = Configuration.Xmlns;
+            // The address parameters the code creates are written with xsi:type, so the xsi prefix
+            // is declared on the root next to those of the file.
+            XmlSerializerNamespaces namespaces = new XmlSerializerNamespaces(Configuration.Xmlns == null ? new XmlQualifiedName[0] : Configuration.Xmlns.ToArray());
 
-            if (namespaces == null || namespaces.Count == 0)
+            if (!namespaces.ToArray().Any(n => n.Name.Length == 0))
             {
-                namespaces = new XmlSerializerNamespaces();
                 namespaces.Add(string.Empty, SclNamespaces.SCL);
+            }
+
+            if (!namespaces.ToArray().Any(n => n.Namespace == XmlSchema.InstanceNamespace))
+            {
+                namespaces.Add("xsi", XmlSchema.InstanceNamespace);
             }
 
             XmlWriterSettings settings = new XmlWriterSettings { Indent = true, Encoding = new UTF8Encoding(false) };
