@@ -92,7 +92,8 @@ namespace Microsoft.XmlDiffPatch
         {
             List<XmlElement> children = XmlDiff.Elements(sourceParent);
 
-            foreach (XElement entry in diffParent.Elements())
+            // The node, remove and add entries; attribute and text entries belong to the parent.
+            foreach (XElement entry in diffParent.Elements().Where(e => e.Name != "attribute" && e.Name != "text"))
             {
                 if (entry.Name == "add")
                 {
