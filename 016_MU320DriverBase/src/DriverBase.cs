@@ -2,6 +2,7 @@ using Components.Communication.Util;
 using IEC61850.SCL;
 using Microsoft.XmlDiffPatch;
 using MU320Configurator.Util;
+using Constants = MU320Configurator.Util.Constants;
 using NLog;
 using OpenSCL;
 using System;

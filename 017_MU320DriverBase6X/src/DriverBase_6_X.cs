@@ -12,7 +12,7 @@ namespace MU320DriverBase_6_X
     using System.Globalization;
     using System.Linq;
     using System.Xml;
-    using static Components.Communication.Util;
+    using NetworkRedundancyType = Components.Communication.Util.NetworkRedundancyType;
     using static Components.IEC61850.Util.SCLObjectManagerBase;
     using resource = MU320Configurator.Util.Properties.Resources;
 
