@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Components.GOOSE.Objects;
+using IEC61850.SCL;
+using NLog;
+
+namespace Components.GOOSE.Model
+{
+    /// <summary>
+    /// The GOOSE subscriptions of the configuration: the data the device receives, one ExtRef per
+    /// data attribute. They are kept in the REASON_GOOSE_REFERENCES private section and sent to the
+    /// device as the .extref file, which carries the MD5 of the CID it belongs to:
+    /// &lt;ExternalReferences hash="..."&gt;&lt;ExtRef iedName="..." ... intAddr="..."/&gt;...
+    /// </summary>
+    public class ExternalReference
+    {
+        private static Logger logger = LogManager.GetLogger("Components.GOOSE.Model.ExternalReference");
+
+        private const string SECTION = "GOOSE REFERENCES";
+        private const string ROOT = "ExternalReferences";
+        private const string EXTREF = "ExtRef";
+        private const string HASH = "hash";
+
+        private tPrivate data;
+
+        #region Properties
+
+        public List<ExtRefObject> ExtRefs { get; set; }
+
+        /// <summary>
+        /// The .extref file the references were read from or last written to.
+        /// </summary>
+        public string FileName { get; private set; }
+
+        /// <summary>
+        /// MD5 of the CID that the .extref file belongs to.
+        /// </summary>
+        public string Hash { get; private set; }
+
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Reads the references of the private section; Save() writes them back there.
+        /// </summary>
+        public ExternalReference(tPrivate data)
+        {
+            this.data = data;
+            ExtRefs = new List<ExtRefObject>();
+
+            try
+            {
+                string text = PrivateSection.Read(data, SECTION);
+                if (text != null)
+                    Parse(text);
+            }
+            catch (Exception ex)
+            {
+                logger.ErrorException("External references of the private section could not be read", ex);
+            }
+        }
+
+        /// <summary>
+        /// Reads the references of an .extref file; none when the file does not exist.
+        /// </summary>
+        public ExternalReference(string fileName)
+        {
+            FileName = fileName;
+            ExtRefs = new List<ExtRefObject>();
+
+            try
+            {
+                if (File.Exists(fileName))
+                    Parse(File.ReadAllText(fileName));
+            }
+            catch (Exception ex)
+            {
+                logger.ErrorException(string.Format("External references file {0} could not be read", fileName), ex);
+            }
+        }
+
+        #endregion
+
+        #region Save
+
+        /// <summary>
+        /// Writes the references into the private section they were read from.
+        /// </summary>
+        public bool Save()
+        {
+            return PrivateSection.Write(data, SECTION, ToXml(null).ToString());
+        }
+
+        /// <summary>
+        /// Writes the references as an .extref file stamped with hash, the MD5 of its CID. With
+        /// setFileName the object then stands for that file (as for references read from a file);
+        /// without, it keeps standing for what it was read from.
+        /// </summary>
+        public bool Save(string fileName, string hash, bool setFileName)
+        {
+            try
+            {
+                File.WriteAllText(fileName, ToXml(hash).ToString());
+                if (setFileName)
+                {
+                    FileName = fileName;
+                    Hash = hash;
+                }
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                logger.ErrorException(string.Format("Unable to save the external references file {0}", fileName), ex);
+                return false;
+            }
+        }
+
+        #endregion
+
+        #region Private methods
+
+        private XElement ToXml(string hash)
+        {
+            XElement root = new XElement(ROOT);
+            if (hash != null)
+                root.SetAttributeValue(HASH, hash);
+
+            foreach (ExtRefObject extRef in ExtRefs)
+            {
+                tExtRef sclExtRef = extRef.ToExtRef();
+                root.Add(new XElement(EXTREF,
+                    new XAttribute("iedName", sclExtRef.iedName ?? string.Empty),
+                    new XAttribute("ldInst", sclExtRef.ldInst ?? string.Empty),
+                    new XAttribute("prefix", sclExtRef.prefix ?? string.Empty),
+                    new XAttribute("lnClass", sclExtRef.lnClass ?? string.Empty),
+                    new XAttribute("lnInst", sclExtRef.lnInst ?? string.Empty),
+                    new XAttribute("doName", sclExtRef.doName ?? string.Empty),
+                    new XAttribute("daName", sclExtRef.daName ?? string.Empty),
+                    new XAttribute("intAddr", sclExtRef.intAddr)));
+            }
+
+            return root;
+        }
+
+        private void Parse(string text)
+        {
+            XElement root = XElement.Parse(text);
+            Hash = (string)root.Attribute(HASH);
+
+            ExtRefs = root.Elements(EXTREF).Select(o => new ExtRefObject(new tExtRef()
+            {
+                iedName = (string)o.Attribute("iedName"),
+                ldInst = (string)o.Attribute("ldInst"),
+                prefix = (string)o.Attribute("prefix"),
+                lnClass = (string)o.Attribute("lnClass"),
+                lnInst = (string)o.Attribute("lnInst"),
+                doName = (string)o.Attribute("doName"),
+                daName = (string)o.Attribute("daName"),
+                intAddr = (string)o.Attribute("intAddr")
+            })).ToList();
+        }
+
+        #endregion
+    }
+}
