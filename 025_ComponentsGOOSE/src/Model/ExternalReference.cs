@@ -134,17 +134,25 @@ namespace Components.GOOSE.Model
             {
                 tExtRef sclExtRef = extRef.ToExtRef();
                 root.Add(new XElement(EXTREF,
-                    new XAttribute("iedName", sclExtRef.iedName ?? string.Empty),
-                    new XAttribute("ldInst", sclExtRef.ldInst ?? string.Empty),
-                    new XAttribute("prefix", sclExtRef.prefix ?? string.Empty),
-                    new XAttribute("lnClass", sclExtRef.lnClass ?? string.Empty),
-                    new XAttribute("lnInst", sclExtRef.lnInst ?? string.Empty),
-                    new XAttribute("doName", sclExtRef.doName ?? string.Empty),
-                    new XAttribute("daName", sclExtRef.daName ?? string.Empty),
-                    new XAttribute("intAddr", sclExtRef.intAddr)));
+                    Attribute("iedName", sclExtRef.iedName),
+                    Attribute("ldInst", sclExtRef.ldInst),
+                    Attribute("prefix", sclExtRef.prefix),
+                    Attribute("lnClass", sclExtRef.lnClass),
+                    Attribute("lnInst", sclExtRef.lnInst),
+                    Attribute("doName", sclExtRef.doName),
+                    Attribute("daName", sclExtRef.daName),
+                    Attribute("intAddr", sclExtRef.intAddr)));
             }
 
             return root;
+        }
+
+        /// <summary>
+        /// The attribute, or null (left out) when it has no value.
+        /// </summary>
+        private static XAttribute Attribute(string name, string value)
+        {
+            return string.IsNullOrEmpty(value) ? null : new XAttribute(name, value);
         }
 
         private void Parse(string text)
