@@ -53,22 +53,26 @@ namespace Components.Communication.Model
                 foreach (string type in IP_TYPES)
                 {
                     tP value = from.P != null ? from.P.FirstOrDefault(o => o.type == type) : null;
-                    if (value == null)
-                        continue;
-
-                    tP p = to.P != null ? to.P.FirstOrDefault(o => o.type == type) : null;
-                    if (p != null)
-                    {
-                        p.Value = value.Value;
-                    }
-                    else
-                    {
-                        List<tP> list = to.P != null ? to.P.ToList() : new List<tP>();
-                        list.Add(new tP { type = type, Value = value.Value });
-                        to.P = list.ToArray();
-                    }
+                    if (value != null)
+                        SetValue(to, type, value.Value);
                 }
             }
+        }
+
+        /// <summary>
+        /// Writes IpEthernet, NetworkMask and IpGateway as the settings of port index + 1. False
+        /// when the SCL lacks the port.
+        /// </summary>
+        public bool SaveEthernet(OpenSCL.Object sclObject, int index)
+        {
+            tAddress address = GetAddress(sclObject, index);
+            if (address == null)
+                return false;
+
+            SetValue(address, IP_TYPES[0], IpEthernet);
+            SetValue(address, IP_TYPES[1], NetworkMask);
+            SetValue(address, IP_TYPES[2], IpGateway);
+            return true;
         }
 
         #endregion
@@ -87,6 +91,20 @@ namespace Components.Communication.Model
                 : null;
 
             return connectedAP != null ? connectedAP.Address : null;
+        }
+
+        private static void SetValue(tAddress address, string type, string value)
+        {
+            tP p = address.P != null ? address.P.FirstOrDefault(o => o.type == type) : null;
+            if (p != null)
+            {
+                p.Value = value;
+                return;
+            }
+
+            List<tP> list = address.P != null ? address.P.ToList() : new List<tP>();
+            list.Add(new tP { type = type, Value = value });
+            address.P = list.ToArray();
         }
 
         private static string GetValue(tAddress address, string type)
