@@ -1,0 +1,27 @@
+// Namespaces that files of the first commit import while reading nothing from them (003
+// LogicOutput.cs, LogicLatchViewModel.cs, BinaryBoardComponent.xaml.cs, BlockOutputComponent.xaml.cs,
+// 018 FirmwareUpdateUserControl.xaml.cs); each holds a marker so that the using lines resolve.
+namespace Components.Base
+{
+    internal static class NamespaceMarker { }
+}
+
+namespace Components.Base.Commands
+{
+    internal static class NamespaceMarker { }
+}
+
+namespace Components.Base.Commands.Extensions
+{
+    internal static class NamespaceMarker { }
+}
+
+namespace Components.Base.Model
+{
+    internal static class NamespaceMarker { }
+}
+
+namespace Components.Base.Util.Extensions
+{
+    internal static class NamespaceMarker { }
+}
