@@ -35,6 +35,13 @@ namespace Components.Base.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Allowed characters.
+        /// </summary>
+        public static string Allowed_Characters {
+            get { return ResourceManager.GetString("Allowed_Characters", resourceCulture); }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Do you want to cancel the edition?.
         /// </summary>
         public static string Cancel_Edition {
