@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using Components.IEC61850.Base;
+using Components.IEC61850.Base.Types;
+using Components.Logic.Model;
+using MU320Configurator.Util;
 using Xunit;
 
 namespace MU320Configurator.Tests.Components
@@ -23,6 +26,17 @@ namespace MU320Configurator.Tests.Components
             public SpsDOI Ind2 = new SpsDOI("Ind2");
 
             public BinaryInputs(string lnInst) : base("GGIO", "BININ", lnInst, "BININ", "CTRL") { }
+        }
+
+        /// <summary>
+        /// A breaker node with the two data objects whose states the logic derives internally.
+        /// </summary>
+        private class Breaker : LNBase
+        {
+            public EnsDOI<HealthEnum> EEHealth = new EnsDOI<HealthEnum>("EEHealth");
+            public DpcDOI Pos = new DpcDOI("Pos");
+
+            public Breaker() : base("XCBR", null, "1", "XCBR_TYPE", "CB01") { }
         }
 
         public LNBaseTests()
@@ -57,6 +71,19 @@ namespace MU320Configurator.Tests.Components
             Assert.Equal("Breaker open", ln.Ind1.stVal.parentDoiDescription);
 
             Assert.False(new BinaryInputs("2").LoadShortAddress(scl));
+        }
+
+        [Fact]
+        public void HealthAndPositionStatesOfABreakerFindTheirInternalEvents()
+        {
+            Breaker breaker = new Breaker();
+
+            HealthLogic health = new HealthLogic(breaker.EEHealth.stVal, LogicEventTables.InternalLogicIec61850NameToIndex);
+            DbposLogic position = new DbposLogic(breaker.Pos.stVal, LogicEventTables.InternalLogicIec61850NameToIndex);
+
+            // CB01/XCBR1.EEHealth.stVal[Ok|Warning|Alarm] and Pos.stVal[intermediate_state|off|on|bad_state].
+            Assert.Equal(new[] { "EQ2049", "EQ2050", "EQ2051" }, health.internalEquations.Select(o => o.LogicVariable));
+            Assert.Equal(new[] { "EQ2052", "EQ2054", "EQ2053", "EQ2055" }, position.internalEquations.Select(o => o.LogicVariable));
         }
     }
 }
