@@ -45,7 +45,7 @@ namespace MU320Configurator.Model
                     // The parent DOI description is copied onto stVal before the equation is built
                     // from it.
                     doi.stVal.parentDoiDescription = doi.description;
-                    Equations.Add(new LogicInput(doi.stVal));
+                    Equations.Add(new LogicInput(doi.stVal, LogicVariablePrefix.DIGIN));
                 }
             }
 

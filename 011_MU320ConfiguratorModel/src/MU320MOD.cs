@@ -139,6 +139,43 @@ namespace MU320Configurator.Model
             base("SIMG", prefix, lnInst, "SIMG_TYPE", ldInst)
         { }
     }
+    /// <summary>
+    /// The binary-input node: sixteen indications per slot, Ind1..Ind96 for the six slots C to H.
+    /// Prefix and type id are both fixed to "BININ", as on the output side.
+    /// </summary>
+    public class Bininggio : LNBase
+    {
+        public Bininggio(string ldInst, string lnInst) : base("GGIO", "BININ", lnInst, "BININ", ldInst)
+        {
+            for (int i = 1; i <= 6 * 16; i++)
+                publicDoiList.Add(new SpsDOI("Ind" + i));
+            base.SetFullName();
+        }
+    }
+    /// <summary>
+    /// The liquid-insulation node, type id SIML_TYPE: insulation alarm, block and trip, the
+    /// temperature, gas, level, hydrogen and moisture signals.
+    /// </summary>
+    public class Siml : LNBase
+    {
+        public SpsDOI InsAlm = new SpsDOI("InsAlm");
+        public SpsDOI InsBlk = new SpsDOI("InsBlk");
+        public SpsDOI InsTr = new SpsDOI("InsTr");
+        public SpsDOI TmpAlm = new SpsDOI("TmpAlm");
+        public SpsDOI GasInsAlm = new SpsDOI("GasInsAlm");
+        public SpsDOI GasInsTr = new SpsDOI("GasInsTr");
+        public SpsDOI GasFlwTr = new SpsDOI("GasFlwTr");
+        public SpsDOI InsLevMax = new SpsDOI("InsLevMax");
+        public SpsDOI InsLevMin = new SpsDOI("InsLevMin");
+        public SpsDOI H2Alm = new SpsDOI("H2Alm");
+        public SpsDOI H2Wrn = new SpsDOI("H2Wrn");
+        public SpsDOI MstAlm = new SpsDOI("MstAlm");
+        public SpsDOI MstWrn = new SpsDOI("MstWrn");
+
+        public Siml(string ldInst, string lnInst, string prefix = "") :
+            base("SIML", prefix, lnInst, "SIML_TYPE", ldInst)
+        { }
+    }
     public class Xcbr : LNBase
     {
         public EnsDOI<HealthEnum> EEHealth = new EnsDOI<HealthEnum>("EEHealth");
