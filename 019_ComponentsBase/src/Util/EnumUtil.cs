@@ -10,11 +10,12 @@ namespace Components.Base.Util
     public static class EnumUtil
     {
         /// <summary>
-        /// Every value of the enum T, in declaration order.
+        /// Every value of the enum T once, in value order (a name that aliases another
+        /// value, such as LogicPreFilters.NONE, adds nothing).
         /// </summary>
         public static List<T> Enumerators<T>() where T : struct, Enum
         {
-            return Enum.GetValues(typeof(T)).Cast<T>().ToList();
+            return Enum.GetValues(typeof(T)).Cast<T>().Distinct().ToList();
         }
 
         /// <summary>

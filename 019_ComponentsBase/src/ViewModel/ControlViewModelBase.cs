@@ -125,11 +125,13 @@ namespace Components.Base.ViewModel
         }
 
         /// <summary>
-        /// Called when the language changes: refreshes every binding.
+        /// Called when the language changes: refreshes every binding and tells the view
+        /// (LanguageUpdated).
         /// </summary>
         protected virtual void UpdateLanguage()
         {
             RaisePropertyChanged(string.Empty);
+            RaiseUpdatedLanguage();
         }
 
         public void RaisePropertyChanged(string propertyName)
