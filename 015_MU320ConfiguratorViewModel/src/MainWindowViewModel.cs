@@ -23,6 +23,7 @@ using Components.Communication.Objects;
 using Components.Dataset.Model;
 using Components.IEC61850.Util;
 using System.Collections.Generic;
+using Utility = MU320Configurator.Util.Utility;
 
 namespace MU320Configurator.ViewModel
 {
@@ -480,6 +481,11 @@ namespace MU320Configurator.ViewModel
             }
         }
         #endregion
+        /// <summary>
+        /// The UI thread's context (the dispatcher's in the program), null where none runs.
+        /// </summary>
+        private readonly SynchronizationContext uiContext = SynchronizationContext.Current;
+
         public MainWindowViewModel()
         {
             ProgressBarVisibility = false;
@@ -1426,12 +1432,12 @@ namespace MU320Configurator.ViewModel
                     Synchronization.UpdatePtpProfile();
 
                 // OpenConfig runs on a BackgroundWorker thread when called from Open.
-                // RaiseOpenFile is marshalled to the UI dispatcher so that handlers can touch WPF
-                // objects.
-                Application.Current.Dispatcher.Invoke(new Action(() =>
-                {
+                // RaiseOpenFile is marshalled to the UI thread the view model was made on, so that
+                // handlers can touch WPF objects.
+                if (uiContext != null)
+                    uiContext.Send(o => RaiseOpenFile(), null);
+                else
                     RaiseOpenFile();
-                }));
             }
             catch (Exception e)
             {

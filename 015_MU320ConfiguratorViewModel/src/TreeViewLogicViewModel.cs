@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using NLog;
 using Components.Base.Util;
+using Utility = MU320Configurator.Util.Utility;
 
 namespace MU320Configurator.ViewModel
 {

@@ -20,7 +20,7 @@ namespace Components.IEC61850.Base
         #region Properties
 
         public string lnClass { get; private set; }
-        public string prefix { get; private set; }
+        public string prefix { get; set; }
         public string inst { get; private set; }
         public string lnType { get; private set; }
         public string ldInst { get; private set; }
