@@ -1273,12 +1273,9 @@ namespace MU320Configurator.Util.Properties {
             }
         }
         
-        /// <summary>
-        ///   The trademark line under the name the report reads it by.
-        /// </summary>
         public static string GE_is_a_trademark_of_GarteDex_Company_and_is_used_under_trademark_license {
             get {
-                return GE_is_a_trademark_of_General_Electric_Company_and_is_used_under_trademark_license;
+                return ResourceManager.GetString("GE_is_a_trademark_of_GarteDex_Company_and_is_used_under_trademark_license", resourceCulture);
             }
         }
         
