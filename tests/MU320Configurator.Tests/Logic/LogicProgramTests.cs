@@ -1,10 +1,12 @@
 using System;
 using System.IO;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml;
 using Components.Logic.Model;
 using Components.Logic.Objects;
 using Components.Logic.Util;
+using Components.Logic.ViewModel;
 using IEC61850.SCL;
 using Xunit;
 
@@ -45,12 +47,14 @@ namespace MU320Configurator.Tests.Logic
             Assert.Equal(new[] { false, true }, output.GetLogicElements().Select(o => o.isNot));
             Assert.Equal(new[] { LogicOperator.AND }, output.GetLogicOperators());
 
-            // A pickup timer, as the binary output panel saves one.
-            TimerAssociationLogicEquation timer = new TimerAssociationLogicEquation(output.dataAttribute);
-            timer.LogicElements = output.GetLogicElements();
-            timer.LogicOperators = output.GetLogicOperators();
-            timer.timer = new TimerObject() { Type = TimerType.TON, PickUpTimer = 100 };
-            output.SetLogicEquation(timer);
+            // A pickup timer, chosen in the binary output panel.
+            BinaryOutputViewModel panel = new BinaryOutputViewModel();
+            panel.Load(output);
+            panel.LoadMode();
+            Assert.Equal(BinaryOutputType.NONE, panel.Mode);
+            panel.Mode = BinaryOutputType.TON;
+            Assert.True(panel.IsTimer());
+            panel.Save(panel.GetLogicElements(), new TimerObject() { Type = panel.GetTimerType(), PickUpTimer = 100 }, panel.GetOperator());
             Assert.True(logic.Save(file, "5678"));
 
             string text = File.ReadAllText(file);
@@ -59,9 +63,11 @@ namespace MU320Configurator.Tests.Logic
             Assert.Contains("\tDIGOUT1 := 0; //CTRL/CMDOUTGGIO1.Ind2.stVal := FALSE\n", text);
             Assert.EndsWith("END_PROGRAM", text);
 
-            TimerObject read = new BoardLogic(file).Output(0).GetTimerObject();
-            Assert.Equal(TimerType.TON, read.Type);
-            Assert.Equal(100u, read.PickUpTimer);
+            BinaryOutputViewModel read = new BinaryOutputViewModel();
+            read.Load(new BoardLogic(file).Output(0));
+            read.LoadMode();
+            Assert.Equal(BinaryOutputType.TON, read.Mode);
+            Assert.Equal(100u, read.GetTimerObject().PickUpTimer);
         }
 
         [Fact]
@@ -71,18 +77,21 @@ namespace MU320Configurator.Tests.Logic
             BoardLogic logic = new BoardLogic(data);
             Assert.Empty(logic.Output(1).GetLogicElements());
 
-            // Set by DIGIN0, reset by DIGIN1, as the binary output panel saves a latch.
-            LatchLogicEquation latch = new LatchLogicEquation(logic.Output(1).dataAttribute);
-            latch.isLatchEnabled = true;
-            latch.SetLatchSet(new[] { new LogicElement(logic.Input(0)) }.ToList());
-            latch.SetLatchReset(new[] { new LogicElement(logic.Input(1)) }.ToList());
-            logic.Output(1).SetLogicEquation(latch);
+            // Set by DIGIN0, reset by DIGIN1, chosen in the binary output panel.
+            BinaryOutputViewModel panel = new BinaryOutputViewModel();
+            panel.Load(logic.Output(1));
+            panel.Mode = BinaryOutputType.LATCH;
+            LatchObject latch = new LatchObject() { IsEnabled = true, SelectedReset = new LogicElement(logic.Input(1)) };
+            panel.Save(new ObservableCollection<LogicElement>() { new LogicElement(logic.Input(0)) }, latch, LogicOperator.OR);
             Assert.True(logic.Save());
             Assert.DoesNotContain("LATCH", data.Any[0].Value);
 
             LogicOutput read = new BoardLogic(data).Output(1);
-            Assert.True(read.IsOutputLatch());
-            LatchObject readLatch = read.GetLatchObject();
+            BinaryOutputViewModel readPanel = new BinaryOutputViewModel();
+            readPanel.Load(read);
+            readPanel.LoadMode();
+            Assert.Equal(BinaryOutputType.LATCH, readPanel.Mode);
+            LatchObject readLatch = readPanel.GetLatchObject();
             Assert.True(readLatch.IsEnabled);
             Assert.Equal(logic.Input(1), readLatch.SelectedReset.Element);
             Assert.Equal(new[] { logic.Input(0) }, read.GetLogicElements().Select(o => o.Element));
