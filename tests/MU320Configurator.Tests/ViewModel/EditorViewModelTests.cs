@@ -1,0 +1,106 @@
+using System.Linq;
+using Components.Dataset.Model;
+using IEC61850.SCL;
+using MU320Configurator.Model;
+using MU320Configurator.Objects;
+using MU320Configurator.ViewModel;
+using Xunit;
+
+namespace MU320Configurator.Tests.ViewModel
+{
+    /// <summary>
+    /// Editors whose OK does more than hand the fields to one model call, on a new configuration.
+    /// </summary>
+    [Collection("Parameters")]
+    public class EditorViewModelTests : IClassFixture<NewConfigurationFixture>
+    {
+        public EditorViewModelTests(NewConfigurationFixture fixture)
+        {
+        }
+
+        /// <summary>
+        /// A new configuration holds no manual daylight saving dates: choosing manual dates takes
+        /// the template's nodes and writes the edited dates into them. Equal start and end are
+        /// refused.
+        /// </summary>
+        [Fact]
+        public void ManualDaylightSavingDatesAreWrittenAndEqualDatesRefused()
+        {
+            var box = AnsweringMessageBoxService.Registered();
+            var editor = new LocalTimeSettingsViewModel();
+            Assert.False(editor.Synchronization.ManualDst);
+
+            Synchronization dst = editor.Synchronization;
+            dst.DisableDst = dst.AutoDst = false;
+            dst.ManualDst = true;
+            dst.StartWeek = dst.EndWeek = 2;
+            dst.StartDayOfWeek = dst.EndDayOfWeek = 7;
+            dst.StartMonth = dst.EndMonth = 10;
+            editor.OkCommand.Execute(null);
+
+            Assert.Single(box.Errors);
+            Assert.False(new LocalTimeSettingsViewModel().Synchronization.ManualDst);
+
+            dst.EndMonth = 2;
+            dst.EndHour = 1;
+            editor.OkCommand.Execute(null);
+
+            Synchronization saved = new LocalTimeSettingsViewModel().Synchronization;
+            Assert.True(saved.ManualDst);
+            Assert.Equal(new[] { 2, 7, 10, 2, 7, 2, 1 }, new[] { saved.StartWeek, saved.StartDayOfWeek, saved.StartMonth, saved.EndWeek, saved.EndDayOfWeek, saved.EndMonth, saved.EndHour });
+        }
+
+        /// <summary>
+        /// The edited GOOSE block replaces the stored one; the fast GOOSE's minimum time must lie
+        /// in the driver's fast range.
+        /// </summary>
+        [Fact]
+        public void EditedGooseBlockIsStoredAndMinimumTimeOutOfRangeRefused()
+        {
+            var box = AnsweringMessageBoxService.Registered();
+            var editor = new GOOSETransmitViewModel();
+            editor.SelectedGooseTransmit = editor.GooseTransmitItemSource.Single(o => o.MessageName == "FastGOOSE1");
+            editor.EditGooseTransmit();
+
+            editor.GooseTransmit.Description = "Bay 7 trips";
+            editor.GooseTransmit.MinimumTime = 10;
+            string focused = null;
+            editor.FocusRequested += (s, e) => focused = e.Parameters[0].ToString();
+            editor.OkCommand.Execute(null);
+
+            Assert.Equal("textbox_MinTime", focused);
+            Assert.Single(box.Errors);
+
+            editor.GooseTransmit.MinimumTime = 3;
+            editor.OkCommand.Execute(null);
+
+            GOOSETransmitObject stored = new GOOSE(Parameters.ActiveConfiguration.GetLDevice("CTRL")).LoadGOOSETransmit().Single(o => o.MessageName == "FastGOOSE1");
+            Assert.Equal("Bay 7 trips", stored.Description);
+            Assert.Equal(3, stored.MinimumTime);
+            Assert.Single(box.Errors);
+        }
+
+        /// <summary>
+        /// A new prefix renames the breaker node in the configuration, in the dataset members that
+        /// point to it and in its logic.
+        /// </summary>
+        [Fact]
+        public void BreakerPrefixRenamesTheNodeItsDatasetMembersAndItsLogic()
+        {
+            XcbrLogic logic = Parameters.ActiveStructuredTextConfiguration.LnList.OfType<XcbrLogic>().First(o => o.ln.ldInst == "CB01");
+            tDataSet dataset = Parameters.ActiveConfiguration.GetLDevice("CTRL").LN0.DataSet[0];
+            dataset.FCDA = dataset.FCDA.Concat(new[] { new tFCDA { ldInst = "CB01", lnClass = "XCBR", lnInst = logic.ln.inst, doName = "Pos", daName = "stVal", fc = "ST" } }).ToArray();
+
+            var board = new XcbrBoardViewModel();
+            board.Load(logic);
+            board.Prefix = "QA";
+
+            Assert.True(board.SavePrefix());
+            Assert.Equal("QA", Parameters.ActiveConfiguration.GetLDevice("CB01").LN.Single(o => o.lnClass == "XCBR" && o.inst == logic.ln.inst).prefix);
+            Assert.Equal("QA", dataset.FCDA.Last().prefix);
+            Assert.Equal("QAXCBR" + logic.ln.inst, board.XCBRLogic.ln.name);
+            Assert.StartsWith("CB01/QAXCBR" + logic.ln.inst + ".Pos", board.PosInput1.dataAttribute.fullName);
+            Assert.False(board.SavePrefix());
+        }
+    }
+}
