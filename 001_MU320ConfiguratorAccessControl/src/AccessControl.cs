@@ -352,6 +352,10 @@ namespace MU320Configurator.AccessControl
             string passwordTransformated = Util.Utility.PasswordTransformation(pass);
             Model.Parameters.CommunicationConnection = new SSHMUConnection(ipAddress, user, passwordTransformated, passwordTransformated);
             result = Model.Parameters.CommunicationConnection.Connect(false);
+            // A login that fails for any reason other than the credentials means the device could
+            // not be reached (as ConfigurationTransfer.OpenConnection reads it).
+            if (result != MUResult.SUCCESS && result != MUResult.BAD_CREDENTIALS)
+                result = MUResult.CONNECTION_PROBLEM;
 
             // A successful login alone is not enough: the device must also answer the liveness
             // check within 60000 ms, or the result becomes CONNECTION_PROBLEM.
@@ -365,12 +369,13 @@ namespace MU320Configurator.AccessControl
         }
 
         /// <summary>
-        /// Looks the status up in the table for the current action. It returns an empty string when
-        /// the action is unset or invalid, or when that action's table has no entry for the status.
+        /// Looks the status up in the table for the current action. It keeps the message already set
+        /// (ReadAction's 101) when the action is unset or invalid, or when that action's table has
+        /// no entry for the status.
         /// </summary>
         private string GetCodeMessage(string status)
         {
-            string message = string.Empty;
+            string message = this.message;
 
             if (action == Constants.CHANGE_PASS_ACTION &&
                 Constants.ChangePassword.ContainsKey(status))
