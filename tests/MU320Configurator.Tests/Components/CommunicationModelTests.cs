@@ -3,7 +3,7 @@ using System.IO;
 using CommunicationModel = Components.Communication.Model.Communication;
 using Xunit;
 
-namespace MU320Configurator.Tests.Components
+namespace MU320Configurator.Tests.ComponentModels
 {
     /// <summary>
     /// The IP settings of the Ethernet ports in the SCL (Components.Communication.Model), as the

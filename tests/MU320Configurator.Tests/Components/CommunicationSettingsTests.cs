@@ -4,7 +4,7 @@ using Components.Communication.Objects;
 using Components.Communication.Util;
 using Xunit;
 
-namespace MU320Configurator.Tests.Components
+namespace MU320Configurator.Tests.ComponentModels
 {
     /// <summary>
     /// The communication settings kept in the settings file beside the program. The device address

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using IEC61850.SCL;
 
-namespace MU320Configurator.Tests.Components
+namespace MU320Configurator.Tests.ComponentModels
 {
     /// <summary>
     /// A small CID for the component tests: a CTRL device with two datasets (DigInput, whose Ind9

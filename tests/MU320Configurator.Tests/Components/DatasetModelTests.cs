@@ -7,7 +7,7 @@ using Components.IEC61850.Util;
 using IEC61850.SCL;
 using Xunit;
 
-namespace MU320Configurator.Tests.Components
+namespace MU320Configurator.Tests.ComponentModels
 {
     /// <summary>
     /// Datasets checked before a CID is saved or sent (DatasetModel.ValidateDatasets) and fixed

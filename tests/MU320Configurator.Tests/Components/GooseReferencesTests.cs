@@ -7,7 +7,7 @@ using Components.GOOSE.Objects;
 using IEC61850.SCL;
 using Xunit;
 
-namespace MU320Configurator.Tests.Components
+namespace MU320Configurator.Tests.ComponentModels
 {
     /// <summary>
     /// The GOOSE subscriptions and the default states of the GOOSE inputs, kept in the private

@@ -7,7 +7,7 @@ using Components.Logic.Model;
 using MU320Configurator.Util;
 using Xunit;
 
-namespace MU320Configurator.Tests.Components
+namespace MU320Configurator.Tests.ComponentModels
 {
     /// <summary>
     /// A logical node of the logic (LNBase) tied to its node in the loaded SCL: the names the logic

@@ -3,7 +3,7 @@ using Components.Logic.Model;
 using Components.Logic.Util;
 using IEC61850.SCL;
 
-namespace MU320Configurator.Tests.Logic
+namespace MU320Configurator.Tests.LogicPrograms
 {
     /// <summary>
     /// The logic of one board as the model builds it (MU320Configurator.Model.Logic with its binary

@@ -7,7 +7,7 @@ using NLog.Config;
 using NLog.Targets;
 using Xunit;
 
-namespace MU320Configurator.Tests.Logic
+namespace MU320Configurator.Tests.LogicPrograms
 {
     /// <summary>
     /// The logic program checked by the logic compiler in Utils beside the program (here its

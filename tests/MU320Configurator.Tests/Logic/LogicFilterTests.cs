@@ -3,7 +3,7 @@ using Components.Logic.Model;
 using Components.Logic.Util;
 using Xunit;
 
-namespace MU320Configurator.Tests.Logic
+namespace MU320Configurator.Tests.LogicPrograms
 {
     /// <summary>
     /// The signals the input selection of an output offers for each group of its filter box.

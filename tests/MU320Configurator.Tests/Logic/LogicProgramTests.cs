@@ -10,7 +10,7 @@ using Components.Logic.ViewModel;
 using IEC61850.SCL;
 using Xunit;
 
-namespace MU320Configurator.Tests.Logic
+namespace MU320Configurator.Tests.LogicPrograms
 {
     /// <summary>
     /// The structured-text logic program of the binary outputs: read from a file or from the
