@@ -102,5 +102,69 @@ namespace MU320Configurator.Tests.ViewModel
             Assert.StartsWith("CB01/QAXCBR" + logic.ln.inst + ".Pos", board.PosInput1.dataAttribute.fullName);
             Assert.False(board.SavePrefix());
         }
+
+        /// <summary>
+        /// The sampled values tree lists each analog device with its control blocks; a block's
+        /// editor saves into the device the tree node names.
+        /// </summary>
+        [Fact]
+        public void SampledValueBlockOfTheTreeIsEditedInItsDevice()
+        {
+            AnsweringMessageBoxService.Registered();
+            var tree = new TreeViewSampledValuesViewModel();
+            Assert.Equal(new[] { "MU01", "MU02" }, tree.Items.Select(o => o.Text));
+
+            SampledValuesHierarchicalObjectViewModel block = tree.Items[1].Children.First(o => o.Data.SampledValue.Enabled);
+            Assert.False(block.HasItems);
+            var editor = new SampledValuesViewModel(block);
+            editor.SMVID = "Bay7_MU02";
+            editor.OkCommand.Execute(null);
+
+            Assert.Contains(new SampledValue("MU02").LoadSampledValues(), o => o.MessageName == block.Text && o.SMVID == "Bay7_MU02");
+            Assert.DoesNotContain(new SampledValue("MU01").LoadSampledValues(), o => o.SMVID == "Bay7_MU02");
+        }
+
+        /// <summary>
+        /// The IED tab's simple editors: each OK writes its section of the active configuration.
+        /// </summary>
+        [Fact]
+        public void IedEditorsWriteTheirSections()
+        {
+            AnsweringMessageBoxService.Registered();
+
+            var power = new PowerSystemViewModel("MU01", "MU01");
+            power.PowerSystem.NominalFrequency.ParameterValue = 50;
+            power.OkCommand.Execute(null);
+            var storedPower = new PowerSystem("MU01");
+            storedPower.Load();
+            Assert.Equal(50, storedPower.NominalFrequency.ParameterValue);
+
+            var time = new TimeSourceViewModel { TimeSource = 1 };
+            Assert.True(time.IsPTP);
+            time.Synchronization.AnnounceReceiptTimeout = "3";
+            time.Synchronization.DomainNumber = 4;
+            time.OkCommand.Execute(null);
+            var storedTime = new TimeSourceViewModel();
+            Assert.Equal(new[] { 1, 4 }, new[] { storedTime.TimeSource, storedTime.Synchronization.DomainNumber });
+
+            var simulate = new MU320Configurator.ViewModel.Objects.SimulateViewModel();
+            bool simulated = !simulate.IsReceiveSimulatedGOOSEEnabled;
+            simulate.IsReceiveSimulatedGOOSEEnabled = simulated;
+            simulate.OkCommand.Execute(null);
+            Assert.Equal(simulated, new MU320Configurator.ViewModel.Objects.SimulateViewModel().IsReceiveSimulatedGOOSEEnabled);
+
+            var mode = new MU320Configurator.ViewModel.Objects.ModeBehaviorViewModel();
+            string ctrlMode = mode.ModeItemSource.Last(o => o != mode.CTRLMode);
+            mode.CTRLMode = ctrlMode;
+            mode.OkCommand.Execute(null);
+            Assert.Equal(ctrlMode, new MU320Configurator.ViewModel.Objects.ModeBehaviorViewModel().CTRLMode);
+
+            var fuse = new VTFuseFailureViewModel();
+            Assert.True(fuse.IsMU01Enabled);
+            string input = fuse.InputItemSource.Keys.Last(o => o != fuse.InputsMU01["2"]);
+            fuse.InputsMU01["2"] = input;
+            fuse.OkCommand.Execute(null);
+            Assert.Equal(input, new VTFuseFailureViewModel().InputsMU01["2"]);
+        }
     }
 }
