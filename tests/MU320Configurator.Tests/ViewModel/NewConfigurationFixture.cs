@@ -21,14 +21,18 @@ namespace MU320Configurator.Tests.ViewModel
         /// </summary>
         public string Folder { get; private set; }
 
-        public NewConfigurationFixture()
+        public NewConfigurationFixture() : this(6.2m)
+        {
+        }
+
+        protected NewConfigurationFixture(decimal configVersion)
         {
             AnsweringMessageBoxService.Registered();
             Folder = Path.Combine(Path.GetTempPath(), "vm-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
 
             Parameters.SelectedPartNumber = PartNumber;
-            Parameters.ConfigVersion = 6.2m;
+            Parameters.ConfigVersion = configVersion;
 
             MainWindow = new MainWindowViewModel();
             using (var opened = new ManualResetEventSlim())
@@ -43,6 +47,19 @@ namespace MU320Configurator.Tests.ViewModel
         public void Dispose()
         {
             Directory.Delete(Folder, true);
+        }
+    }
+}
+
+namespace MU320Configurator.Tests.ViewModel
+{
+    /// <summary>
+    /// A new configuration of version 6.0, whose binary inputs share one debouncing setting.
+    /// </summary>
+    public class NewConfiguration60Fixture : NewConfigurationFixture
+    {
+        public NewConfiguration60Fixture() : base(6.0m)
+        {
         }
     }
 }
