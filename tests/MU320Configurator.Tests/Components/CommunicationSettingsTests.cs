@@ -1,4 +1,3 @@
-using System.IO;
 using System.Xml.Linq;
 using Components.Communication.Objects;
 using Components.Communication.Util;
@@ -9,19 +8,18 @@ namespace MU320Configurator.Tests.ComponentModels
     /// <summary>
     /// The communication settings kept in the settings file beside the program. The device address
     /// stays 127.0.0.1 and the protocol SSH, so tests that connect meanwhile are not disturbed; the
-    /// file is put back afterwards.
+    /// settings are put back afterwards. Tests that change the settings share this collection.
     /// </summary>
+    [Collection("CommunicationSettings")]
     public class CommunicationSettingsTests
     {
         [Fact]
         public void SettingsAreKeptInTheFileAndAChangeDropsTheParameters()
         {
-            string before = File.Exists(Settings.FileName) ? File.ReadAllText(Settings.FileName) : null;
+            CommunicationParameters previous = new CommunicationParameters();
+            previous.GetParametersFromSettings();
             try
             {
-                CommunicationParameters previous = new CommunicationParameters();
-                previous.GetParametersFromSettings();
-
                 Settings.Protocol = CommunicationProtocol.TCP;
                 Settings.IpAddress = "127.0.0.1";
                 Settings.Port = "3";
@@ -49,10 +47,13 @@ namespace MU320Configurator.Tests.ComponentModels
             }
             finally
             {
-                if (before != null)
-                    File.WriteAllText(Settings.FileName, before);
-                else
-                    File.Delete(Settings.FileName);
+                Settings.Protocol = previous.Protocol;
+                Settings.IpAddress = previous.IpAddress;
+                Settings.Port = previous.Port;
+                Settings.Speed = previous.Speed;
+                Settings.DataBits = previous.DataBits;
+                Settings.Parity = previous.Parity;
+                Settings.StopBits = previous.StopBits;
             }
         }
     }
