@@ -5,8 +5,8 @@ namespace MU320Configurator.Tests.ViewModel
 {
     /// <summary>
     /// The tests' message box service: answers every question as the test sets, returns the test's
-    /// file for a save dialog and keeps the errors shown. Registered once in ServiceContainer,
-    /// where the view models look it up.
+    /// file for a save dialog and keeps the errors shown. Registered in ServiceContainer, where
+    /// the view models look it up.
     /// </summary>
     internal class AnsweringMessageBoxService : IMessageBoxService
     {
@@ -18,17 +18,16 @@ namespace MU320Configurator.Tests.ViewModel
         public readonly List<string> Errors = new List<string>();
 
         /// <summary>
-        /// The registered service, its answers reset.
+        /// The service, registered and with its answers reset.
         /// </summary>
         public static AnsweringMessageBoxService Registered()
         {
             lock (registration)
             {
                 if (instance == null)
-                {
                     instance = new AnsweringMessageBoxService();
-                    ServiceContainer.Instance.AddService<IMessageBoxService>(instance);
-                }
+                // Registered again each time, in case another test registered its own.
+                ServiceContainer.Instance.AddService<IMessageBoxService>(instance);
                 instance.Answer = MessageBoxResult.Yes;
                 instance.SaveFileName = string.Empty;
                 instance.Errors.Clear();

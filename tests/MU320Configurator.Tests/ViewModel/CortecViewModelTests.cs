@@ -8,7 +8,7 @@ namespace MU320Configurator.Tests.ViewModel
     /// <summary>
     /// The part number entered for a new configuration.
     /// </summary>
-    [Collection("Parameters")]
+    [Collection("TempFolder")]
     public class CortecViewModelTests
     {
         [Fact]

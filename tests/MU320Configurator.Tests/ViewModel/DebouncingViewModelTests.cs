@@ -4,7 +4,7 @@ using Xunit;
 
 namespace MU320Configurator.Tests.ViewModel
 {
-    [Collection("Parameters")]
+    [Collection("TempFolder")]
     public class DebouncingViewModelTests : IClassFixture<NewConfiguration60Fixture>
     {
         public DebouncingViewModelTests(NewConfiguration60Fixture fixture)

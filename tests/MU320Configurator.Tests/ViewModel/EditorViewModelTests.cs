@@ -11,7 +11,7 @@ namespace MU320Configurator.Tests.ViewModel
     /// <summary>
     /// Editors whose OK does more than hand the fields to one model call, on a new configuration.
     /// </summary>
-    [Collection("Parameters")]
+    [Collection("TempFolder")]
     public class EditorViewModelTests : IClassFixture<NewConfigurationFixture>
     {
         public EditorViewModelTests(NewConfigurationFixture fixture)

@@ -11,7 +11,7 @@ namespace MU320Configurator.Tests.ViewModel
     /// The main window's jobs on a new configuration: an editor's OK changes the active
     /// configuration, and saving writes it as a .cid file.
     /// </summary>
-    [Collection("Parameters")]
+    [Collection("TempFolder")]
     public class MainWindowViewModelTests : IClassFixture<NewConfigurationFixture>
     {
         private readonly NewConfigurationFixture fixture;
