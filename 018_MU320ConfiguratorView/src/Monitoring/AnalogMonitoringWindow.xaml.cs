@@ -142,3 +142,7 @@ namespace MU320Configurator.View.Monitoring
         }
     }
 }
+
+// Namespace imported above while no type lives in it. It is declared here, where it is imported,
+// and not in Components.Logic: there it would take the place of System.Enum for all of its code.
+namespace Components.Logic.Enum { }
