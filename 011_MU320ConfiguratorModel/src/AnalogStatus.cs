@@ -63,8 +63,8 @@ namespace MU320Configurator.Model
         private static NLog.Logger logger = NLog.LogManager.GetLogger("Model.AnalogStatus");
 
         /// <summary>
-        /// A change of cortec clears the board data but keeps the slot ids, so the slots stay
-        /// usable. A disconnect or error also clears SlotId, and after that no slot can be matched.
+        /// A change of cortec, a disconnect or an error clears the board data; the slot ids stay,
+        /// so the next read finds the slots again.
         /// </summary>
         private static string cortecSaved;
         private const string rat = "rat";
@@ -122,7 +122,6 @@ namespace MU320Configurator.Model
         {
             foreach (var slot in Analog.Slots)
             {
-                if (resetAll) slot.SlotId = null;
                 slot.BoardModel = null;
                 slot.HasData = false;
             }

@@ -1,0 +1,196 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using MU320Configurator.Model;
+using MU320Configurator.Objects;
+using MU320Configurator.Util;
+using MU320Configurator.Util.Properties;
+using MU320Configurator.ViewModel;
+using MU320Configurator.ViewModel.Monitoring;
+using Xunit;
+
+namespace MU320Configurator.Tests.Monitoring
+{
+    /// <summary>
+    /// The view models of the HMI monitoring windows against the device stand-in, run as their
+    /// windows run them.
+    /// </summary>
+    [Collection("TempFolder")]
+    public class MonitoringWindowTests : DeviceSession
+    {
+        /// <summary>
+        /// Runs the read that the window starts and waits for its values.
+        /// </summary>
+        private static void Read(MonitoringViewModelBase viewModel)
+        {
+            using (ManualResetEventSlim updated = new ManualResetEventSlim())
+            {
+                viewModel.DataUpdated += (s, e) => updated.Set();
+                viewModel.UpdateValues();
+                Assert.True(updated.Wait(Timeout));
+            }
+        }
+
+        [Fact]
+        public void Status_Connect_ShowsTheDeviceStatusAndRefreshesIt()
+        {
+            Assert.Equal(MUResult.OK, Connect("MON", "monpass", false));
+            EquipmentStatus.ClearValues();
+            StatusWindowViewModel viewModel = new StatusWindowViewModel();
+            int updates = 0;
+            viewModel.DataUpdated += (s, e) => Interlocked.Increment(ref updates);
+
+            viewModel.Connect();
+
+            Assert.Equal(12.02m, viewModel.Voltage_12_0);
+            Assert.Equal(42.5m, viewModel.InternalTemperature);
+            Assert.True(viewModel.Eth0);
+            Assert.False(viewModel.Eth1);
+            Assert.Equal(Resources.Ok, viewModel.PhyHealth);
+            Assert.Equal(Resources.Without_Synch, viewModel.Synch);
+            Assert.False(viewModel.VBATDisabled);
+            Assert.NotEqual("---", viewModel.Date);
+            // The window keeps showing the device's values: the refresh reads them again.
+            Assert.True(SpinWait.SpinUntil(() => updates >= 2, Timeout));
+            viewModel.CloseStatus(false);
+        }
+
+        [Fact]
+        public void Status_Connect_WithoutConnection_ShowsTheErrorAndClosesTheWindow()
+        {
+            StatusWindowViewModel viewModel = new StatusWindowViewModel();
+            bool closeRequested = false;
+            viewModel.CloseRequested += (s, e) => closeRequested = true;
+
+            viewModel.Connect();
+
+            Assert.Equal(Resources.Error_reading_status_values, Assert.Single(messages.Errors));
+            Assert.True(closeRequested);
+            Assert.True(viewModel.VBATDisabled);
+        }
+
+        [Fact]
+        public void GeneralInformation_UpdateValues_ShowsTheDeviceInfo()
+        {
+            Assert.Equal(MUResult.OK, Connect("MON", "monpass", false));
+            EquipmentInfo.Serial = EquipmentInfo.CfgVer = EquipmentInfo.Cortec = string.Empty;
+            GeneralInformationWindowViewModel viewModel = new GeneralInformationWindowViewModel();
+
+            Read(viewModel);
+
+            Assert.Equal("MU2024000117", viewModel.Serial);
+            Assert.Equal("6.2", viewModel.CfgVer);
+            Assert.Equal("MU320A1B3B4B5B6P1P1N1A04A", viewModel.Cortec);
+            Assert.Equal("A", viewModel.HwRev);
+            Assert.Equal("B3 - B3000117 - A", viewModel.SlotC);
+            Assert.StartsWith("P1 - ", viewModel.SlotG);
+            viewModel.CloseWindow(false);
+        }
+
+        [Fact]
+        public void Log_ShowsTheDeviceLogNewestFirstAndExportsIt()
+        {
+            Assert.Equal(MUResult.OK, Connect("MON", "monpass", true));
+            string file = System.IO.Path.Combine(Constants.TEMP_PATH, "exported_log.txt");
+            messages.SaveFileName = file;
+
+            LogViewModel viewModel = new LogViewModel();
+            Assert.True(SpinWait.SpinUntil(() => viewModel.LogRecords.Count > 0, Timeout));
+            viewModel.CloseLog(false);
+
+            List<LogObject> records = viewModel.LogRecords;
+            Assert.Contains(records, o => o.Code == "001" && o.Description == "Equipment started");
+            Assert.Equal(records.OrderByDescending(o => o.EventID), records);
+            viewModel.ExportCommand.Execute(null);
+            string text = System.IO.File.ReadAllText(file);
+            Assert.StartsWith(EquipmentInfo.IedName, text);
+            Assert.Contains("Equipment started", text);
+        }
+
+        [Fact]
+        public void Log_FiltersByCodesAndGivesTheTimeBetweenTwoRecords()
+        {
+            Assert.Equal(MUResult.OK, Connect("MON", "monpass", false));
+            LogViewModel viewModel = new LogViewModel();
+            Assert.True(SpinWait.SpinUntil(() => viewModel.LogRecords.Count > 0, Timeout));
+            viewModel.CloseLog(false);
+            List<LogObject> all = viewModel.LogRecords;
+
+            viewModel.Codes = "1,2";
+            Assert.Equal(all.Where(o => o.Code == "001" || o.Code == "002"), viewModel.LogRecords);
+            Assert.NotEmpty(viewModel.LogRecords);
+            viewModel.Codes = "00?";
+            Assert.Equal(all.Where(o => o.Code.StartsWith("00")), viewModel.LogRecords);
+            viewModel.Codes = string.Empty;
+            Assert.Equal(all, viewModel.LogRecords);
+
+            viewModel.UpdateTimestampDifference(all.Last(), all.First());
+            Assert.Equal((all.First().TimeStamp - all.Last().TimeStamp).ToString(@"d\.hh\:mm\:ss\.fff"), viewModel.TimestampDifference);
+            viewModel.UpdateTimestampDifference(null, null);
+            Assert.Equal(string.Empty, viewModel.TimestampDifference);
+        }
+
+        [Fact]
+        public void Analog_UpdateValues_ShowsThePhasorsOfSlotsGAndH()
+        {
+            Assert.Equal(MUResult.OK, Connect("MON", "monpass", true));
+            AnalogMonitoringViewModel viewModel = new AnalogMonitoringViewModel();
+
+            Read(viewModel);
+            viewModel.CloseWindow(false);
+
+            Assert.Equal(new[] { "G", "H" }, viewModel.GetSlotsIds());
+            SlotAnalogComponentViewModel slotG = new SlotAnalogComponentViewModel();
+            slotG.Load("G");
+            // Current 400 A at a ratio of 80, voltage 13800 V at a ratio of 120 (stand-in's live values).
+            Assert.Equal("I1", slotG.PhasorData[1]);
+            Assert.Equal(400, slotG.PrimaryData[1]);
+            Assert.Equal(5, slotG.SecondaryData[1]);
+            Assert.Equal(1, slotG.NominalSecondaryData[1]);
+            Assert.Equal(-120, slotG.PhaseData[2]);
+            Assert.Equal("V1", slotG.PhasorData[5]);
+            Assert.Equal(115, slotG.SecondaryData[5]);
+            SlotAnalogComponentViewModel slotH = new SlotAnalogComponentViewModel();
+            slotH.Load("H");
+            Assert.Equal(Enumerable.Range(9, 8), slotH.PrimaryData.Keys);
+        }
+
+        [Fact]
+        public void Analog_ReferencePhase_ShiftsThePhasesOfItsSlot()
+        {
+            Assert.Equal(MUResult.OK, Connect("MON", "monpass", true));
+            AnalogMonitoringViewModel viewModel = new AnalogMonitoringViewModel();
+            Read(viewModel);
+            viewModel.LoadReferencePhaseItemSource();
+            Assert.Equal(Resources.None, viewModel.SelectedReferencePhase);
+            Assert.Contains("G - I2", viewModel.ReferencePhaseItemSource);
+
+            viewModel.SelectedReferencePhase = "G - I2";
+            Read(viewModel);
+            viewModel.CloseWindow(false);
+
+            SlotAnalogComponentViewModel slotG = new SlotAnalogComponentViewModel();
+            slotG.Load("G");
+            Assert.Equal(new[] { 120d, 0d, -120d }, new[] { slotG.PhaseData[1], slotG.PhaseData[2], slotG.PhaseData[3] });
+            SlotAnalogComponentViewModel slotH = new SlotAnalogComponentViewModel();
+            slotH.Load("H");
+            Assert.Equal(-120, slotH.PhaseData[10]);
+        }
+
+        [Fact]
+        public void Analog_AfterAReadWithoutConnection_ReadsOnceConnected()
+        {
+            AnalogMonitoringViewModel closed = new AnalogMonitoringViewModel();
+            closed.UpdateValues();
+            Assert.True(messages.Errors.TryTake(out string error, Timeout));
+            Assert.Equal(Resources.Unable_to_read_analog_status_from_device, error);
+
+            Assert.Equal(MUResult.OK, Connect("MON", "monpass", true));
+            AnalogMonitoringViewModel viewModel = new AnalogMonitoringViewModel();
+            Read(viewModel);
+            viewModel.CloseWindow(false);
+
+            Assert.Equal(new[] { "G", "H" }, viewModel.GetSlotsIds());
+        }
+    }
+}
