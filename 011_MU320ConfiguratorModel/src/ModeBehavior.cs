@@ -270,11 +270,10 @@ namespace MU320Configurator.Model
                                     }
                                     else
                                     {
-                                        // With more than one input listed the entries keyed "0"
-                                        // and "1" are used, otherwise the defaults "1" and "2"; a
-                                        // missing key throws.
-                                        TestInput = DigitalInputs.Count > 1 ? DigitalInputs["0"] : "1";
-                                        BlockedInput = DigitalInputs.Count > 1 ? DigitalInputs["1"] : "2";
+                                        // With more than one input listed the first two input
+                                        // numbers are used, otherwise the defaults "1" and "2".
+                                        TestInput = DigitalInputs.Count > 1 ? DigitalInputs.Keys.ElementAt(0) : "1";
+                                        BlockedInput = DigitalInputs.Count > 1 ? DigitalInputs.Keys.ElementAt(1) : "2";
                                         baseModeControl = BaseModeControl.Remote;
                                     }
                                     break;

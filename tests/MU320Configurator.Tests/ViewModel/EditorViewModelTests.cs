@@ -154,6 +154,7 @@ namespace MU320Configurator.Tests.ViewModel
             Assert.Equal(simulated, new MU320Configurator.ViewModel.Objects.SimulateViewModel().IsReceiveSimulatedGOOSEEnabled);
 
             var mode = new MU320Configurator.ViewModel.Objects.ModeBehaviorViewModel();
+            Assert.Equal(new[] { "1", "2" }, new[] { mode.TestInput, mode.BlockedInput });
             string ctrlMode = mode.ModeItemSource.Last(o => o != mode.CTRLMode);
             mode.CTRLMode = ctrlMode;
             mode.OkCommand.Execute(null);
