@@ -28,7 +28,7 @@ namespace MU320Configurator.Tests.Monitoring
             ServiceContainer.Instance.AddService<IMessageBoxService>(messages);
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Parameters.CommunicationConnection?.Disconnect();
             Parameters.CommunicationConnection = null;

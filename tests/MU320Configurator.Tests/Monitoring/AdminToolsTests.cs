@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using MU320Configurator.Model;
+using MU320Configurator.Objects;
+using MU320Configurator.Util;
+using MU320Configurator.Util.Properties;
+using MU320Configurator.ViewModel;
+using Xunit;
+
+namespace MU320Configurator.Tests.Monitoring
+{
+    /// <summary>
+    /// The reboot and support file tools against the device stand-in, started with no session
+    /// open, so each logs in through the login dialog (answered here as the user would).
+    /// </summary>
+    [Collection("TempFolder")]
+    public class AdminToolsTests : DeviceSession
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "admin-tools-tests-" + Guid.NewGuid().ToString("N"));
+
+        public AdminToolsTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void Reboot_AfterConfirmAndAdmLogin_AsksTheDeviceToRestart()
+        {
+            DateTime start = DateTime.Now.AddSeconds(-1);
+            RebootViewModel viewModel = new RebootViewModel();
+            viewModel.OpenDialogRequested += (s, e) =>
+            {
+                Assert.Equal(new object[] { WindowType.Login, "ADM" }, e.Parameters);
+                Parameters.User = "ADM";
+                Parameters.Password = "admpass";
+            };
+
+            viewModel.OkCommand.Execute(null);
+
+            Assert.True(messages.Infos.TryTake(out string info, Timeout));
+            Assert.Equal(Resources.The_device_is_being_started, info);
+            // The session ended with the reboot (DeviceDisconnected): the log is read in a new one.
+            Assert.Equal(MUResult.OK, Connect("MON", "monpass", false));
+            List<LogObject> records = new List<LogObject>();
+            Assert.Equal(MUResult.Success, Log.ReadLogRecords(Parameters.CommunicationConnection, ref records));
+            Assert.Contains(records, o => o.Code == "006" && o.Parameters[0] == "adm" && o.TimeStamp >= start);
+        }
+
+        [Fact]
+        public void Reboot_WhenTheLoginIsCancelled_RestartsNothing()
+        {
+            RebootViewModel viewModel = new RebootViewModel();
+            bool started = false;
+            viewModel.EditStarted += (s, e) => started = true;
+
+            viewModel.OkCommand.Execute(null);
+
+            Assert.Equal(string.Format("{0}\n{1}", Resources.Unable_to_restart_the_device, Resources.Invalid_username_password), Assert.Single(messages.Errors));
+            Assert.False(started);
+        }
+
+        [Fact]
+        public void SupportFile_PacksTheDeviceInfoLogAndConfiguration()
+        {
+            messages.SaveFileName = Path.Combine(dir, "support.tar");
+            SupportFileViewModel viewModel = new SupportFileViewModel();
+            viewModel.OpenDialogRequested += (s, e) =>
+            {
+                Parameters.User = "CFG";
+                Parameters.Password = "cfgpass";
+            };
+
+            viewModel.OkCommand.Execute(null);
+
+            Assert.True(messages.Infos.TryTake(out string info, Timeout));
+            Assert.Equal(Resources.Downloaded_support_file_successfully, info);
+            string content = Path.Combine(dir, "content");
+            Assert.True(Utility.ExtractTar(messages.SaveFileName, content));
+            string Read(string name) => File.ReadAllText(Directory.GetFiles(content, name, SearchOption.AllDirectories).Single());
+            Assert.Contains("serial=MU2024000117", Read("info.txt"));
+            Assert.Contains("Equipment started", Read("log.txt"));
+            Assert.Contains("MU320A1B3B4B5B6P1P1N1A04A", Read("cfg.cid"));
+            Assert.Single(Directory.GetFiles(content, "logic.st", SearchOption.AllDirectories));
+        }
+    }
+}
