@@ -35,9 +35,8 @@ namespace MU320Configurator.View
         public StartWindow()
         {
             InitializeComponent();
-            // The handle is taken right after InitializeComponent, before the window is shown, so
-            // it may still be zero until the native window exists.
-            Handle = new WindowInteropHelper(this).Handle;
+            // The handle exists once the native window does, before the window is shown.
+            SourceInitialized += (s, e) => Handle = new WindowInteropHelper(this).Handle;
 
             string appCulture = AppConfiguration.AppCulture;
 
@@ -208,7 +207,7 @@ namespace MU320Configurator.View
             {
                 if (window is HMIWindow)
                 {
-                    MessageBox.Show(MU320Configurator.Util.Properties.Resources.HMI_is_already_running, MU320Configurator.Util.Properties.Resources.Warning, MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
+                    MessageBox.Show(MU320Configurator.Util.Properties.Resources.HMI_is_already_running, MU320Configurator.Util.Properties.Resources.Warning, MessageBoxButton.OK, MessageBoxImage.Exclamation, System.Windows.MessageBoxResult.OK);
 
                     if (window.WindowState == System.Windows.WindowState.Minimized)
                         window.WindowState = System.Windows.WindowState.Normal;
@@ -232,7 +231,7 @@ namespace MU320Configurator.View
             {
                 if (window is AdminToolsWindow)
                 {
-                    MessageBox.Show(MU320Configurator.Util.Properties.Resources.Administrative_Tools_is_already_running, MU320Configurator.Util.Properties.Resources.Warning, MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
+                    MessageBox.Show(MU320Configurator.Util.Properties.Resources.Administrative_Tools_is_already_running, MU320Configurator.Util.Properties.Resources.Warning, MessageBoxButton.OK, MessageBoxImage.Exclamation, System.Windows.MessageBoxResult.OK);
 
                     if (window.WindowState == System.Windows.WindowState.Minimized)
                         window.WindowState = System.Windows.WindowState.Normal;
@@ -255,7 +254,7 @@ namespace MU320Configurator.View
             {
                 if (window is MainWindow)
                 {
-                    MessageBox.Show(MU320Configurator.Util.Properties.Resources.MU_Configurator_is_already_running, MU320Configurator.Util.Properties.Resources.Warning, MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
+                    MessageBox.Show(MU320Configurator.Util.Properties.Resources.MU_Configurator_is_already_running, MU320Configurator.Util.Properties.Resources.Warning, MessageBoxButton.OK, MessageBoxImage.Exclamation, System.Windows.MessageBoxResult.OK);
 
                     if(window.WindowState== System.Windows.WindowState.Minimized)
                         window.WindowState= System.Windows.WindowState.Normal;

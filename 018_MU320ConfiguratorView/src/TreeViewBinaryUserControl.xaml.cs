@@ -96,7 +96,7 @@ namespace MU320Configurator.View
             else if (currentName.StartsWith(TREEVIEW_ITEM_BINARY_INPUT))
             {
                 var uc = (BinaryInputsUserControl)binaryUserControl[currentName];
-                uc.Load();
+                uc.Load(tvbViewModel.IsBaseConfigVersion(), tvbViewModel.GetBinaryInputSetting());
                 uc.EditStarted += UserControl_EditStarted;
                 uc.EditEnded += UserControl_EditEnded;
                 uc.UpdateStatusRequested += UserControl_UpdateStatus;
@@ -150,7 +150,7 @@ namespace MU320Configurator.View
                 treeviewitem_BinaryOutputs.Items.Add(newItem);
 
                 var uc = new Components.Binary.View.BinaryOutputsUserControl(tvbViewModel.GetDevice("CTRL"), outputs,
-                    newItem.Header.ToString(), Utility.GetUserLabelMaxLength(tvbViewModel.ConfigVersion()));
+                    newItem.Header.ToString());
                 binaryUserControl.Add(newItem.Name, uc);
             }
         }
@@ -186,8 +186,8 @@ namespace MU320Configurator.View
                 binaryInputsItem.Name = $"{TREEVIEW_ITEM_BINARY_INPUT}_{j + 1}";
                 treeviewitem_BinaryInputs.Items.Add(binaryInputsItem);
 
-                var uc = new BinaryInputsUserControl(tvbViewModel.GetDevice("CTRL"), inputs, boardName,
-                    binaryInputsItem.Header.ToString(), Utility.GetUserLabelMaxLength(tvbViewModel.ConfigVersion()));
+                var uc = new BinaryInputsUserControl(tvbViewModel.GetDevice("CTRL"), inputs);
+                uc.Load(tvbViewModel.GetDevice("CTRL"), inputs, binaryInputsItem.Header.ToString(), tvbViewModel.IsBaseConfigVersion(), tvbViewModel.GetBinaryInputSetting());
                 binaryUserControl.Add(binaryInputsItem.Name, uc);
             }
         }

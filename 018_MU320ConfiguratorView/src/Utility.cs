@@ -247,6 +247,60 @@ namespace MU320Configurator.View
                 return 160;
         }
 
+        #region Board and value helpers of MU320Configurator.Util.Utility
+
+        public static List<string> GetBinarySlots(string cortec, Func<string, bool> hasBiBo)
+        {
+            return Util.Utility.GetBinarySlots(cortec, hasBiBo);
+        }
+
+        public static bool HasBO(string boardModel)
+        {
+            return Util.Utility.HasBO(boardModel);
+        }
+
+        public static bool HasBI(string boardModel)
+        {
+            return Util.Utility.HasBI(boardModel);
+        }
+
+        public static int[] GetOutputs(string slot, string cortec)
+        {
+            return Util.Utility.GetOutputs(slot, cortec);
+        }
+
+        public static int[] GetInputs(string slot, string cortec)
+        {
+            return Util.Utility.GetInputs(slot, cortec);
+        }
+
+        public static string GetSlotBoardModel(string slot, int slotPosition, string cortec)
+        {
+            return Util.Utility.GetSlotBoardModel(slot, slotPosition, cortec);
+        }
+
+        public static string GetBoardModel(int slotPosition, string cortec)
+        {
+            return Util.Utility.GetBoardModel(slotPosition, cortec);
+        }
+
+        public static int GetUserLabelMaxLength(decimal cfgVersion)
+        {
+            return Util.Utility.GetUserLabelMaxLength(cfgVersion);
+        }
+
+        public static string ConvertToHexa(string value)
+        {
+            return Util.Utility.ConvertToHexa(value);
+        }
+
+        public static Dictionary<decimal, string> GetConfigVersionFromCortec(string cortec)
+        {
+            return Util.Utility.GetConfigVersionFromCortec(cortec);
+        }
+
+        #endregion
+
         public static bool IsHMIRunning()
         {
             foreach (var w in Application.Current.Windows)

@@ -1,0 +1,28 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using System.Windows;
+using MU320Configurator.Util;
+
+namespace MU320Configurator.View
+{
+    /// <summary>
+    /// The program: registers the services, sets the user interface language that was saved and
+    /// shows the start window as the main window. The start window decides when the program ends.
+    /// </summary>
+    public class App : Application
+    {
+        [STAThread]
+        public static void Main()
+        {
+            // The message box service must be registered before any view model asks for it.
+            ServiceInjector.InjectServices();
+
+            // Only the texts follow the language, as when it is changed on the start window: the
+            // numbers of the configuration files are read in the invariant format.
+            Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo(AppConfiguration.AppCulture);
+
+            new App().Run(new StartWindow());
+        }
+    }
+}
