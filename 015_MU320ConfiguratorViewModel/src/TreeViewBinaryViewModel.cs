@@ -78,6 +78,14 @@ namespace MU320Configurator.ViewModel
         }
 
         /// <summary>
+        /// The debounce, pickup and dropoff settings of the binary inputs of the active configuration.
+        /// </summary>
+        public Components.Binary.Model.BinaryInputSetting GetBinaryInputSetting()
+        {
+            return Parameters.ActiveBinaryInputSetting;
+        }
+
+        /// <summary>
         /// Only flags the configuration as unsaved; nothing is written here.
         /// </summary>
         public void UpdateStatus() => Parameters.MustSave = true;

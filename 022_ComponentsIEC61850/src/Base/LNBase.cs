@@ -31,6 +31,11 @@ namespace Components.IEC61850.Base
         public string name { get { return string.Format("{0}{1}{2}", prefix, lnClass, inst); } }
 
         /// <summary>
+        /// The name under which the logic tree shows the node, the same as <see cref="name"/>.
+        /// </summary>
+        public string lnName { get { return name; } }
+
+        /// <summary>
         /// The public DOI fields of the subclass; a subclass may add more before calling
         /// <see cref="SetFullName"/> again.
         /// </summary>
