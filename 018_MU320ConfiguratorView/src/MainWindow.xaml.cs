@@ -44,10 +44,11 @@ namespace MU320Configurator.View
             mwViewModel.OnHMIRunning += (s, e) => Utility.CloseHMIWindows();
             mwViewModel.OpenDialogRequested += OpenDlgEvent;
             mwViewModel.CloseRequested += (s, e) => Close();
+            // Opening a file sets the analog tabs on a worker thread.
             mwViewModel.PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName == "EnabledAnalogicTab")
-                    UpdateTabs();
+                    Dispatcher.BeginInvoke(new Action(UpdateTabs));
             };
             DataContext = mwViewModel;
 
