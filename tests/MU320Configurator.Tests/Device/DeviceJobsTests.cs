@@ -42,6 +42,9 @@ namespace MU320Configurator.Tests.Device
             Parameters.IsConnected = false;
             Parameters.User = null;
             Parameters.Password = null;
+            // A read without a connection clears the slots read, as a disconnect does, so no
+            // other test starts from them.
+            BinaryStatus.ReadIOStatus(IOType.BinaryInput, Cortec, null, "binaryInputs", string.Empty);
             Directory.Delete(dir, true);
         }
 
