@@ -178,8 +178,9 @@ namespace MU320Configurator.Model
 
         /// <summary>
         /// Keys each VTR-P node, and each VTR-N node whose D setting reads "false", by its inst,
-        /// mapping it to its input. Because &amp;&amp; binds tighter than ||, VTR-P nodes are taken
-        /// whatever their D value. Add throws on a duplicate inst, so loading twice into the same
+        /// mapping it to its input; a VTR-N node whose D reads "true" (calculated neutral) maps to
+        /// no input. Because &amp;&amp; binds tighter than ||, VTR-P nodes are taken whatever
+        /// their D value. Add throws on a duplicate inst, so loading twice into the same
         /// dictionaries fails in the caller's catch. The return is always true once the loop
         /// finishes.
         /// </summary>
@@ -195,7 +196,10 @@ namespace MU320Configurator.Model
                 }
                 else if (LNType == "VTR-N" && ReadDOINode(node, "D", "setVal") == "true")
                 {
-                    // Only changes the local copy of the argument.
+                    // A calculated neutral has no transformer, so no input; it is kept as such so
+                    // that saving and the report find every VTR instance. Only changes the local
+                    // copy of the argument.
+                    inputs.Add(node.inst, "---");
                     isNeutralCalc = true;
                 }
             }

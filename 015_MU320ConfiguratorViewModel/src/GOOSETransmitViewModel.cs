@@ -30,6 +30,10 @@ namespace MU320Configurator.ViewModel
         private List<DatasetObject> datasetItemSource;
         private GOOSETransmitObject selectedGooseTransmit;
         private GOOSETransmitObject gooseTransmit;
+        /// <summary>
+        /// The block opened for editing; the list's selection may move while it is edited.
+        /// </summary>
+        private GOOSETransmitObject editedGooseTransmit;
         private bool editEnable;
 
         #endregion
@@ -166,6 +170,7 @@ namespace MU320Configurator.ViewModel
             if (SelectedGooseTransmit == null)
                 return;
 
+            editedGooseTransmit = SelectedGooseTransmit;
             GooseTransmit = Copy(SelectedGooseTransmit);
             EditEnable = true;
             RaiseEditStarted();
@@ -180,11 +185,11 @@ namespace MU320Configurator.ViewModel
             if (GooseTransmit == null)
                 return;
 
-            bool inDevice = SelectedGooseTransmit.Enabled;
+            bool inDevice = editedGooseTransmit.Enabled;
 
             if (!GooseTransmit.Enabled)
             {
-                if (inDevice && !goose.RemoveGOOSETransmit(SelectedGooseTransmit))
+                if (inDevice && !goose.RemoveGOOSETransmit(editedGooseTransmit))
                 {
                     GetService<IMessageBoxService>().ShowErrorMessage(Properties.Resources.Error_removing_Goose_Publisher);
                     return;
@@ -196,9 +201,10 @@ namespace MU320Configurator.ViewModel
             if (!ValidateFields())
                 return;
 
-            // The new name must be free; the block keeps its own. A block not yet in the device
-            // must also fit under the driver's maximum number of blocks.
-            if (!goose.ValidateNewMessageName(GooseTransmit.MessageName, inDevice ? SelectedGooseTransmit.MessageName : string.Empty))
+            // The new name must be free; the block keeps its own, also the driver's default block
+            // when it is enabled again. A block not yet in the device must also fit under the
+            // driver's maximum number of blocks.
+            if (!goose.ValidateNewMessageName(GooseTransmit.MessageName, editedGooseTransmit.MessageName))
             {
                 GetService<IMessageBoxService>().ShowErrorMessage(Properties.Resources.Invalid_Parameter);
                 RaiseSetFocusRequested("textbox_MessageName");
@@ -210,7 +216,7 @@ namespace MU320Configurator.ViewModel
                 return;
             }
 
-            if ((inDevice && !goose.RemoveGOOSETransmit(SelectedGooseTransmit)) || !goose.SaveGOOSETransmit(GooseTransmit))
+            if ((inDevice && !goose.RemoveGOOSETransmit(editedGooseTransmit)) || !goose.SaveGOOSETransmit(GooseTransmit))
             {
                 GetService<IMessageBoxService>().ShowErrorMessage(Properties.Resources.Error_saving_Goose_Publisher);
                 return;

@@ -150,7 +150,7 @@ namespace MU320Configurator.View
                 treeviewitem_BinaryOutputs.Items.Add(newItem);
 
                 var uc = new Components.Binary.View.BinaryOutputsUserControl(tvbViewModel.GetDevice("CTRL"), outputs,
-                    newItem.Header.ToString());
+                    newItem.Header.ToString(), Utility.GetUserLabelMaxLength(tvbViewModel.ConfigVersion()));
                 binaryUserControl.Add(newItem.Name, uc);
             }
         }
@@ -186,8 +186,8 @@ namespace MU320Configurator.View
                 binaryInputsItem.Name = $"{TREEVIEW_ITEM_BINARY_INPUT}_{j + 1}";
                 treeviewitem_BinaryInputs.Items.Add(binaryInputsItem);
 
-                var uc = new BinaryInputsUserControl(tvbViewModel.GetDevice("CTRL"), inputs);
-                uc.Load(tvbViewModel.GetDevice("CTRL"), inputs, binaryInputsItem.Header.ToString(), tvbViewModel.IsBaseConfigVersion(), tvbViewModel.GetBinaryInputSetting());
+                var uc = new BinaryInputsUserControl(tvbViewModel.GetDevice("CTRL"), inputs, boardName,
+                    binaryInputsItem.Header.ToString(), Utility.GetUserLabelMaxLength(tvbViewModel.ConfigVersion()));
                 binaryUserControl.Add(binaryInputsItem.Name, uc);
             }
         }

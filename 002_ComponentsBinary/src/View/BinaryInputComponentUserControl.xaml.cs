@@ -19,6 +19,11 @@ namespace Components.Binary.View
 		private Dictionary<string, string> previousText;
 		public BinaryInputComponentViewModel binaryInputViewModel = new BinaryInputComponentViewModel();
 
+		/// <summary>
+		/// Characters a user label takes at most; 0 sets no limit.
+		/// </summary>
+		public int UserLabelMaxLength { get; set; }
+
 		public BinaryInputComponentUserControl()
 		{
 			InitializeComponent();

@@ -39,6 +39,19 @@ namespace Components.Binary.View
         }
 
         /// <summary>
+        /// Creating a new BinaryInputsUserControl for a board
+        /// </summary>
+        /// <param name="boardName">The board's slot</param>
+        /// <param name="title">Heading title</param>
+        /// <param name="userLabelMaxLength">Characters a user label takes at most</param>
+        public BinaryInputsUserControl(tLDevice parentDevice, int[] inputs, string boardName, string title, int userLabelMaxLength)
+            : this(parentDevice, inputs)
+        {
+            this.title = title;
+            BinaryInput_Component.UserLabelMaxLength = userLabelMaxLength;
+        }
+
+        /// <summary>
 		/// Creating a new BinaryInputsUserControl
 		/// </summary>
 		public BinaryInputsUserControl()
@@ -89,6 +102,11 @@ namespace Components.Binary.View
 				this.biViewModel.Save();
 			}
 		}
+        private void button_Ok_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            Save();
+        }
+
         #region Page setup
 
         /// <summary>

@@ -61,6 +61,15 @@ namespace Components.Binary.View
             this.DataContext = boViewModel;
         }
 
+        /// <summary>
+        /// Constructor; a user label takes at most userLabelMaxLength characters.
+        /// </summary>
+        public BinaryOutputsUserControl(tLDevice parentDevice, int[] outputs, string title, int userLabelMaxLength)
+            : this(parentDevice, outputs, title)
+        {
+            UserLabel_UserControl.MaxLength = userLabelMaxLength;
+        }
+
         #endregion
 
         #region Public methods

@@ -55,7 +55,7 @@ namespace Components.Logic.Model
 		}
 
 		public LogicElement(LogicElement other)
-			: this(other.Element)
+			: this(other.Element, other.isNot)
 		{
 		}
 

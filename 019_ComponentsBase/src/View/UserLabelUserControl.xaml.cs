@@ -19,6 +19,11 @@ namespace Components.Base.View
 
         private string previousText = string.Empty;
 
+        /// <summary>
+        /// Characters a label takes at most; 0 sets no limit.
+        /// </summary>
+        public int MaxLength { get; set; }
+
         public UserLabelUserControl()
         {
             InitializeComponent();

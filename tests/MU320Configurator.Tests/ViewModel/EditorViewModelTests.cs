@@ -1,5 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using Components.Dataset.Model;
+using Components.Logic.Model;
+using Components.Logic.Util;
+using Components.Logic.ViewModel;
 using IEC61850.SCL;
 using MU320Configurator.Model;
 using MU320Configurator.Objects;
@@ -166,6 +170,102 @@ namespace MU320Configurator.Tests.ViewModel
             fuse.InputsMU01["2"] = input;
             fuse.OkCommand.Execute(null);
             Assert.Equal(input, new VTFuseFailureViewModel().InputsMU01["2"]);
+        }
+
+        /// <summary>
+        /// A calculated neutral has no VT fuse input; the other inputs, also those of the second
+        /// device, are still saved.
+        /// </summary>
+        [Fact]
+        public void FuseInputsAreSavedWithTheNeutralVoltageCalculated()
+        {
+            AnsweringMessageBoxService.Registered();
+            var power = new PowerSystemViewModel("MU01", "MU01");
+            power.PowerSystem.PotentialNeutral = 1;
+            power.OkCommand.Execute(null);
+
+            var fuse = new VTFuseFailureViewModel();
+            Assert.Equal("---", fuse.InputsMU01["4"]);
+            string input = fuse.InputItemSource.Keys.Last(o => o != fuse.InputsMU02["1"]);
+            fuse.InputsMU02["1"] = input;
+            fuse.OkCommand.Execute(null);
+
+            Assert.Equal(input, new VTFuseFailureViewModel().InputsMU02["1"]);
+        }
+
+        /// <summary>
+        /// The driver's fast GOOSE, once disabled, stays listed and is enabled again under its own
+        /// name, also when the list's selection moved while it was edited.
+        /// </summary>
+        [Fact]
+        public void DisabledFastGooseIsEnabledAgainUnderItsName()
+        {
+            var box = AnsweringMessageBoxService.Registered();
+            var editor = new GOOSETransmitViewModel();
+            editor.SelectedGooseTransmit = editor.GooseTransmitItemSource.Single(o => o.MessageName == "FastGOOSE1");
+            editor.EditGooseTransmit();
+            editor.GooseTransmit.Enabled = false;
+            editor.OkCommand.Execute(null);
+            Assert.DoesNotContain(new GOOSE(Parameters.ActiveConfiguration.GetLDevice("CTRL")).LoadGOOSETransmit(), o => o.Enabled);
+
+            editor.SelectedGooseTransmit = editor.GooseTransmitItemSource.Single(o => o.MessageName == "FastGOOSE1");
+            editor.EditGooseTransmit();
+            editor.SelectedGooseTransmit = null;
+            editor.GooseTransmit.Enabled = true;
+            editor.OkCommand.Execute(null);
+
+            Assert.Empty(box.Errors);
+            Assert.Contains(new GOOSE(Parameters.ActiveConfiguration.GetLDevice("CTRL")).LoadGOOSETransmit(), o => o.MessageName == "FastGOOSE1" && o.Enabled);
+        }
+
+        /// <summary>
+        /// A disconnector's open block latches with the reset that its board loads, negated as
+        /// the logic holds it, and keeps it through the latch editor.
+        /// </summary>
+        [Fact]
+        public void DisconnectorBlockKeepsItsNegatedReset()
+        {
+            var tree = new TreeViewLogicViewModel();
+            var board = new XSWIBoardViewModel();
+            board.Load(tree.GetLnLogic(tree.GetXswiLogicNames()[0]));
+            LogicBase reset = board.Loc;
+            board.BlkOpn.isLatchEnabled = true;
+            board.BlkOpn.SetLatchReset(new List<LogicElement> { new LogicElement(reset, true) });
+
+            var block = new BlockOutputViewModel();
+            block.Load(board.BlkOpn);
+            var latch = new LogicLatchViewModel { LogicLnList = tree.GetLogicLnList(), Latch = block.GetLatchObject() };
+            block.SaveLatch(latch.Latch);
+
+            LogicElement saved = Assert.Single(board.BlkOpn.GetLatchReset());
+            Assert.True(saved.isNot);
+            Assert.Same(reset, saved.Element);
+        }
+
+        /// <summary>
+        /// A monitoring node's output (data model board) takes the inputs and the operator its
+        /// editor holds, and the logic of the configuration writes the new equation.
+        /// </summary>
+        [Fact]
+        public void MonitoringOutputEquationIsWrittenIntoTheLogic()
+        {
+            Parameters.MustSave = false;
+            var tree = new TreeViewLogicViewModel();
+            var board = new DataModelBoardViewModel();
+            board.Load(tree.GetLnLogic(tree.GetSimgLogicNames()[0]));
+            var output = new GenericOutputViewModel();
+            output.Load(board.LogicEquations[0]);
+
+            var inputs = new LogicInputSelectionViewModel { LogicLnList = tree.GetLogicLnList(), SelectedGroup = LogicPreFilters.BINARY_IN };
+            inputs.Inputs = output.GetLogicElements();
+            Assert.True(inputs.AddInput(inputs.OperandsItemSource[0]));
+            Assert.True(inputs.AddInput(inputs.OperandsItemSource[1]));
+            output.SaveInputs(inputs.Inputs);
+            output.SaveOperators(LogicOperator.AND);
+            board.OkButtonClick();
+
+            Assert.True(Parameters.MustSave);
+            Assert.Contains("CTRL/SIMG1.InsAlm.stVal := CTRL/BININGGIO1.Ind1.stVal AND CTRL/BININGGIO1.Ind2.stVal", Parameters.ActiveStructuredTextConfiguration.Serialize());
         }
     }
 }
