@@ -750,7 +750,8 @@ namespace MU320Configurator.ViewModel
                 {
                     try
                     {
-                        Process.Start(filePath);
+                        // The report opens in the program the system gives to .pdf files.
+                        Process.Start(new ProcessStartInfo(filePath) { UseShellExecute = true });
                     }
                     catch (Exception e)
                     {

@@ -8,7 +8,7 @@ namespace MU320Configurator.View
 {
     /// <summary>
     /// The program: registers the services, sets the user interface language that was saved and
-    /// shows the start window as the main window. The start window decides when the program ends.
+    /// shows the start window as the main window. The program ends when the start window closes.
     /// </summary>
     public class App : Application
     {
@@ -22,7 +22,11 @@ namespace MU320Configurator.View
             // numbers of the configuration files are read in the invariant format.
             Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo(AppConfiguration.AppCulture);
 
-            new App().Run(new StartWindow());
+            App app = new App();
+            StartWindow startWindow = new StartWindow();
+            // Exit on the start window ends the program with every window it opened.
+            startWindow.Closed += (s, e) => app.Shutdown();
+            app.Run(startWindow);
         }
     }
 }

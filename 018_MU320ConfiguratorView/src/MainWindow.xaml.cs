@@ -44,6 +44,9 @@ namespace MU320Configurator.View
             mwViewModel.OnHMIRunning += (s, e) => Utility.CloseHMIWindows();
             mwViewModel.OpenDialogRequested += OpenDlgEvent;
             mwViewModel.CloseRequested += (s, e) => Close();
+            // The update to 6.2 runs in the background: the menu and the tabs wait for it.
+            mwViewModel.EditStarted += (s, e) => MainWindowEditChanged(s, new ParameterEventArgs(false));
+            mwViewModel.EditEnded += (s, e) => MainWindowEditChanged(s, new ParameterEventArgs(true));
             // Opening a file sets the analog tabs on a worker thread.
             mwViewModel.PropertyChanged += (s, e) =>
             {

@@ -25,14 +25,15 @@ namespace Components.Communication.View
         }
 
         /// <summary>
-        /// Offers the serial line or not; without it only the network connection can be chosen.
+        /// Offers the change of the serial line's speed, data bits, parity and stop bits or not;
+        /// the protocol and the COM port can be chosen either way.
         /// </summary>
         public void ChangeSerialCommConfigEnabled(bool enabled)
         {
-            radio_Serial.IsEnabled = enabled;
-            serialSettings.IsEnabled = enabled;
-            if (!enabled)
-                radio_SSH.IsChecked = true;
+            serialSettings.combobox_Speed.IsEnabled = enabled;
+            serialSettings.combobox_DataBits.IsEnabled = enabled;
+            serialSettings.combobox_Parity.IsEnabled = enabled;
+            serialSettings.combobox_StopBits.IsEnabled = enabled;
         }
 
         private void button_Ok_Click(object sender, RoutedEventArgs e)

@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
+using MU320Configurator.Model;
+using MU320Configurator.Tests.Monitoring;
+using MU320Configurator.Util;
+using MU320Configurator.ViewModel;
+using Services;
+using Xunit;
+
+namespace MU320Configurator.Tests.ViewModel
+{
+    /// <summary>
+    /// The start window's jobs under its view: HMI (login, connect to the device stand-in, open),
+    /// the language, about and the exit.
+    /// </summary>
+    [Collection("TempFolder")]
+    public class StartWindowViewModelTests : DeviceSession
+    {
+        [Fact]
+        public void Hmi_WithoutSession_AsksTheLoginConnectsAndOpensTheHmi()
+        {
+            // The HMI of the start window runs without a configuration.
+            Parameters.ActiveConfiguration = null;
+            var start = new StartWindowViewModel("en-US");
+            var dialogs = new BlockingCollection<WindowType>();
+            start.OpenDialogRequested += (s, e) =>
+            {
+                var type = (WindowType)e.Parameters[0];
+                if (type == WindowType.UserLogged)
+                {
+                    Parameters.User = "MON";
+                    Parameters.Password = "monpass";
+                }
+                dialogs.Add(type);
+            };
+
+            start.HMICommand.Execute(null);
+
+            Assert.Equal(WindowType.UserLogged, dialogs.Take());
+            Assert.True(dialogs.TryTake(out WindowType opened, Timeout));
+            Assert.Equal(WindowType.HMI, opened);
+            Assert.True(Parameters.IsConnected);
+            Assert.True(start.ButtonsPanelEnabled);
+
+            // Connected: the HMI opens with no login.
+            start.HMICommand.Execute(null);
+            Assert.Equal(WindowType.HMI, dialogs.Take());
+            start.UnregisterEvents();
+        }
+
+        [Fact]
+        public void Language_ChangesOnlyToTheOtherLanguage_AndIsHandedToTheView()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
+            var start = new StartWindowViewModel("en-US");
+            var saved = new List<string>();
+            start.OnLanguageChanged += (s, e) => saved.Add((string)e.Parameters[0]);
+            try
+            {
+                start.ChangeLanguageCommand.Execute("en-US");
+                Assert.Empty(saved);
+
+                start.ChangeLanguageCommand.Execute("pt-BR");
+
+                Assert.Equal(new[] { "pt-BR" }, saved);
+                Assert.Equal("pt-BR", Thread.CurrentThread.CurrentUICulture.Name);
+                Assert.Equal("PT", start.LanguageChecked);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = culture;
+                start.UnregisterEvents();
+            }
+        }
+
+        [Fact]
+        public void About_ShowsTheProgramsVersion_AndOkClosesTheDialog()
+        {
+            var about = new AboutViewModel();
+            object[] closed = null;
+            about.CloseRequested += (s, e) => closed = e.Parameters;
+
+            Version version = System.Reflection.Assembly.GetEntryAssembly().GetName().Version;
+            Assert.EndsWith(string.Format(" {0}.{1}.{2}", version.Major, version.Minor, version.Build), about.VersionLabel);
+            about.OkCommand.Execute(null);
+
+            Assert.Equal(new object[] { true }, closed);
+            about.UnregisterEvents();
+        }
+
+        /// <summary>
+        /// EndsApplication answers whether the window stays open.
+        /// </summary>
+        [Fact]
+        public void Exit_IsRefusedWhileAProcessRuns_AndClearsTheSessionWhenConfirmed()
+        {
+            var start = new StartWindowViewModel("en-US");
+            Parameters.User = "CFG";
+            Parameters.Password = "cfgpass";
+            Parameters.IsConnected = true;
+            try
+            {
+                Parameters.ProcessRunning = true;
+                Assert.True(start.EndsApplication());
+                Parameters.ProcessRunning = false;
+                messages.Answer = MessageBoxResult.No;
+                Assert.True(start.EndsApplication());
+                Assert.Equal("CFG", Parameters.User);
+
+                messages.Answer = MessageBoxResult.Yes;
+                Assert.False(start.EndsApplication());
+
+                Assert.Null(Parameters.User);
+                Assert.Null(Parameters.Password);
+                Assert.False(Parameters.IsConnected);
+            }
+            finally
+            {
+                Parameters.ProcessRunning = false;
+                start.UnregisterEvents();
+            }
+        }
+    }
+}
