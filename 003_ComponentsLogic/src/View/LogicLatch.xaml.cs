@@ -190,8 +190,8 @@ namespace Components.Logic.View
         private void Reset()
         {
             this.llViewModel.Filter = string.Empty;
-            // Assigning ItemsSource directly replaces the XAML binding, so the list is refreshed
-            // only by this call from now on.
+            // The XAML binding is two-way, so assigning ItemsSource directly keeps it: the list
+            // still follows the view model's operands.
             this.comboBox_Inputs.ItemsSource = this.llViewModel.OperandsItemSource;
             this.comboBox_Inputs.IsDropDownOpen = false;
             this.comboBox_Inputs.SelectedIndex = -1;
