@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Components.Communication.Util;
 using Components.Dataset.Model;
 using Components.Logic.Model;
 using Components.Logic.Util;
@@ -170,6 +171,27 @@ namespace MU320Configurator.Tests.ViewModel
             fuse.InputsMU01["2"] = input;
             fuse.OkCommand.Execute(null);
             Assert.Equal(input, new VTFuseFailureViewModel().InputsMU01["2"]);
+        }
+
+        /// <summary>
+        /// The network editor of a part number with redundant ports: PRP is kept in the private
+        /// parameters, with the one channel supervision node it takes in the base device; no
+        /// redundancy brings all of them back.
+        /// </summary>
+        [Fact]
+        public void PrpRedundancyIsKeptWithItsChannelSupervision()
+        {
+            var editor = new CommunicationViewModel();
+            Assert.True(editor.IsNetworkRedudancyEnabled());
+            editor.Communication.NetworkRedundancy = NetworkRedundancyType.PRP;
+            editor.SaveNetworkRedundancyPrivateData();
+
+            Assert.Equal(NetworkRedundancyType.PRP, new CommunicationViewModel().Communication.NetworkRedundancy);
+            Assert.Equal(editor.PRP_LCCHs().Select(o => o.inst), Parameters.ActiveConfiguration.GetLDevice("BASE").LN.Where(o => o.lnClass == "LCCH").Select(o => o.inst));
+
+            editor.Communication.NetworkRedundancy = NetworkRedundancyType.NONE;
+            editor.SaveNetworkRedundancyPrivateData();
+            Assert.Equal(editor.NoNetworkRedundancyLCCHs().Count, Parameters.ActiveConfiguration.GetLDevice("BASE").LN.Count(o => o.lnClass == "LCCH"));
         }
 
         /// <summary>
