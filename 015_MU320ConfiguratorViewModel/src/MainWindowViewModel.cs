@@ -286,7 +286,14 @@ namespace MU320Configurator.ViewModel
                         if (Parameters.IsConnected && Parameters.CommunicationConnection != null && Parameters.CommunicationConnection.IsConnected)
                             RaiseOpenDialog(WindowType.HMIStatus);
                         else
-                            Connect(WindowType.HMIStatus);
+                        {
+                            // Without a session the login comes first, as on the start window; a
+                            // cancelled login connects nothing.
+                            if (string.IsNullOrEmpty(Parameters.User) || string.IsNullOrEmpty(Parameters.Password))
+                                RaiseOpenDialog(WindowType.UserLogged);
+                            if (!string.IsNullOrEmpty(Parameters.User) && !string.IsNullOrEmpty(Parameters.Password))
+                                Connect(WindowType.HMIStatus);
+                        }
                     });
                 }
                 return ihmStatusCommand;

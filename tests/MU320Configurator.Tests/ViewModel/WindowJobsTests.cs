@@ -13,11 +13,11 @@ using Xunit;
 namespace MU320Configurator.Tests.ViewModel
 {
     /// <summary>
-    /// The start window's jobs under its view: HMI (login, connect to the device stand-in, open),
-    /// the language, about and the exit.
+    /// The jobs of the start window under its view (HMI: login, connect to the device stand-in,
+    /// open; language, about, exit) and the main window's HMI.
     /// </summary>
     [Collection("TempFolder")]
-    public class StartWindowViewModelTests : DeviceSession
+    public class WindowJobsTests : DeviceSession
     {
         [Fact]
         public void Hmi_WithoutSession_AsksTheLoginConnectsAndOpensTheHmi()
@@ -49,6 +49,41 @@ namespace MU320Configurator.Tests.ViewModel
             start.HMICommand.Execute(null);
             Assert.Equal(WindowType.HMI, dialogs.Take());
             start.UnregisterEvents();
+        }
+
+        [Fact]
+        public void MainWindowHmi_WithoutSession_AsksTheLogin_AndConnectsOnlyWhenLoggedIn()
+        {
+            Parameters.ActiveConfiguration = null;
+            var main = new MainWindowViewModel();
+            var dialogs = new BlockingCollection<WindowType>();
+            string user = null;
+            main.OpenDialogRequested += (s, e) =>
+            {
+                var type = (WindowType)e.Parameters[0];
+                if (type == WindowType.UserLogged)
+                {
+                    Parameters.User = user;
+                    Parameters.Password = user != null ? "monpass" : null;
+                }
+                dialogs.Add(type);
+            };
+
+            // The login is cancelled.
+            main.IHMStatusCommand.Execute(null);
+            Assert.True(dialogs.TryTake(out WindowType login, Timeout));
+            Assert.Equal(WindowType.UserLogged, login);
+            Assert.False(dialogs.TryTake(out _, TimeSpan.FromSeconds(2)));
+            Assert.False(Parameters.IsConnected);
+
+            user = "MON";
+            main.IHMStatusCommand.Execute(null);
+            Assert.True(dialogs.TryTake(out login, Timeout));
+            Assert.Equal(WindowType.UserLogged, login);
+            Assert.True(dialogs.TryTake(out WindowType opened, Timeout));
+            Assert.Equal(WindowType.HMIStatus, opened);
+            Assert.True(Parameters.IsConnected);
+            main.UnregisterEvents();
         }
 
         [Fact]
