@@ -13,7 +13,8 @@ namespace MU320Configurator.ViewModel
     /// background worker and its values are shown on the thread the view model was made on (the UI
     /// thread in the program). A view model that refreshes reads again every REFRESH_PERIOD from its
     /// first good read until its window closes. A failed read stops the refresh, shows the view
-    /// model's error and asks the window to close.
+    /// model's error and asks the window to close. The window also closes with the HMI window
+    /// (CloseHMINotification) and when another monitoring window lost the connection (CloseWindow).
     /// </summary>
     public abstract class MonitoringViewModelBase : ControlViewModelBase
     {
@@ -31,6 +32,7 @@ namespace MU320Configurator.ViewModel
         /// </summary>
         private readonly SynchronizationContext uiContext = SynchronizationContext.Current;
         private readonly bool refresh;
+        private readonly Action<object> closeAction;
         private Timer timer;
         private bool updatingData;
         private bool closed;
@@ -42,6 +44,9 @@ namespace MU320Configurator.ViewModel
         protected MonitoringViewModelBase(bool refresh)
         {
             this.refresh = refresh;
+            closeAction = o => CloseWindow();
+            Mediator.Register(ViewModelMessages.CloseHMINotification, closeAction);
+            Mediator.Register(ViewModelMessages.CloseWindow, closeAction);
         }
 
         #endregion
@@ -135,6 +140,16 @@ namespace MU320Configurator.ViewModel
             UnregisterEvents();
             if (close)
                 RaiseCloseRequested();
+        }
+
+        /// <summary>
+        /// Also leaves the close messages.
+        /// </summary>
+        public override void UnregisterEvents()
+        {
+            base.UnregisterEvents();
+            Mediator.Unregister(ViewModelMessages.CloseHMINotification, closeAction);
+            Mediator.Unregister(ViewModelMessages.CloseWindow, closeAction);
         }
 
         private void StopRefresh()

@@ -102,6 +102,8 @@ namespace MU320Configurator.ViewModel.Monitoring
             ReferencePhaseItemSource = items;
             if (SelectedReferencePhase == null)
                 SelectedReferencePhase = Resources.None;
+            // The list shows the choice again once its items are there.
+            RaisePropertyChanged("SelectedReferencePhase");
         }
 
         protected override MUResult ReadValues()

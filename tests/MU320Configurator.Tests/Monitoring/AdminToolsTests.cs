@@ -31,6 +31,61 @@ namespace MU320Configurator.Tests.Monitoring
             Directory.Delete(dir, true);
         }
 
+        /// <summary>
+        /// With no session the CFG password is changed after a login as CFG; an ADM session is
+        /// then reused, with no login, to put it back.
+        /// </summary>
+        [Fact]
+        public void AccessControl_ApplyCfgPassword_ChangesThePasswordOnTheDevice()
+        {
+            AccessControlViewModel viewModel = new AccessControlViewModel();
+            int logins = 0;
+            viewModel.OpenDialogRequested += (s, e) =>
+            {
+                logins++;
+                Assert.Equal(new object[] { WindowType.ConnectionDialog, "CFG" }, e.Parameters);
+                Parameters.User = "CFG";
+                Parameters.Password = "cfgpass";
+            };
+            viewModel.ConfigurationPassword = viewModel.ConfirmConfigurationPassword = "cfgtest2";
+            try
+            {
+                viewModel.ApplyCfgPasswordCommand.Execute(null);
+
+                Assert.True(messages.Infos.TryTake(out string info, Timeout));
+                Assert.Equal(Resources.Password_changed_successfully, info);
+                Assert.Equal(MUResult.AuthenticationFail, Connect("CFG", "cfgpass", false));
+                Assert.Equal(MUResult.OK, Connect("CFG", "cfgtest2", false));
+            }
+            finally
+            {
+                Assert.Equal(MUResult.OK, Connect("ADM", "admpass", false));
+                viewModel.ConfigurationPassword = viewModel.ConfirmConfigurationPassword = "cfgpass";
+                viewModel.ApplyCfgPasswordCommand.Execute(null);
+                Assert.True(messages.Infos.TryTake(out string info, Timeout));
+            }
+            Assert.Equal(1, logins);
+            Assert.Equal(MUResult.OK, Connect("CFG", "cfgpass", false));
+        }
+
+        [Fact]
+        public void AccessControl_AShortOrUnconfirmedPassword_IsRefusedAndItsFieldFocused()
+        {
+            AccessControlViewModel viewModel = new AccessControlViewModel();
+            List<object> focused = new List<object>();
+            viewModel.FocusRequested += (s, e) => focused.Add(e.Parameters[0]);
+            viewModel.OpenDialogRequested += (s, e) => Assert.Fail("no login");
+
+            viewModel.MonitoringPassword = viewModel.ConfirmMonitoringPassword = "mon12";
+            viewModel.ApplyMonPasswordCommand.Execute(null);
+            viewModel.MonitoringPassword = "mon123";
+            viewModel.ConfirmMonitoringPassword = string.Empty;
+            viewModel.ApplyMonPasswordCommand.Execute(null);
+
+            Assert.Equal(new[] { string.Format(Resources.The_password_must_be_at_least_X_characters_long, 6), Resources.Passwords_do_not_match }, messages.Errors);
+            Assert.Equal(new object[] { "MonitoringPassword", "ConfirmMonitoringPassword" }, focused);
+        }
+
         [Fact]
         public void Reboot_AfterConfirmAndAdmLogin_AsksTheDeviceToRestart()
         {

@@ -31,6 +31,40 @@ namespace MU320Configurator.Tests.Monitoring
             }
         }
 
+        /// <summary>
+        /// HMIWindow opens the window of each type its view model raises, and its closing tells
+        /// the monitoring windows (CloseHMINotification) to close with it.
+        /// </summary>
+        [Fact]
+        public void HMI_ButtonsRaiseTheWindowsHMIWindowOpens_AndItsClosingClosesThem()
+        {
+            Assert.Equal(MUResult.OK, Connect("MON", "monpass", true));
+            HMIWindowViewModel hmi = new HMIWindowViewModel();
+            List<WindowType> opened = new List<WindowType>();
+            hmi.OpenDialogRequested += (s, e) => opened.Add((WindowType)e.Parameters[0]);
+            foreach (System.Windows.Input.ICommand command in new[] { hmi.StatusCommand, hmi.GeneralInformationCommand, hmi.BinaryMonitoringCommand,
+                hmi.AnalogMonitoringCommand, hmi.LogCommand, hmi.GooseSubscriberMonitoringCommand })
+                command.Execute(null);
+            Assert.Equal(new[] { WindowType.Status, WindowType.GeneralInformation, WindowType.BinaryMonitoring, WindowType.AnalogMonitoring,
+                WindowType.Log, WindowType.SubscribedIEDsMonitoring }, opened);
+            Assert.True(hmi.HasAnalog);
+            Assert.True(hmi.IsNotBaseCfgVersion);
+
+            StatusWindowViewModel status = new StatusWindowViewModel();
+            status.Connect();
+            GeneralInformationWindowViewModel information = new GeneralInformationWindowViewModel();
+            int closeRequests = 0;
+            status.CloseRequested += (s, e) => closeRequests++;
+            information.CloseRequested += (s, e) => closeRequests++;
+
+            // What HMIWindow's Closing does.
+            hmi.CloseHMI(false);
+            hmi.UnregisterEvents();
+
+            Assert.Equal(2, closeRequests);
+            Assert.Empty(messages.Errors);
+        }
+
         [Fact]
         public void Status_Connect_ShowsTheDeviceStatusAndRefreshesIt()
         {
@@ -85,6 +119,20 @@ namespace MU320Configurator.Tests.Monitoring
             Assert.Equal("B3 - B3000117 - A", viewModel.SlotC);
             Assert.StartsWith("P1 - ", viewModel.SlotG);
             viewModel.CloseWindow(false);
+        }
+
+        [Fact]
+        public void SubscribedIEDs_UpdateValues_ListsTheControlBlocksOfTheGooseInputs()
+        {
+            Assert.Equal(MUResult.OK, Connect("MON", "monpass", true));
+            SubscribedIEDsMonitoringWindowViewModel viewModel = new SubscribedIEDsMonitoringWindowViewModel();
+
+            Read(viewModel);
+            viewModel.CloseWindow(false);
+
+            // The stand-in's configuration subscribes no GOOSE control block: its inputs name none.
+            Assert.Empty(viewModel.SubscribedIEDs);
+            Assert.Empty(messages.Errors);
         }
 
         [Fact]
@@ -161,8 +209,11 @@ namespace MU320Configurator.Tests.Monitoring
             Assert.Equal(MUResult.OK, Connect("MON", "monpass", true));
             AnalogMonitoringViewModel viewModel = new AnalogMonitoringViewModel();
             Read(viewModel);
+            List<string> changed = new List<string>();
+            viewModel.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
             viewModel.LoadReferencePhaseItemSource();
             Assert.Equal(Resources.None, viewModel.SelectedReferencePhase);
+            Assert.Contains("SelectedReferencePhase", changed);
             Assert.Contains("G - I2", viewModel.ReferencePhaseItemSource);
 
             viewModel.SelectedReferencePhase = "G - I2";
