@@ -13,12 +13,10 @@ namespace Components.Base.ViewModel
         CloseHMINotification,
         CloseView,
         CloseWindow,
-        Connected,
         ConnectionChanged,
         ConnectionClosed,
         ConnectionOpened,
         DeviceDisconnected,
-        Disconnected,
         LanguageChanged,
         Logout,
         NewDeviceChanged,
@@ -26,7 +24,11 @@ namespace Components.Base.ViewModel
         UpdateConnection,
         UpdateIdentification,
         UpdateProfile,
-        UploadConfigFiles
+        UploadConfigFiles,
+        // The main window's names for what the start window calls ConnectionOpened and
+        // DeviceDisconnected: one message each, whichever window sends it.
+        Connected = ConnectionOpened,
+        Disconnected = DeviceDisconnected
     }
 
     /// <summary>
