@@ -4,34 +4,27 @@ using System.Windows.Input;
 namespace Commands
 {
     /// <summary>
-    /// A command that runs an action with the command parameter.
+    /// A command that runs an action with the command parameter; it can always run.
     /// </summary>
     public class RelayCommand : ICommand
     {
         private readonly Action<object> execute;
-        private readonly Predicate<object> canExecute;
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged { add { } remove { } }
 
-        public RelayCommand(Action<object> execute, Predicate<object> canExecute = null)
+        public RelayCommand(Action<object> execute)
         {
             this.execute = execute ?? throw new ArgumentNullException("execute");
-            this.canExecute = canExecute;
         }
 
         public bool CanExecute(object parameter)
         {
-            return canExecute == null || canExecute(parameter);
+            return true;
         }
 
         public void Execute(object parameter)
         {
             execute(parameter);
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }
