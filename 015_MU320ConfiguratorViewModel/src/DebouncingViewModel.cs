@@ -1,4 +1,3 @@
-using Components.Base.ViewModel;
 using MU320Configurator.Model;
 using Services;
 using System;
@@ -10,7 +9,7 @@ namespace MU320Configurator.ViewModel
     /// Editor of the binary input debouncing of a configuration of version 6.0: one switch and one
     /// time (ms) for all inputs, kept in the digital section of the private parameters.
     /// </summary>
-    public class DebouncingViewModel : ControlViewModelBase
+    public class DebouncingViewModel : EditorViewModelBase
     {
         private Digital digital;
 
@@ -20,8 +19,6 @@ namespace MU320Configurator.ViewModel
         public string EnableLabel { get { return Properties.Resources.Enable; } }
         public string DebouncingTimeLabel { get { return Properties.Resources.Debouncing_time; } }
         public string DebouncingTimeTooltip { get { return string.Format("{0} - {1} ms", digital.MinDebouncingTime, digital.MaxDebouncingTime); } }
-        public string OkLabel { get { return Properties.Resources.Ok; } }
-        public string CancelLabel { get { return Properties.Resources.Cancel; } }
 
         #endregion
 
@@ -81,18 +78,9 @@ namespace MU320Configurator.ViewModel
             RaiseEditEnded();
         }
 
-        protected override void CancelClick()
-        {
-            if (GetService<IMessageBoxService>().ShowQuestionMessage(Properties.Resources.Cancel_Edition, false) == MessageBoxResult.Yes)
-            {
-                Load();
-                RaiseEditEnded();
-            }
-        }
-
         #endregion
 
-        private void Load()
+        protected override void Load()
         {
             digital = new Digital();
             digital.Load();

@@ -1,4 +1,3 @@
-using Components.Base.ViewModel;
 using MU320Configurator.Model;
 using NLog;
 using Services;
@@ -11,7 +10,7 @@ namespace MU320Configurator.ViewModel
     /// Editor of the IED identification (model, vendor, versions, names, location). The fields
     /// are edited on an Identification read from the active driver and written back on OK.
     /// </summary>
-    public class IdentificationViewModel : ControlViewModelBase
+    public class IdentificationViewModel : EditorViewModelBase
     {
         private static Logger logger = LogManager.GetLogger("ViewModel.IdentificationViewModel");
 
@@ -35,8 +34,6 @@ namespace MU320Configurator.ViewModel
         public string LatitudeLabel { get { return Properties.Resources.Latitude; } }
         public string LongitudeLabel { get { return Properties.Resources.Longitude; } }
         public string AltitudeLabel { get { return Properties.Resources.Altitude; } }
-        public string OkLabel { get { return Properties.Resources.Ok; } }
-        public string CancelLabel { get { return Properties.Resources.Cancel; } }
 
         #endregion
 
@@ -59,7 +56,7 @@ namespace MU320Configurator.ViewModel
 
         public IdentificationViewModel()
         {
-            Identification = new Identification();
+            Load();
         }
 
         #region Public Methods
@@ -87,18 +84,14 @@ namespace MU320Configurator.ViewModel
             RaiseEditEnded();
         }
 
-        /// <summary>
-        /// On Yes the edits are dropped and the stored identification is shown again.
-        /// </summary>
-        protected override void CancelClick()
-        {
-            if (GetService<IMessageBoxService>().ShowQuestionMessage(Properties.Resources.Cancel_Edition, false) == MessageBoxResult.Yes)
-            {
-                Identification = new Identification();
-                RaiseEditEnded();
-            }
-        }
-
         #endregion
+
+        /// <summary>
+        /// The stored identification, read from the active driver.
+        /// </summary>
+        protected override void Load()
+        {
+            Identification = new Identification();
+        }
     }
 }

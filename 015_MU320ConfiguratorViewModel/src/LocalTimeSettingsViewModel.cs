@@ -1,4 +1,3 @@
-using Components.Base.ViewModel;
 using MU320Configurator.Model;
 using Services;
 using System;
@@ -13,7 +12,7 @@ namespace MU320Configurator.ViewModel
     /// (automatic from the time source or a manual UTC offset) and daylight saving time
     /// (disabled, automatic or manual start and end).
     /// </summary>
-    public class LocalTimeSettingsViewModel : ControlViewModelBase
+    public class LocalTimeSettingsViewModel : EditorViewModelBase
     {
         private Synchronization synchronization;
 
@@ -28,8 +27,6 @@ namespace MU320Configurator.ViewModel
         public string DisabledLabel { get { return Properties.Resources.Disabled; } }
         public string StartLabel { get { return Properties.Resources.Start; } }
         public string EndsLabel { get { return Properties.Resources.Ends; } }
-        public string OkLabel { get { return Properties.Resources.Ok; } }
-        public string CancelLabel { get { return Properties.Resources.Cancel; } }
 
         #endregion
 
@@ -95,18 +92,9 @@ namespace MU320Configurator.ViewModel
             RaiseEditEnded();
         }
 
-        protected override void CancelClick()
-        {
-            if (GetService<IMessageBoxService>().ShowQuestionMessage(Properties.Resources.Cancel_Edition, false) == MessageBoxResult.Yes)
-            {
-                Load();
-                RaiseEditEnded();
-            }
-        }
-
         #endregion
 
-        private void Load()
+        protected override void Load()
         {
             Synchronization synch = new Synchronization();
             synch.LoadLocalTimeSettings();

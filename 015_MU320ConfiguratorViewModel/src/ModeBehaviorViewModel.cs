@@ -1,6 +1,4 @@
-using Components.Base.ViewModel;
 using MU320Configurator.Model;
-using Services;
 using System.Collections.Generic;
 using Properties = MU320Configurator.Util.Properties;
 
@@ -11,7 +9,7 @@ namespace MU320Configurator.ViewModel.Objects
     /// is controlled (remotely or by two binary inputs). The resulting behaviour of each device
     /// follows its mode and the BASE mode.
     /// </summary>
-    public class ModeBehaviorViewModel : ControlViewModelBase
+    public class ModeBehaviorViewModel : EditorViewModelBase
     {
         /// <summary>
         /// Choice that leaves a binary input unassigned, as the model stores it.
@@ -32,8 +30,6 @@ namespace MU320Configurator.ViewModel.Objects
         public string BinaryInputsLabel { get { return Properties.Resources.Binary_Inputs_to_control_LD_BASE_mode; } }
         public string TestLabel { get { return Properties.Resources.Test; } }
         public string BlockedLabel { get { return Properties.Resources.Blocked; } }
-        public string OkLabel { get { return Properties.Resources.Ok; } }
-        public string CancelLabel { get { return Properties.Resources.Cancel; } }
 
         #endregion
 
@@ -106,18 +102,9 @@ namespace MU320Configurator.ViewModel.Objects
             RaiseEditEnded();
         }
 
-        protected override void CancelClick()
-        {
-            if (GetService<IMessageBoxService>().ShowQuestionMessage(Properties.Resources.Cancel_Edition, false) == MessageBoxResult.Yes)
-            {
-                Load();
-                RaiseEditEnded();
-            }
-        }
-
         #endregion
 
-        private void Load()
+        protected override void Load()
         {
             modeBehavior = new ModeBehavior();
             modeBehavior.LoadModBeh();

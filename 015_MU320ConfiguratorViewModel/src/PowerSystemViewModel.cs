@@ -1,4 +1,3 @@
-using Components.Base.ViewModel;
 using MU320Configurator.Model;
 using NLog;
 using Services;
@@ -13,7 +12,7 @@ namespace MU320Configurator.ViewModel
     /// current and voltage, CT and VT ratios with the neutral measured or calculated, and the
     /// scaling of the sampled current and voltage.
     /// </summary>
-    public class PowerSystemViewModel : ControlViewModelBase
+    public class PowerSystemViewModel : EditorViewModelBase
     {
         private static Logger logger = LogManager.GetLogger("ViewModel.PowerSystemViewModel");
 
@@ -37,8 +36,6 @@ namespace MU320Configurator.ViewModel
         public string InstantaneousVoltageLabel { get { return Properties.Resources.Instantaneous_Voltage_Value; } }
         public string ScaleFactorLabel { get { return Properties.Resources.Scale_Factor; } }
         public string OffsetLabel { get { return Properties.Resources.Offset; } }
-        public string OkLabel { get { return Properties.Resources.Ok; } }
-        public string CancelLabel { get { return Properties.Resources.Cancel; } }
 
         #endregion
 
@@ -103,18 +100,9 @@ namespace MU320Configurator.ViewModel
             RaiseEditEnded();
         }
 
-        protected override void CancelClick()
-        {
-            if (GetService<IMessageBoxService>().ShowQuestionMessage(Properties.Resources.Cancel_Edition, false) == MessageBoxResult.Yes)
-            {
-                Load();
-                RaiseEditEnded();
-            }
-        }
-
         #endregion
 
-        private void Load()
+        protected override void Load()
         {
             PowerSystem system = new PowerSystem(ldInst);
             system.Load();

@@ -1,6 +1,4 @@
-using Components.Base.ViewModel;
 using MU320Configurator.Model;
-using Services;
 using Properties = MU320Configurator.Util.Properties;
 
 namespace MU320Configurator.ViewModel.Objects
@@ -9,7 +7,7 @@ namespace MU320Configurator.ViewModel.Objects
     /// Editor of the simulation setting: whether the device accepts simulated GOOSE messages (Sim
     /// of the BASE device's LPHD).
     /// </summary>
-    public class SimulateViewModel : ControlViewModelBase
+    public class SimulateViewModel : EditorViewModelBase
     {
         private Simulate simulate;
 
@@ -17,8 +15,6 @@ namespace MU320Configurator.ViewModel.Objects
 
         public string TitleLabel { get { return Properties.Resources.Simulated_Messages; } }
         public string ReceiveSimulatedGOOSELabel { get { return Properties.Resources.Receive_Simulated_GOOSE; } }
-        public string OkLabel { get { return Properties.Resources.Ok; } }
-        public string CancelLabel { get { return Properties.Resources.Cancel; } }
 
         #endregion
 
@@ -45,18 +41,9 @@ namespace MU320Configurator.ViewModel.Objects
             RaiseEditEnded();
         }
 
-        protected override void CancelClick()
-        {
-            if (GetService<IMessageBoxService>().ShowQuestionMessage(Properties.Resources.Cancel_Edition, false) == MessageBoxResult.Yes)
-            {
-                Load();
-                RaiseEditEnded();
-            }
-        }
-
         #endregion
 
-        private void Load()
+        protected override void Load()
         {
             simulate = new Simulate();
             simulate.LoadSimulate();

@@ -1,4 +1,3 @@
-using Components.Base.ViewModel;
 using MU320Configurator.Model;
 using NLog;
 using Services;
@@ -14,7 +13,7 @@ namespace MU320Configurator.ViewModel
     /// Editor of the time source: IRIG-B, PTP with its profile, domain, network protocol, VLAN,
     /// delay mechanism and announce receipt timeout, or no synchronization.
     /// </summary>
-    public class TimeSourceViewModel : ControlViewModelBase
+    public class TimeSourceViewModel : EditorViewModelBase
     {
         private static Logger logger = LogManager.GetLogger("ViewModel.TimeSourceViewModel");
 
@@ -31,8 +30,6 @@ namespace MU320Configurator.ViewModel
         public string VLANPriorityLabel { get { return Properties.Resources.VLAN_PRIORITY; } }
         public string DelayMechanismLabel { get { return Properties.Resources.Delay_Mechanism; } }
         public string AnnounceReceiptTimeoutLabel { get { return Properties.Resources.Announce_Receipt_Timeout; } }
-        public string OkLabel { get { return Properties.Resources.Ok; } }
-        public string CancelLabel { get { return Properties.Resources.Cancel; } }
 
         #endregion
 
@@ -124,18 +121,9 @@ namespace MU320Configurator.ViewModel
             RaiseEditEnded();
         }
 
-        protected override void CancelClick()
-        {
-            if (GetService<IMessageBoxService>().ShowQuestionMessage(Properties.Resources.Cancel_Edition, false) == MessageBoxResult.Yes)
-            {
-                Load();
-                RaiseEditEnded();
-            }
-        }
-
         #endregion
 
-        private void Load()
+        protected override void Load()
         {
             Synchronization synch = new Synchronization();
             synch.LoadTimeSource();

@@ -1,6 +1,4 @@
-using Components.Base.ViewModel;
 using MU320Configurator.Model;
-using Services;
 using System.Collections.Generic;
 using Properties = MU320Configurator.Util.Properties;
 
@@ -11,7 +9,7 @@ namespace MU320Configurator.ViewModel
     /// that signals the failed fuse of each voltage transformer (phases A, B, C and neutral, keyed
     /// by the VTR instance "1" to "4").
     /// </summary>
-    public class VTFuseFailureViewModel : ControlViewModelBase
+    public class VTFuseFailureViewModel : EditorViewModelBase
     {
         /// <summary>
         /// Choice that leaves a transformer without an input, as the model stores it.
@@ -29,8 +27,6 @@ namespace MU320Configurator.ViewModel
         public string PhaseBLabel { get { return Properties.Resources.VT_Fuse_Failure_PhaseB; } }
         public string PhaseCLabel { get { return Properties.Resources.VT_Fuse_Failure_PhaseC; } }
         public string NeutralLabel { get { return Properties.Resources.VT_Fuse_Failure_Neutral; } }
-        public string OkLabel { get { return Properties.Resources.Ok; } }
-        public string CancelLabel { get { return Properties.Resources.Cancel; } }
 
         #endregion
 
@@ -78,18 +74,9 @@ namespace MU320Configurator.ViewModel
             RaiseEditEnded();
         }
 
-        protected override void CancelClick()
-        {
-            if (GetService<IMessageBoxService>().ShowQuestionMessage(Properties.Resources.Cancel_Edition, false) == MessageBoxResult.Yes)
-            {
-                Load();
-                RaiseEditEnded();
-            }
-        }
-
         #endregion
 
-        private void Load()
+        protected override void Load()
         {
             // A fresh model each time: loading adds to its input lists.
             vtFuseFailure = new VTFuseFailure();
