@@ -78,10 +78,11 @@ namespace Components.Dataset.Model
         {
             try
             {
+                List<tLDevice> sclDevices = SCLObjectManagerBase.GetAllDevices(sclObject);
                 if (devices == null)
-                    devices = SCLObjectManagerBase.GetAllDevices(sclObject);
+                    devices = sclDevices;
 
-                tLDevice device = SCLObjectManagerBase.GetAllDevices(sclObject).FirstOrDefault(o => o.inst == ldInst);
+                tLDevice device = sclDevices.FirstOrDefault(o => o.inst == ldInst);
                 if (device == null || device.LN0 == null)
                 {
                     logger.Error(string.Format("Unable to update datasets: logical device {0} not found.", ldInst));
@@ -142,7 +143,10 @@ namespace Components.Dataset.Model
             return doName.Length == 0 || (ln.DOI != null && ln.DOI.Any(o => o.name == doName));
         }
 
-        private static void UpdateControlBlocks(tLN0 ln0, string dataSetName)
+        /// <summary>
+        /// The control blocks of the LN0 that send the dataset get the next configuration revision.
+        /// </summary>
+        internal static void UpdateControlBlocks(tLN0 ln0, string dataSetName)
         {
             foreach (tControlWithIEDName control in ControlBlocks(ln0).Where(o => o.datSet == dataSetName))
                 control.confRev++;

@@ -208,13 +208,12 @@ namespace Components.Dataset.View
                 tDataSet dataSet = sclName != null ? device.LN0.DataSet.First(o => o.name == sclName) : new tDataSet();
                 bool membersChanged = dataSet.FCDA == null || !dataSet.FCDA.SequenceEqual(dataset.ListFCDA);
 
-                foreach (tControl control in sclName != null ? ControlBlocks(sclName).ToList() : new List<tControl>())
+                if (sclName != null)
                 {
-                    control.datSet = dataset.DatasetName;
-                    if (membersChanged && control is tControlWithIEDName controlWithIEDName)
-                        controlWithIEDName.confRev++;
-                    else if (membersChanged && control is tReportControl report)
-                        report.confRev++;
+                    if (membersChanged)
+                        DatasetModel.UpdateControlBlocks(device.LN0, sclName);
+                    foreach (tControl control in ControlBlocks(sclName).ToList())
+                        control.datSet = dataset.DatasetName;
                 }
 
                 dataSet.name = dataset.DatasetName;
