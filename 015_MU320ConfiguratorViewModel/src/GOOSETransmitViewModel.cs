@@ -34,7 +34,6 @@ namespace MU320Configurator.ViewModel
         /// The block opened for editing; the list's selection may move while it is edited.
         /// </summary>
         private GOOSETransmitObject editedGooseTransmit;
-        private bool editEnable;
 
         #endregion
 
@@ -138,17 +137,16 @@ namespace MU320Configurator.ViewModel
                 gooseTransmit = value;
                 RaisePropertyChanged("GooseTransmit");
                 RaisePropertyChanged("MinimumTimeTooltip");
+                RaisePropertyChanged("EditEnable");
             }
         }
 
+        /// <summary>
+        /// A block is open for editing.
+        /// </summary>
         public bool EditEnable
         {
-            get { return editEnable; }
-            set
-            {
-                editEnable = value;
-                RaisePropertyChanged("EditEnable");
-            }
+            get { return GooseTransmit != null; }
         }
 
         #endregion
@@ -172,7 +170,6 @@ namespace MU320Configurator.ViewModel
 
             editedGooseTransmit = SelectedGooseTransmit;
             GooseTransmit = Copy(SelectedGooseTransmit);
-            EditEnable = true;
             RaiseEditStarted();
         }
 
@@ -230,7 +227,6 @@ namespace MU320Configurator.ViewModel
             if (GetService<IMessageBoxService>().ShowQuestionMessage(Properties.Resources.Cancel_Edition, false) == MessageBoxResult.Yes)
             {
                 GooseTransmit = null;
-                EditEnable = false;
                 RaiseEditEnded();
             }
         }
@@ -305,7 +301,6 @@ namespace MU320Configurator.ViewModel
             GooseTransmitItemSource = goose.LoadGOOSETransmit();
             SelectedGooseTransmit = null;
             GooseTransmit = null;
-            EditEnable = false;
             RaiseEditEnded();
         }
 
