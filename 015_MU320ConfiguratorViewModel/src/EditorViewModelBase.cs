@@ -1,5 +1,6 @@
 using Components.Base.ViewModel;
 using Services;
+using System.Collections.Generic;
 using Properties = MU320Configurator.Util.Properties;
 
 namespace MU320Configurator.ViewModel
@@ -18,6 +19,25 @@ namespace MU320Configurator.ViewModel
         public string CancelLabel { get { return Properties.Resources.Cancel; } }
 
         #endregion
+
+        /// <summary>
+        /// Choice that leaves a binary input unassigned, as the models store it.
+        /// </summary>
+        private const string NO_INPUT = "---";
+
+        /// <summary>
+        /// The binary inputs by number, with the choice of none first.
+        /// </summary>
+        protected static Dictionary<string, string> InputsWithNone(Dictionary<string, string> inputs)
+        {
+            Dictionary<string, string> items = new Dictionary<string, string> { { NO_INPUT, NO_INPUT } };
+            if (inputs != null)
+            {
+                foreach (var input in inputs)
+                    items[input.Key] = input.Value;
+            }
+            return items;
+        }
 
         /// <summary>
         /// Reads the section from the active configuration into the editor.

@@ -11,11 +11,6 @@ namespace MU320Configurator.ViewModel.Objects
     /// </summary>
     public class ModeBehaviorViewModel : EditorViewModelBase
     {
-        /// <summary>
-        /// Choice that leaves a binary input unassigned, as the model stores it.
-        /// </summary>
-        private const string NO_INPUT = "---";
-
         private ModeBehavior modeBehavior;
 
         #region Labels
@@ -43,19 +38,7 @@ namespace MU320Configurator.ViewModel.Objects
         /// <summary>
         /// The binary inputs of the CTRL device by number, with the choice of none first.
         /// </summary>
-        public Dictionary<string, string> InputItemSource
-        {
-            get
-            {
-                Dictionary<string, string> inputs = new Dictionary<string, string> { { NO_INPUT, NO_INPUT } };
-                if (modeBehavior.DigitalInputs != null)
-                {
-                    foreach (var input in modeBehavior.DigitalInputs)
-                        inputs[input.Key] = input.Value;
-                }
-                return inputs;
-            }
-        }
+        public Dictionary<string, string> InputItemSource { get { return InputsWithNone(modeBehavior.DigitalInputs); } }
 
         #endregion
 

@@ -11,11 +11,6 @@ namespace MU320Configurator.ViewModel
     /// </summary>
     public class VTFuseFailureViewModel : EditorViewModelBase
     {
-        /// <summary>
-        /// Choice that leaves a transformer without an input, as the model stores it.
-        /// </summary>
-        private const string NO_INPUT = "---";
-
         private VTFuseFailure vtFuseFailure;
 
         #region Labels
@@ -35,19 +30,7 @@ namespace MU320Configurator.ViewModel
         /// <summary>
         /// The binary inputs of the CTRL device by number, with the choice of none first.
         /// </summary>
-        public Dictionary<string, string> InputItemSource
-        {
-            get
-            {
-                Dictionary<string, string> inputs = new Dictionary<string, string> { { NO_INPUT, NO_INPUT } };
-                if (vtFuseFailure.DigitalInputs != null)
-                {
-                    foreach (var input in vtFuseFailure.DigitalInputs)
-                        inputs[input.Key] = input.Value;
-                }
-                return inputs;
-            }
-        }
+        public Dictionary<string, string> InputItemSource { get { return InputsWithNone(vtFuseFailure.DigitalInputs); } }
 
         public bool IsMU01Enabled { get { return vtFuseFailure.IsMU01Enabled; } }
         public bool IsMU02Enabled { get { return vtFuseFailure.IsMU02Enabled; } }
