@@ -31,11 +31,6 @@ namespace Components.GOOSE.Model
         public List<ExtRefObject> ExtRefs { get; set; }
 
         /// <summary>
-        /// The .extref file the references were read from or last written to.
-        /// </summary>
-        public string FileName { get; private set; }
-
-        /// <summary>
         /// MD5 of the CID that the .extref file belongs to.
         /// </summary>
         public string Hash { get; private set; }
@@ -69,7 +64,6 @@ namespace Components.GOOSE.Model
         /// </summary>
         public ExternalReference(string fileName)
         {
-            FileName = fileName;
             ExtRefs = new List<ExtRefObject>();
 
             try
@@ -97,19 +91,16 @@ namespace Components.GOOSE.Model
 
         /// <summary>
         /// Writes the references as an .extref file stamped with hash, the MD5 of its CID. With
-        /// setFileName the object then stands for that file (as for references read from a file);
-        /// without, it keeps standing for what it was read from.
+        /// takeHash the references then carry that hash, as references read from the file do;
+        /// without, they keep the one they were read with.
         /// </summary>
-        public bool Save(string fileName, string hash, bool setFileName)
+        public bool Save(string fileName, string hash, bool takeHash)
         {
             try
             {
                 File.WriteAllText(fileName, ToXml(hash).ToString());
-                if (setFileName)
-                {
-                    FileName = fileName;
+                if (takeHash)
                     Hash = hash;
-                }
 
                 return true;
             }
