@@ -41,7 +41,7 @@ namespace MU320Configurator.Tests.ComponentModels
 
             // DigInput keeps the members with data, and its control block takes the next revision.
             tDataSet digInput = Assert.Single(ctrl.LN0.DataSet);
-            Assert.Equal(new[] { "Ind1", "Mod" }, digInput.FCDA.Select(o => o.doName));
+            Assert.Equal(new[] { "Ind1", "Ind2", "Mod" }, digInput.FCDA.Select(o => o.doName));
             tGSEControl fastGoose = Assert.Single(ctrl.LN0.GSEControl);
             Assert.Equal(2u, fastGoose.confRev);
             // Spare is gone with the control block that sent it and that block's address.

@@ -2,42 +2,21 @@ using System;
 using System.IO;
 using System.Linq;
 using Components.IEC61850.Base;
-using Components.IEC61850.Base.Types;
 using Components.Logic.Model;
+using MU320Configurator.Model;
 using MU320Configurator.Util;
 using Xunit;
 
 namespace MU320Configurator.Tests.ComponentModels
 {
     /// <summary>
-    /// A logical node of the logic (LNBase) tied to its node in the loaded SCL: the names the logic
-    /// writes, the description (user label) and the short address of each data object.
+    /// A logical node of the logic (the model's LNBase nodes) tied to its node in the loaded SCL:
+    /// the names the logic writes, the description (user label) and the short address of each
+    /// data object.
     /// </summary>
     public class LNBaseTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "lnbase-" + Guid.NewGuid().ToString("N"));
-
-        /// <summary>
-        /// The binary inputs node as the model declares such nodes: one field per data object.
-        /// </summary>
-        private class BinaryInputs : LNBase
-        {
-            public SpsDOI Ind1 = new SpsDOI("Ind1");
-            public SpsDOI Ind2 = new SpsDOI("Ind2");
-
-            public BinaryInputs(string lnInst) : base("GGIO", "BININ", lnInst, "BININ", "CTRL") { }
-        }
-
-        /// <summary>
-        /// A breaker node with the two data objects whose states the logic derives internally.
-        /// </summary>
-        private class Breaker : LNBase
-        {
-            public EnsDOI<HealthEnum> EEHealth = new EnsDOI<HealthEnum>("EEHealth");
-            public DpcDOI Pos = new DpcDOI("Pos");
-
-            public Breaker() : base("XCBR", null, "1", "XCBR_TYPE", "CB01") { }
-        }
 
         public LNBaseTests()
         {
@@ -53,30 +32,33 @@ namespace MU320Configurator.Tests.ComponentModels
         public void DataObjectsAreNamedAndReadFromTheirNode()
         {
             OpenSCL.Object scl = ComponentsCid.Load(folder);
-            BinaryInputs ln = new BinaryInputs("1");
+            Bininggio ln = new Bininggio("CTRL", "1");
+            SpsDOI ind1 = (SpsDOI)ln.GetDOList()[0];
+            SpsDOI ind3 = (SpsDOI)ln.GetDOList()[2];
 
-            Assert.Equal(new[] { "Ind1", "Ind2" }, ln.GetDOList().Select(o => o.name));
-            Assert.Equal("CTRL/BININGGIO1.Ind1.stVal", ln.Ind1.stVal.fullName);
-            Assert.Equal("CTRL/GGIO1.Ind1.stVal", ln.Ind1.stVal.fullNameNoPrefix);
+            Assert.Equal("Ind1", ind1.name);
+            Assert.Equal("CTRL/BININGGIO1.Ind1.stVal", ind1.stVal.fullName);
+            Assert.Equal("CTRL/GGIO1.Ind1.stVal", ind1.stVal.fullNameNoPrefix);
 
             Assert.True(ln.Load(scl));
             Assert.True(ln.LoadShortAddress(scl));
-            Assert.Equal("Breaker closed", ln.Ind1.description);
-            Assert.Equal("0|0|0|0|7", ln.Ind1.stVal.sAddr);
-            Assert.Equal(string.Empty, ln.Ind2.stVal.sAddr);
+            Assert.Equal("Input 1", ind1.description);
+            Assert.Equal("BI1", ind1.stVal.sAddr);
+            // Ind3 has no node in the SCL.
+            Assert.Equal(string.Empty, ind3.stVal.sAddr);
 
             // A user label changed in the SCL reaches the data attribute the logic shows.
             ComponentsCid.Ctrl(scl).LN.First(o => o.prefix == "BININ").DOI[0].desc = "Breaker open";
-            ln.Ind1.SetDescription();
-            Assert.Equal("Breaker open", ln.Ind1.stVal.parentDoiDescription);
+            ind1.SetDescription();
+            Assert.Equal("Breaker open", ind1.stVal.parentDoiDescription);
 
-            Assert.False(new BinaryInputs("2").LoadShortAddress(scl));
+            Assert.False(new Bininggio("CTRL", "2").LoadShortAddress(scl));
         }
 
         [Fact]
         public void HealthAndPositionStatesOfABreakerFindTheirInternalEvents()
         {
-            Breaker breaker = new Breaker();
+            Xcbr breaker = new Xcbr("CB01", "1");
 
             HealthLogic health = new HealthLogic(breaker.EEHealth.stVal, LogicEventTables.InternalLogicIec61850NameToIndex);
             DbposLogic position = new DbposLogic(breaker.Pos.stVal, LogicEventTables.InternalLogicIec61850NameToIndex);

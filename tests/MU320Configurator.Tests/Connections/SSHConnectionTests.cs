@@ -1,7 +1,4 @@
 using System;
-using System.IO;
-using System.Security.Cryptography;
-using System.Text;
 using Connections.Base;
 using Connections.SSH;
 using MU320Configurator.Util;
@@ -10,53 +7,26 @@ using Xunit;
 namespace MU320Configurator.Tests.Connections
 {
     /// <summary>
-    /// SSHConnection against the device stand-in (stubs/device/start.sh: OpenSSH on 127.0.0.1:22).
+    /// SSHConnection against the device stand-in (stubs/device/start.sh: OpenSSH on 127.0.0.1:22):
+    /// the failover password, a command's outcome and a remote file's existence, which the
+    /// device jobs rest on.
     /// </summary>
     public class SSHConnectionTests : IDisposable
     {
         private const string Host = "127.0.0.1";
         private const string User = "mon";
 
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "conn-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly SSHConnection connection = new SSHConnection(Host, User, Password("monpass"));
-
-        /// <summary>
-        /// The account's real password: 014's Utility.PasswordTransformation (lower hex MD5 of
-        /// plain + suffix + "\n", cut to the plain's length).
-        /// </summary>
-        private static string Password(string plain)
-        {
-            byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(plain + "<SEED_SUFFIX>\n"));
-            return Convert.ToHexString(hash).ToLower().Substring(0, plain.Length);
-        }
+        private readonly SSHConnection connection = new SSHConnection(Host, User, Utility.PasswordTransformation("monpass"));
 
         public void Dispose()
         {
             connection.Disconnect();
-            if (Directory.Exists(dir))
-                Directory.Delete(dir, true);
-        }
-
-        [Fact]
-        public void Connect_WithThePassword_Connects()
-        {
-            Assert.Equal(MUResult.OK, connection.Connect());
-            Assert.True(connection.IsConnected);
-        }
-
-        [Fact]
-        public void Connect_WithAWrongPassword_GivesAuthenticationFailure()
-        {
-            SSHConnection wrong = new SSHConnection(Host, User, "wrong");
-
-            Assert.Equal(MUResult.AUTHENTICATION_ERROR, wrong.Connect());
-            Assert.False(wrong.IsConnected);
         }
 
         [Fact]
         public void Connect_WhenThePasswordIsRefused_TriesTheFailoverPassword()
         {
-            SSHConnection failover = new SSHConnection(Host, User, "wrong", Password("monpass"));
+            SSHConnection failover = new SSHConnection(Host, User, "wrong", Utility.PasswordTransformation("monpass"));
 
             Assert.Equal(MUResult.OK, failover.Connect());
             Assert.True(failover.IsConnected);
@@ -81,25 +51,6 @@ namespace MU320Configurator.Tests.Connections
             string text = string.Empty;
             Assert.Equal(MUResult.Failed, connection.RunCommand("echo oops >&2; false", ref text));
             Assert.Equal("oops\n", text);
-        }
-
-        [Fact]
-        public void SendFile_ThenReceiveFile_GivesTheSameContentAndReportsItsSize()
-        {
-            connection.Connect();
-            Directory.CreateDirectory(dir);
-            string local = Path.Combine(dir, "sent.txt");
-            string back = Path.Combine(dir, "back", "received.txt");
-            string remote = "conn-test-" + Guid.NewGuid().ToString("N") + ".txt";
-            File.WriteAllText(local, "key=value\nline two\n");
-
-            Assert.Equal(MUResult.OK, connection.SendFile(remote, local));
-            Assert.Equal(19, connection.FileSize);
-            Assert.Equal(MUResult.OK, connection.ReceiveFile(remote, back));
-            Assert.Equal(19, connection.FileSizeTransferred);
-
-            Assert.Equal("key=value\nline two\n", File.ReadAllText(back));
-            connection.RunCommand("rm -f " + remote);
         }
 
         [Fact]

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Formats.Tar;
 using System.IO;
 using System.Linq;
-using Components.Communication.Objects;
-using Components.Communication.Util;
 using MU320Configurator.Model;
 using MU320Configurator.Objects;
 using MU320Configurator.Util;
@@ -15,15 +13,15 @@ using Xunit;
 namespace MU320Configurator.Tests.Device
 {
     /// <summary>
-    /// The device jobs against the device stand-in (stubs/device/start.sh), each from
-    /// ConfigurationTransfer.OpenConnection: the settings point at 127.0.0.1 and Parameters.User
-    /// and Password hold what the login dialog sets (upper-case user, plain password). What a job
-    /// changes on the stand-in (a password, the stored configuration's owner text) is put back.
+    /// The device jobs whose view models can't run here (a WPF MessageBox or DispatcherTimer is
+    /// on their path), through the model calls those view models make, against the device
+    /// stand-in: receive (3), send (12), binary monitoring (37), firmware (42) and licence (43)
+    /// update, and the connection's refusal of a wrong password (46). What a job changes on the
+    /// stand-in (the stored configuration's owner text) is put back.
     /// </summary>
     [Collection("TempFolder")]
-    public class DeviceJobsTests : IDisposable
+    public class DeviceJobsTests : DeviceSession
     {
-        private const string Cortec = "MU320A1B3B4B5B6P1P1N1A04A";
         private const string Serial = "MU2024000117";
 
         private readonly string dir = Path.Combine(Path.GetTempPath(), "device-" + Guid.NewGuid().ToString("N"));
@@ -31,43 +29,20 @@ namespace MU320Configurator.Tests.Device
         public DeviceJobsTests()
         {
             Directory.CreateDirectory(dir);
-            Settings.Protocol = CommunicationProtocol.SSH;
-            Settings.IpAddress = "127.0.0.1";
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Parameters.CommunicationConnection?.Disconnect();
-            Parameters.CommunicationConnection = null;
-            Parameters.IsConnected = false;
-            Parameters.User = null;
-            Parameters.Password = null;
+            base.Dispose();
             // A read without a connection clears the slots read, as a disconnect does, so no
             // other test starts from them.
-            BinaryStatus.ReadIOStatus(IOType.BinaryInput, Cortec, null, "binaryInputs", string.Empty);
+            BinaryStatus.ReadIOStatus(IOType.BinaryInput, NewConfigurationFixture.PartNumber, null, "binaryInputs", string.Empty);
             Directory.Delete(dir, true);
         }
 
-        private static MUResult Connect(string user, string password, bool withInfo = true)
-        {
-            Parameters.User = user;
-            Parameters.Password = password;
-            return ConfigurationTransfer.OpenConnection(withInfo);
-        }
-
         /// <summary>
-        /// The "sudo update_password" command that AccessControlViewModel.ChangePassword sends.
-        /// </summary>
-        private static MUResult ChangePassword(string user, string password)
-        {
-            string command = string.Format("sudo update_password \"{0}\" \"{1}\"", user.ToLower(), Utility.Crypt(Utility.PasswordTransformation(password)));
-            string stdout = string.Empty;
-            return RunCommand.Execute(Parameters.CommunicationConnection, command, ref stdout);
-        }
-
-        /// <summary>
-        /// Receives the device's configuration into the temp folder and opens it as
-        /// MainWindowViewModel.ReadConfiguration does.
+        /// Receives the device's configuration into the temp folder and opens it, as the worker
+        /// and the completion of MainWindowViewModel.ReadConfiguration do.
         /// </summary>
         private static MUResult ReceiveAndOpen()
         {
@@ -90,8 +65,8 @@ namespace MU320Configurator.Tests.Device
         #region Connect
 
         /// <summary>
-        /// The info read after connecting is tested in Model/DeviceReadTests and through the
-        /// general information window (Monitoring).
+        /// The info read after connecting is tested through the general information window
+        /// (Monitoring).
         /// </summary>
         [Fact]
         public void OpenConnection_WithAWrongPassword_GivesTheAuthenticationFailure()
@@ -120,7 +95,7 @@ namespace MU320Configurator.Tests.Device
 
             Assert.True(File.Exists(Path.Combine(Constants.TEMP_PATH, "configuration.st")));
             Assert.True(File.Exists(Path.Combine(Constants.TEMP_PATH, "configuration.extref")));
-            Assert.Equal(Cortec, Parameters.SelectedPartNumber);
+            Assert.Equal(NewConfigurationFixture.PartNumber, Parameters.SelectedPartNumber);
             Assert.Equal(6.2m, Parameters.ActiveConfiguration.ConfigVersion);
             Assert.True(Parameters.MustSave);
             Identification identification = new Identification();
@@ -162,27 +137,25 @@ namespace MU320Configurator.Tests.Device
 
         #region Monitoring
 
+        /// <summary>
+        /// The reads of BinaryMonitoringViewModel.UpdateValues (its window refreshes them with a
+        /// WPF DispatcherTimer): behaviour, binary inputs and outputs placed in their slots and
+        /// GOOSE inputs.
+        /// </summary>
         [Fact]
-        public void ReadGeneralStatus_ReadsModeAndBehaviour()
+        public void BinaryMonitoringReads_GiveTheBehaviourTheSlotsAndTheGooseInputs()
         {
             Assert.Equal(MUResult.OK, Connect("MON", "monpass"));
 
             Assert.Equal(MUResult.Success, BinaryGeneralStatus.ReadGeneralStatus(Parameters.CommunicationConnection));
+            Assert.Equal(MUResult.Success, BinaryStatus.ReadIOStatus(IOType.BinaryInput, EquipmentInfo.Cortec, Parameters.CommunicationConnection, "binaryInputs", "sudo muget binaryInputs > binaryInputs"));
+            Assert.Equal(MUResult.Success, BinaryStatus.ReadIOStatus(IOType.BinaryOutput, EquipmentInfo.Cortec, Parameters.CommunicationConnection, "binaryOutputs", "sudo muget binaryOutputs > binaryOutputs"));
+            Assert.Equal(MUResult.Success, BinaryStatus.ReadIOStatus(IOType.Gooseinput, EquipmentInfo.Cortec, Parameters.CommunicationConnection, "gooseInputs", "sudo muget gooseInputs > gooseInputs"));
 
             // The stored configuration's logical devices are on (1), without simulation.
             Assert.Equal(1, BinaryGeneralStatus.GeneralStatus.LD_BASE.Mode);
             Assert.Equal(1, BinaryGeneralStatus.GeneralStatus.LD_CTRL.Behavior);
             Assert.False(BinaryGeneralStatus.GeneralStatus.SimulatedGooseMsg);
-        }
-
-        [Fact]
-        public void ReadIOStatus_PlacesTheBinaryInputsAndOutputsInTheirSlots()
-        {
-            Assert.Equal(MUResult.OK, Connect("MON", "monpass"));
-
-            Assert.Equal(MUResult.Success, BinaryStatus.ReadIOStatus(IOType.BinaryInput, EquipmentInfo.Cortec, Parameters.CommunicationConnection, "binaryInputs", "sudo muget binaryInputs > binaryInputs"));
-            Assert.Equal(MUResult.Success, BinaryStatus.ReadIOStatus(IOType.BinaryOutput, EquipmentInfo.Cortec, Parameters.CommunicationConnection, "binaryOutputs", "sudo muget binaryOutputs > binaryOutputs"));
-
             // Inputs 1, 3, 17 and 49 and outputs 17, 33 and 49 are on; slot C (B3) has 16 inputs
             // and no outputs, slot D (B4) 6 inputs and 8 outputs.
             BinaryStatus.SlotStatus inputsC = BinaryStatus.BI.Slots.First(o => o.SlotId == "C");
@@ -194,16 +167,6 @@ namespace MU320Configurator.Tests.Device
             Assert.Equal(8, outputsD.indList.Count);
             Assert.Equal(new[] { 17 }, outputsD.indList.Where(o => o.IsOn).Select(o => o.Id));
             Assert.Equal(new[] { 33 }, BinaryStatus.BO.Slots.First(o => o.SlotId == "E").indList.Where(o => o.IsOn).Select(o => o.Id));
-        }
-
-        [Fact]
-        public void ReadIOStatus_ReadsTheGooseInputs()
-        {
-            Assert.Equal(MUResult.OK, Connect("MON", "monpass"));
-
-            Assert.Equal(MUResult.Success, BinaryStatus.ReadIOStatus(IOType.Gooseinput, EquipmentInfo.Cortec, Parameters.CommunicationConnection, "gooseInputs", "sudo muget gooseInputs > gooseInputs"));
-
-            Assert.NotEmpty(BinaryStatus.GooseInputs.indList);
             BinaryStatus.IndGooseStatus first = BinaryStatus.GooseInputs.indList.Single(o => o.Id == 1);
             Assert.True(first.IsOn);
             Assert.True(first.SubscriptionIsOn);
@@ -215,29 +178,6 @@ namespace MU320Configurator.Tests.Device
         #endregion
 
         #region Administration
-
-        /// <summary>
-        /// A cfg session changes its own password, as AccessControlViewModel reuses it; an adm
-        /// session puts it back.
-        /// </summary>
-        [Fact]
-        public void ChangePassword_TheNextLoginNeedsTheNewPassword()
-        {
-            Assert.Equal(MUResult.OK, Connect("CFG", "cfgpass"));
-            try
-            {
-                Assert.Equal(MUResult.OK, ChangePassword("CFG", "cfgtest1"));
-
-                Assert.Equal(MUResult.AUTHENTICATION_ERROR, Connect("CFG", "cfgpass", false));
-                Assert.Equal(MUResult.OK, Connect("CFG", "cfgtest1", false));
-            }
-            finally
-            {
-                Assert.Equal(MUResult.OK, Connect("ADM", "admpass", false));
-                Assert.Equal(MUResult.OK, ChangePassword("CFG", "cfgpass"));
-            }
-            Assert.Equal(MUResult.OK, Connect("CFG", "cfgpass", false));
-        }
 
         /// <summary>
         /// A firmware or licence file: a tar holding the "version" text FirmwareValidator reads
@@ -269,7 +209,7 @@ namespace MU320Configurator.Tests.Device
                 {
                     Assert.Equal(MUResult.Success, validator.Validate());
                     Assert.Equal("04A04", validator.VersionFileData);
-                    Assert.Equal(Cortec, validator.NewConfiguration.Model);
+                    Assert.Equal(NewConfigurationFixture.PartNumber, validator.NewConfiguration.Model);
                 }
 
                 // FirmwareUpdateViewModel.MakeLogBackup, then the configuration backup.

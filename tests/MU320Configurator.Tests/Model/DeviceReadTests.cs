@@ -10,16 +10,13 @@ using Xunit;
 namespace MU320Configurator.Tests.Model
 {
     /// <summary>
-    /// The device reads of the model: the jobs against the device stand-in, connected as
-    /// ConfigurationTransfer.OpenConnection connects (the settings beside the program point at
-    /// 127.0.0.1), and the answers the stand-in never gives through AnswerConnection. The reads
-    /// share Constants.TEMP_PATH and static state, so they run in the "TempFolder" collection.
+    /// The device reads' error paths, on answers the device stand-in never gives (duplicate keys,
+    /// malformed lines, counts that differ), through AnswerConnection. The reads share
+    /// Constants.TEMP_PATH and static state, so they run in the "TempFolder" collection.
     /// </summary>
     [Collection("TempFolder")]
     public class DeviceReadTests : IDisposable
     {
-        private const string Cortec = "MU320A1B3B4B5B6P1P1N1A04A";
-
         public DeviceReadTests()
         {
             Directory.CreateDirectory(Constants.TEMP_PATH);
@@ -27,55 +24,18 @@ namespace MU320Configurator.Tests.Model
 
         public void Dispose()
         {
-            Parameters.CommunicationConnection?.Disconnect();
-            Parameters.CommunicationConnection = null;
-            Parameters.IsConnected = false;
-        }
-
-        private static MUResult ConnectAsAdm(bool withInfo)
-        {
-            Parameters.User = "ADM";
-            Parameters.Password = "admpass";
-            return ConfigurationTransfer.OpenConnection(withInfo);
-        }
-
-        [Fact]
-        public void EquipmentInfo_ReadInfo_ReadsTheDeviceInfo()
-        {
-            Assert.Equal(MUResult.OK, ConnectAsAdm(true));
-
-            Assert.Equal(Cortec, EquipmentInfo.Cortec);
-            Assert.Equal("6.2", EquipmentInfo.CfgVer);
-            Assert.Equal("A", EquipmentInfo.HwRev);
-            Assert.Equal("127.0.0.1", EquipmentInfo.Eth0_IP);
-            // Slot C holds a B3 board, slot A the CPU; no line names slot G's board apart.
-            Assert.StartsWith("B3 - ", EquipmentInfo.SlotC);
-            Assert.StartsWith("CPU - ", EquipmentInfo.SlotA);
+            // A read without a connection clears the slots read, so no other test starts from them.
+            BinaryStatus.ReadIOStatus(IOType.BinaryInput, NewConfigurationFixture.PartNumber, null, "binaryInputs", string.Empty);
         }
 
         [Fact]
         public void EquipmentInfo_ReadInfo_RefusesADuplicateKeyAndClearsTheValues()
         {
-            EquipmentInfo.Cortec = Cortec;
-            string info = "serial=1\nserial=2\niedname=MU320\ncfgver=6.2\nfwver=04A03\ncortec=" + Cortec;
+            EquipmentInfo.Cortec = NewConfigurationFixture.PartNumber;
+            string info = "serial=1\nserial=2\niedname=MU320\ncfgver=6.2\nfwver=04A03\ncortec=" + NewConfigurationFixture.PartNumber;
 
             Assert.Equal(MUResult.GENERIC_ERROR, EquipmentInfo.ReadInfo(new AnswerConnection(new Dictionary<string, string> { { "info", info } })));
             Assert.Equal(string.Empty, EquipmentInfo.Cortec);
-        }
-
-        [Fact]
-        public void Log_ReadLogRecords_ReadsBothLogsNewestFirst()
-        {
-            Assert.Equal(MUResult.OK, ConnectAsAdm(false));
-            List<LogObject> records = new List<LogObject>();
-
-            Assert.Equal(MUResult.Success, Log.ReadLogRecords(Parameters.CommunicationConnection, ref records));
-
-            // The old log's first line is event 1 and comes last; the main log's events follow
-            // on from the old log's, so the newest is the last event number.
-            Assert.Equal(1u, records.Last().EventID);
-            Assert.Equal((uint)records.Count, records.First().EventID);
-            Assert.All(records, o => Assert.Matches("^[0-9]{3}$", o.Code));
         }
 
         [Fact]
@@ -98,10 +58,10 @@ namespace MU320Configurator.Tests.Model
             const string command = "sudo muget binaryInputs > binaryInputs";
             BinaryStatus.SlotStatus slotC = BinaryStatus.BI.Slots.First(o => o.SlotId == "C");
             AnswerConnection device = new AnswerConnection(new Dictionary<string, string> { { "binaryInputs", "Ind1.stVal=0\nInd1.desc=Breaker" } });
-            Assert.Equal(MUResult.Success, BinaryStatus.ReadIOStatus(IOType.BI, Cortec, device, "binaryInputs", command));
+            Assert.Equal(MUResult.Success, BinaryStatus.ReadIOStatus(IOType.BI, NewConfigurationFixture.PartNumber, device, "binaryInputs", command));
 
             device = new AnswerConnection(new Dictionary<string, string> { { "binaryInputs", "Ind1.stVal=1\nInd2.stVal=1\nInd1.desc=Other" } });
-            BinaryStatus.ReadIOStatus(IOType.BI, Cortec, device, "binaryInputs", command);
+            BinaryStatus.ReadIOStatus(IOType.BI, NewConfigurationFixture.PartNumber, device, "binaryInputs", command);
 
             BinaryStatus.IndStatus ind = Assert.Single(slotC.indList, o => o.Id == 1 || o.Id == 2);
             Assert.False(ind.IsOn);

@@ -1,44 +1,29 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using IEC61850.SCL;
 using MU320Configurator.Model;
-using MU320DriverBase;
 using Xunit;
 
 namespace MU320Configurator.Tests.Model
 {
     /// <summary>
-    /// The device addresses of a configuration opened as MainWindowViewModel.OpenConfig opens it:
-    /// the 6.2 driver writes the template of the part number, which is loaded as the active
-    /// configuration and taken as the network baseline.
+    /// The device addresses of the configuration, which sending compares with the baseline taken
+    /// when it was opened (to warn that the device's address changes) and connecting tries. The
+    /// part number's twelfth character, 'B', lists Ethernet_2 only without network redundancy.
     /// </summary>
     [Collection("TempFolder")]
-    public class ParametersTests : IDisposable
+    public class ParametersTests : IClassFixture<NewConfigurationFixture>, IDisposable
     {
-        /// <summary>
-        /// The device stand-in's part number; its twelfth character, 'B', lists Ethernet_2 only
-        /// without network redundancy.
-        /// </summary>
-        private const string PartNumber = "MU320A1B3B4B5B6P1P1N1A04A";
-
-        private readonly string workDir = Path.Combine(Path.GetTempPath(), "model-" + Guid.NewGuid().ToString("N"));
-
-        public ParametersTests()
+        public ParametersTests(NewConfigurationFixture fixture)
         {
-            Directory.CreateDirectory(workDir);
-            string fileName = Path.Combine(workDir, "configuration.cid");
-            Parameters.ConfigVersion = 6.2m;
-            Assert.True(DriverUtility.LoadDriver(Parameters.ConfigVersion).GenerateTemplate(fileName, PartNumber));
-            Parameters.ActiveConfiguration = new Configuration(fileName);
-            Parameters.SetActiveNetworkConfiguration();
         }
 
         public void Dispose()
         {
-            Parameters.ActiveConfiguration = null;
-            Directory.Delete(workDir, true);
+            SetIpAddress("Ethernet_1", "127.0.0.1");
+            SetIpAddress("Ethernet_2", "127.0.1.1");
+            Parameters.ActiveConfiguration.PrivateParameters.NetworkRedundancyConfiguration.redundancyType = 0;
         }
 
         private static void SetIpAddress(string apName, string ipAddress)
@@ -49,15 +34,10 @@ namespace MU320Configurator.Tests.Model
         }
 
         [Fact]
-        public void GetIpAddressList_ListsBothPortsOfTheConfiguration()
+        public void WithoutNetworkRedundancy_BothPortsAreListedAndCompared()
         {
             Assert.Equal(new Dictionary<string, string> { { "Ethernet_1", "127.0.0.1" }, { "Ethernet_2", "127.0.1.1" } },
                 Parameters.GetIpAddressList());
-        }
-
-        [Fact]
-        public void NetworkConfigurationChanged_OnlyWhenAnAddressDiffersFromTheBaseline()
-        {
             Assert.False(Parameters.NetworkConfigurationChanged());
 
             SetIpAddress("Ethernet_2", "127.0.1.2");

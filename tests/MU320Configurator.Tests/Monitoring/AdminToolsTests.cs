@@ -142,7 +142,7 @@ namespace MU320Configurator.Tests.Monitoring
             string Read(string name) => File.ReadAllText(Directory.GetFiles(content, name, SearchOption.AllDirectories).Single());
             Assert.Contains("serial=MU2024000117", Read("info.txt"));
             Assert.Contains("Equipment started", Read("log.txt"));
-            Assert.Contains("MU320A1B3B4B5B6P1P1N1A04A", Read("cfg.cid"));
+            Assert.Contains(NewConfigurationFixture.PartNumber, Read("cfg.cid"));
             Assert.Single(Directory.GetFiles(content, "logic.st", SearchOption.AllDirectories));
         }
     }

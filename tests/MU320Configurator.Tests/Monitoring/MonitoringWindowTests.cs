@@ -114,7 +114,7 @@ namespace MU320Configurator.Tests.Monitoring
 
             Assert.Equal("MU2024000117", viewModel.Serial);
             Assert.Equal("6.2", viewModel.CfgVer);
-            Assert.Equal("MU320A1B3B4B5B6P1P1N1A04A", viewModel.Cortec);
+            Assert.Equal(NewConfigurationFixture.PartNumber, viewModel.Cortec);
             Assert.Equal("A", viewModel.HwRev);
             Assert.Equal("B3 - B3000117 - A", viewModel.SlotC);
             Assert.StartsWith("P1 - ", viewModel.SlotG);
@@ -146,9 +146,13 @@ namespace MU320Configurator.Tests.Monitoring
             Assert.True(SpinWait.SpinUntil(() => viewModel.LogRecords.Count > 0, Timeout));
             viewModel.CloseLog(false);
 
+            // Both logs are read: the old log's first line is event 1 and comes last; the main
+            // log's events follow on from the old log's, so the newest is the last event number.
             List<LogObject> records = viewModel.LogRecords;
             Assert.Contains(records, o => o.Code == "001" && o.Description == "Equipment started");
             Assert.Equal(records.OrderByDescending(o => o.EventID), records);
+            Assert.Equal(1u, records.Last().EventID);
+            Assert.Equal((uint)records.Count, records.First().EventID);
             viewModel.ExportCommand.Execute(null);
             string text = System.IO.File.ReadAllText(file);
             Assert.StartsWith(EquipmentInfo.IedName, text);

@@ -3,6 +3,7 @@ using Components.ReportControlBlock.Model;
 using Components.ReportControlBlock.Objects;
 using Components.ReportControlBlock.ViewModel;
 using IEC61850.SCL;
+using MU320Configurator.ViewModel;
 using Xunit;
 
 namespace MU320Configurator.Tests.Report
@@ -10,18 +11,28 @@ namespace MU320Configurator.Tests.Report
     /// <summary>
     /// The report control blocks of a device's LN0 as the report panel adds, edits and removes them.
     /// </summary>
-    public class ReportControlBlockTests
+    [Collection("TempFolder")]
+    public class ReportControlBlockTests : IClassFixture<NewConfigurationFixture>
     {
+        public ReportControlBlockTests(NewConfigurationFixture fixture)
+        {
+        }
+
         private static tLDevice Device(params tReportControl[] reports)
         {
             return new tLDevice() { inst = "CTRL", LN0 = new tLN0() { ReportControl = reports, DataSet = new[] { new tDataSet() { name = "DigInput" } } } };
         }
 
+        /// <summary>
+        /// The report panel of the GOOSE/report tab on the configuration's CTRL device.
+        /// </summary>
         [Fact]
         public void BlockIsAddedAndEditedInThePanel()
         {
-            tLDevice device = Device(new tReportControl() { name = "Urcb", datSet = "DigInput", indexed = false });
-            ReportControlBlockViewModel viewModel = new ReportControlBlockViewModel(device, new tServiceConfReportControl() { max = 5 });
+            MessageBoxRecorder.Register();
+            var tree = new TreeViewReportGooseViewModel();
+            tLDevice device = tree.GetDevice("CTRL");
+            ReportControlBlockViewModel viewModel = new ReportControlBlockViewModel(device, tree.ConfReportControl);
             Assert.Equal(new[] { "DigInput" }, viewModel.DatasetItemSource);
 
             viewModel.NewReportCommand.Execute(null);
@@ -34,20 +45,20 @@ namespace MU320Configurator.Tests.Report
             viewModel.IntegrityPeriod = "2000";
             viewModel.OkCommand.Execute(null);
 
-            Assert.Equal(new[] { "Brcb", "Urcb" }, viewModel.ReportItemSource.Select(o => o.MessageName));
             tReportControl saved = device.LN0.ReportControl.Single(o => o.name == "Brcb");
             Assert.Equal(new object[] { 1u, true, 50u, true, 2u, 2000u, null }, new object[] { saved.confRev, saved.buffered, saved.bufTime, saved.indexed, saved.RptEnabled.max, saved.intgPd, saved.rptID });
             Assert.Equal(new[] { false, false, false, true, true }, new[] { saved.TrgOps.dchg, saved.TrgOps.qchg, saved.TrgOps.dupd, saved.TrgOps.period, saved.TrgOps.gi });
             Assert.True(saved.OptFields.bufOvfl && !saved.OptFields.seqNum);
 
-            viewModel.SelectedReport = viewModel.ReportItemSource[1];
+            viewModel.SelectedReport = viewModel.ReportItemSource.Single();
             viewModel.EditReportCommand.Execute(null);
-            viewModel.MessageName = "Urcb2";
+            viewModel.MessageName = "Brcb2";
+            viewModel.IntegrityTrigger = false;
             viewModel.GiTrigger = false;
             viewModel.OkCommand.Execute(null);
 
-            Assert.Equal(new[] { "Brcb", "Urcb2" }, viewModel.ReportItemSource.Select(o => o.MessageName));
-            Assert.Null(device.LN0.ReportControl.Single(o => o.name == "Urcb2").TrgOps);
+            Assert.Equal(new[] { "Brcb2" }, viewModel.ReportItemSource.Select(o => o.MessageName));
+            Assert.Null(device.LN0.ReportControl.Single(o => o.name == "Brcb2").TrgOps);
         }
 
         [Fact]

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Security.Cryptography;
 using System.Text;
 using ICSharpCode.SharpZipLib.Tar;
 using MU320Configurator.Util;
@@ -10,8 +8,10 @@ using Xunit;
 namespace MU320Configurator.Tests.Util
 {
     /// <summary>
-    /// cfg.tar as it is sent to the device and read back from it. These tests change the current
-    /// directory and use Constants.TEMP_PATH/cfg.tar, so they share the "TempFolder" collection.
+    /// cfg.tar received from the device: a file that does not match its manifest, or an entry
+    /// outside the archive's folder, is refused (the manifest of a good archive is checked by the
+    /// device stand-in when the send job sends one). These tests change the current directory and
+    /// use Constants.TEMP_PATH/cfg.tar, so they share the "TempFolder" collection.
     /// </summary>
     [Collection("TempFolder")]
     public class ConfigurationArchiveTests : IDisposable
@@ -47,32 +47,9 @@ namespace MU320Configurator.Tests.Util
             return Path.Combine(workDir, tar);
         }
 
-        private static string Md5(string file)
-        {
-            return Convert.ToHexString(MD5.HashData(File.ReadAllBytes(file))).ToLowerInvariant();
-        }
-
-        [Fact]
-        public void ArchiveIsReadBackWithItsManifest()
-        {
-            string tar = BuildArchive();
-
-            string extracted = Path.Combine(workDir, "x");
-            Assert.True(Utility.ExtractTar(tar, extracted));
-            string[] manifest = File.ReadAllText(Path.Combine(extracted, "cfg", "md5")).Split('\n');
-            Assert.Equal(new[] { "cfg.cid", "logic.st", "references.extref" }, manifest.Select(l => l.Split("  ")[1]));
-            foreach (string line in manifest)
-                Assert.Equal(Md5(Path.Combine(extracted, "cfg", line.Split("  ")[1])), line.Split("  ")[0]);
-
-            File.Copy(tar, Path.Combine(Constants.TEMP_PATH, "cfg.tar"), true);
-            string[] dest = { Path.Combine(workDir, "out", "a.cid"), Path.Combine(workDir, "out", "a.st"), Path.Combine(workDir, "out", "a.extref") };
-
-            Assert.True(Utility.SaveReceivedConfiguration(dest[0], dest[1], dest[2]));
-            Assert.Equal("<SCL>cid</SCL>", File.ReadAllText(dest[0]));
-            Assert.Equal("PROGRAM logic END_PROGRAM", File.ReadAllText(dest[1]));
-            Assert.Equal("references", File.ReadAllText(dest[2]));
-        }
-
+        /// <summary>
+        /// The cid is checked before anything is copied, the logic file as it is copied.
+        /// </summary>
         [Theory]
         [InlineData("cfg.cid")]
         [InlineData("logic.st")]

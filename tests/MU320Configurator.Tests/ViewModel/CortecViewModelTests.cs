@@ -1,4 +1,5 @@
 using MU320Configurator.Model;
+using MU320Configurator.Util;
 using MU320Configurator.ViewModel;
 using Services;
 using Xunit;
@@ -6,25 +7,36 @@ using Xunit;
 namespace MU320Configurator.Tests.ViewModel
 {
     /// <summary>
-    /// The part number entered for a new configuration.
+    /// New configuration: the part number and version dialogs (CortecWindow, ConfigVersionWindow),
+    /// then the main window opening the template.
     /// </summary>
     [Collection("TempFolder")]
     public class CortecViewModelTests
     {
         [Fact]
-        public void PartNumberOfAnMU320IsAcceptedAndSelectedWithItsVersion()
+        public void NewConfiguration_OpensTheTemplateOfThePartNumberAndVersionUnsaved()
         {
+            MessageBoxRecorder.Register();
             var cortec = new CortecViewModel { SelectedPartNumber = NewConfigurationFixture.PartNumber };
-
             Assert.True(cortec.IsSelectedPartNumberValid());
             // Binary inputs and outputs on board: nothing to confirm.
             Assert.False(cortec.VerifyInputs());
-
             cortec.SetSelectedPartNumber();
-            cortec.SetSelectedConfigVersion(6.2m);
+            var version = new ConfigVersionViewModel(Utility.GetConfigVersionFromCortec(cortec.SelectedPartNumber));
+            // The version dialog's OK: the window hands the chosen version on.
+            version.CloseRequested += (s, e) => cortec.SetSelectedConfigVersion(version.ConfigVersion.Key);
+            version.Close();
 
-            Assert.Equal(NewConfigurationFixture.PartNumber, Parameters.SelectedPartNumber);
-            Assert.Equal(6.2m, Parameters.ConfigVersion);
+            MainWindowViewModel mainWindow = NewConfigurationFixture.OpenNew();
+            mainWindow.UnregisterEvents();
+
+            Assert.Equal(NewConfigurationFixture.PartNumber, Parameters.ActiveConfiguration.Model);
+            Assert.Equal(6.2m, Parameters.ActiveConfiguration.ConfigVersion);
+            Assert.Equal(6.2m, Parameters.ActiveDriver.ConfigVersion);
+            Assert.True(mainWindow.EnabledAnalogicTab);
+            Assert.False(mainWindow.EnabledUpdateCID);
+            // Never saved: saving asks where.
+            Assert.False(mainWindow.IsSaved);
         }
 
         [Fact]
@@ -38,7 +50,7 @@ namespace MU320Configurator.Tests.ViewModel
         [Fact]
         public void PartNumberWithoutBinaryOutputsGoesOnOnlyWhenConfirmed()
         {
-            var box = AnsweringMessageBoxService.Registered();
+            var box = MessageBoxRecorder.Register();
             // Slots C to F hold input-only boards (B3): no binary output.
             var cortec = new CortecViewModel { SelectedPartNumber = "MU320A1B3B3B3B3P1P1N1A04A" };
 

@@ -18,7 +18,7 @@ namespace MU320Configurator.Tests.ViewModel
         [Fact]
         public void EnabledDebouncingWithoutTimeIsRefusedAndWithTimeSaved()
         {
-            var box = AnsweringMessageBoxService.Registered();
+            var box = MessageBoxRecorder.Register();
             var editor = new DebouncingViewModel { IsDebouncingEnabled = true, IsDebouncingTimeNull = true };
             string focused = null;
             editor.FocusRequested += (s, e) => focused = e.Parameters[0].ToString();

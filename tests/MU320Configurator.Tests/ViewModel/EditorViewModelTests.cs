@@ -31,7 +31,7 @@ namespace MU320Configurator.Tests.ViewModel
         [Fact]
         public void ManualDaylightSavingDatesAreWrittenAndEqualDatesRefused()
         {
-            var box = AnsweringMessageBoxService.Registered();
+            var box = MessageBoxRecorder.Register();
             var editor = new LocalTimeSettingsViewModel();
             Assert.False(editor.Synchronization.ManualDst);
 
@@ -62,7 +62,7 @@ namespace MU320Configurator.Tests.ViewModel
         [Fact]
         public void EditedGooseBlockIsStoredAndMinimumTimeOutOfRangeRefused()
         {
-            var box = AnsweringMessageBoxService.Registered();
+            var box = MessageBoxRecorder.Register();
             var editor = new GOOSETransmitViewModel();
             editor.SelectedGooseTransmit = editor.GooseTransmitItemSource.Single(o => o.MessageName == "FastGOOSE1");
             editor.EditGooseTransmit();
@@ -115,7 +115,7 @@ namespace MU320Configurator.Tests.ViewModel
         [Fact]
         public void SampledValueBlockOfTheTreeIsEditedInItsDevice()
         {
-            AnsweringMessageBoxService.Registered();
+            MessageBoxRecorder.Register();
             var tree = new TreeViewSampledValuesViewModel();
             Assert.Equal(new[] { "MU01", "MU02" }, tree.Items.Select(o => o.Text));
 
@@ -130,14 +130,18 @@ namespace MU320Configurator.Tests.ViewModel
         }
 
         /// <summary>
-        /// The IED tab's simple editors: each OK writes its section of the active configuration.
+        /// The IED tab's simple editors and the power system's: each OK writes its section of the
+        /// active configuration.
         /// </summary>
         [Fact]
         public void IedEditorsWriteTheirSections()
         {
-            AnsweringMessageBoxService.Registered();
+            MessageBoxRecorder.Register();
 
-            var power = new PowerSystemViewModel("MU01", "MU01");
+            // The power system tree lists the analog devices; each opens its editor.
+            var powerTree = new TreeViewPowerSystemViewModel();
+            Assert.Equal(new[] { "MU01", "MU02" }, powerTree.Items.Select(o => o.Text));
+            var power = new PowerSystemViewModel(powerTree.Items[0].Text, powerTree.Items[0].BoardDescription);
             power.PowerSystem.NominalFrequency.ParameterValue = 50;
             power.OkCommand.Execute(null);
             var storedPower = new PowerSystem("MU01");
@@ -201,7 +205,7 @@ namespace MU320Configurator.Tests.ViewModel
         [Fact]
         public void FuseInputsAreSavedWithTheNeutralVoltageCalculated()
         {
-            AnsweringMessageBoxService.Registered();
+            MessageBoxRecorder.Register();
             var power = new PowerSystemViewModel("MU01", "MU01");
             power.PowerSystem.PotentialNeutral = 1;
             power.OkCommand.Execute(null);
@@ -222,7 +226,7 @@ namespace MU320Configurator.Tests.ViewModel
         [Fact]
         public void DisabledFastGooseIsEnabledAgainUnderItsName()
         {
-            var box = AnsweringMessageBoxService.Registered();
+            var box = MessageBoxRecorder.Register();
             var editor = new GOOSETransmitViewModel();
             editor.SelectedGooseTransmit = editor.GooseTransmitItemSource.Single(o => o.MessageName == "FastGOOSE1");
             editor.EditGooseTransmit();

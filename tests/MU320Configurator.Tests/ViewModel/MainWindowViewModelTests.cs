@@ -1,15 +1,20 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
-using Components.Base.ViewModel;
+using System.Linq;
+using System.Threading;
+using Components.Logic.Model;
 using MU320Configurator.Model;
 using MU320Configurator.ViewModel;
+using PdfSharpCore.Pdf.IO;
 using Xunit;
 
 namespace MU320Configurator.Tests.ViewModel
 {
     /// <summary>
-    /// The main window's jobs on a new configuration: an editor's OK changes the active
-    /// configuration, and saving writes it as a .cid file.
+    /// The main window's file jobs on a new configuration: an editor's OK changes the active
+    /// configuration, saving writes it as a .cid file, a saved file opens again and the report is
+    /// exported as a PDF.
     /// </summary>
     [Collection("TempFolder")]
     public class MainWindowViewModelTests : IClassFixture<NewConfigurationFixture>
@@ -36,7 +41,7 @@ namespace MU320Configurator.Tests.ViewModel
         [Fact]
         public void EditorOkChangesTheConfigurationThatSaveFileWritesAsCid()
         {
-            var box = AnsweringMessageBoxService.Registered();
+            var box = MessageBoxRecorder.Register();
             Parameters.MustSave = false;
 
             var editor = EditedIdentification("-23.5");
@@ -48,6 +53,9 @@ namespace MU320Configurator.Tests.ViewModel
             Assert.Empty(box.Errors);
             Assert.Equal("Yard7", new Identification().Location);
             Assert.True(Parameters.MustSave);
+            // The IED is renamed in its access points too.
+            Assert.Equal("MU320_Bay7", Parameters.ActiveConfiguration.IEDName);
+            Assert.All(Parameters.ActiveConfiguration.SCLObject.Configuration.Communication.SubNetwork.SelectMany(s => s.ConnectedAP), ap => Assert.Equal("MU320_Bay7", ap.iedName));
 
             // A new configuration was never saved: SaveFile asks where, as Save As.
             box.SaveFileName = Path.Combine(fixture.Folder, "bay7.cid");
@@ -63,7 +71,7 @@ namespace MU320Configurator.Tests.ViewModel
         [Fact]
         public void RefusedFieldIsFocusedAndNothingIsSaved()
         {
-            var box = AnsweringMessageBoxService.Registered();
+            var box = MessageBoxRecorder.Register();
             string latitude = new Identification().Latitude;
 
             var editor = EditedIdentification("95");
@@ -77,6 +85,60 @@ namespace MU320Configurator.Tests.ViewModel
             Assert.Equal(new[] { "LATITUDE" }, focused);
             Assert.False(ended);
             Assert.Equal(latitude, new Identification().Latitude);
+        }
+
+        /// <summary>
+        /// Open (MainWindow(path, false)): the saved file's identification and its logic, kept in
+        /// the file's private section, are loaded back.
+        /// </summary>
+        [Fact]
+        public void OpenCid_LoadsTheSavedIdentificationAndLogic()
+        {
+            var box = MessageBoxRecorder.Register();
+            var identification = new Identification();
+            identification.Location = "Substation North";
+            identification.Save();
+            LogicOutput output = Parameters.ActiveStructuredTextConfiguration.LnList.OfType<BinaryOutputLogic>().Single().IndList[0];
+            LogicInput input = Parameters.ActiveStructuredTextConfiguration.LnList.OfType<BinaryInputLogic>().Single().IndList[2];
+            var equation = new LogicEquation(output.dataAttribute);
+            equation.LogicElements.Add(new LogicElement(input, true));
+            output.SetLogicEquation(equation);
+            string fileName = Path.Combine(fixture.Folder, "north.cid");
+            Parameters.ActiveConfiguration.SaveFile(fileName, false, true);
+
+            var mainWindow = new MainWindowViewModel();
+            using (var opened = new ManualResetEventSlim())
+            {
+                mainWindow.OnOpenFile += (s, e) => opened.Set();
+                mainWindow.Open(fileName);
+                Assert.True(opened.Wait(TimeSpan.FromMinutes(1)));
+            }
+            mainWindow.UnregisterEvents();
+
+            Assert.Equal(fileName, Parameters.ActiveConfiguration.FileName);
+            Assert.Equal("Substation North", new Identification().Location);
+            LogicOutput reloaded = Parameters.ActiveStructuredTextConfiguration.LnList.OfType<BinaryOutputLogic>().Single().IndList[0];
+            LogicElement element = Assert.Single(reloaded.GetLogicElements());
+            Assert.True(element.isNot);
+            Assert.Equal(input.IEC61850Name, element.Element.IEC61850Name);
+            Assert.False(Parameters.MustSave);
+            Assert.Empty(box.Errors);
+        }
+
+        [Fact]
+        public void ExportConfigurationAsPDF_WritesTheReportSections()
+        {
+            var box = MessageBoxRecorder.Register();
+            box.SaveFileName = Path.Combine(fixture.Folder, "configuration.pdf");
+
+            Assert.True(fixture.MainWindow.ExportConfigurationAsPDF());
+
+            using var document = PdfReader.Open(box.SaveFileName, PdfDocumentOpenMode.ReadOnly);
+            var titles = document.Outlines.Select(o => o.Title).ToList();
+            var resources = MU320Configurator.Util.Properties.Resources.ResourceManager;
+            foreach (string section in new[] { "IED", "Network", "Synchronization", "Mod_Beh", "Simulated_Messages", "Power_System", "GOOSE", "Sampled_Values", "VT_Fuse_Failure" })
+                Assert.Contains(resources.GetString(section), titles);
+            Assert.Empty(box.Errors);
         }
     }
 }

@@ -3,8 +3,10 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
+using System.Xml.Linq;
+using Components.Base.ViewModel;
+using Components.Communication.Objects;
 using MU320Configurator.Model;
-using MU320Configurator.Tests.Monitoring;
 using MU320Configurator.Util;
 using MU320Configurator.ViewModel;
 using Services;
@@ -14,7 +16,7 @@ namespace MU320Configurator.Tests.ViewModel
 {
     /// <summary>
     /// The jobs of the start window under its view (HMI: login, connect to the device stand-in,
-    /// open; language, about, exit) and the main window's HMI.
+    /// open; communication setup, language, about, exit) and the main window's HMI.
     /// </summary>
     [Collection("TempFolder")]
     public class WindowJobsTests : DeviceSession
@@ -84,6 +86,42 @@ namespace MU320Configurator.Tests.ViewModel
             Assert.Equal(WindowType.HMIStatus, opened);
             Assert.True(Parameters.IsConnected);
             main.UnregisterEvents();
+        }
+
+        /// <summary>
+        /// Communication setup: the window's OK writes the settings beside the program; a change
+        /// drops the session, so the next job connects with the new settings.
+        /// </summary>
+        [Fact]
+        public void CommunicationSetup_AChangeIsKeptAndDropsTheSession()
+        {
+            Assert.Equal(MUResult.OK, Connect("MON", "monpass", false));
+            var start = new StartWindowViewModel("en-US");
+            var previous = new CommunicationParameters();
+            previous.GetParametersFromSettings();
+            int disconnected = 0;
+            Action<object> colleague = o => disconnected++;
+            Mediator.Instance.Register(ViewModelMessages.DeviceDisconnected, colleague);
+            try
+            {
+                start.UpdateCommunicationParameters(previous);
+                Assert.True(Parameters.IsConnected);
+
+                // What the setup window's OK writes.
+                Settings.IpAddress = "127.0.0.2";
+                start.UpdateCommunicationParameters(previous);
+
+                Assert.Equal("127.0.0.2", XDocument.Load(Settings.FileName).Root.Element("IpAddress").Value);
+                Assert.False(Parameters.IsConnected);
+                Assert.Null(Parameters.CommunicationConnection);
+                Assert.Equal(1, disconnected);
+            }
+            finally
+            {
+                Settings.IpAddress = "127.0.0.1";
+                Mediator.Instance.Unregister(ViewModelMessages.DeviceDisconnected, colleague);
+                start.UnregisterEvents();
+            }
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 using System.Collections.Concurrent;
 using Services;
 
-namespace MU320Configurator.Tests.Monitoring
+namespace MU320Configurator.Tests
 {
     /// <summary>
     /// The dialog service as the user answers it: keeps the messages shown, answers questions with
@@ -13,6 +13,16 @@ namespace MU320Configurator.Tests.Monitoring
         public readonly BlockingCollection<string> Infos = new BlockingCollection<string>();
         public MessageBoxResult Answer = MessageBoxResult.Yes;
         public string SaveFileName = string.Empty;
+
+        /// <summary>
+        /// A new recorder, registered in ServiceContainer, where the view models look the service up.
+        /// </summary>
+        public static MessageBoxRecorder Register()
+        {
+            MessageBoxRecorder recorder = new MessageBoxRecorder();
+            ServiceContainer.Instance.AddService<IMessageBoxService>(recorder);
+            return recorder;
+        }
 
         public void ShowErrorMessage(string message) => Errors.Add(message);
 

@@ -4,31 +4,35 @@ using Components.Communication.Objects;
 using CommunicationProtocol = Components.Communication.Util.CommunicationProtocol;
 using MU320Configurator.Model;
 using MU320Configurator.Util;
-using Services;
 
-namespace MU320Configurator.Tests.Monitoring
+namespace MU320Configurator.Tests
 {
     /// <summary>
-    /// What the HMI and administrative tools tests share: the settings point at the device
-    /// stand-in (127.0.0.1, SSH), the dialog service is a MessageBoxRecorder, and the session is
-    /// closed afterwards. The view models read Parameters, EquipmentInfo and Constants.TEMP_PATH,
-    /// so the tests run in the "TempFolder" collection.
+    /// What the tests against the device stand-in (stubs/device/start.sh) share: the settings point
+    /// at it (127.0.0.1, SSH), the dialog service is a new MessageBoxRecorder, and each test starts
+    /// and ends with no session. The program reads Parameters, EquipmentInfo and Constants.TEMP_PATH, so
+    /// these tests run in the "TempFolder" collection.
     /// </summary>
     public abstract class DeviceSession : IDisposable
     {
         protected static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
 
-        internal readonly MessageBoxRecorder messages = new MessageBoxRecorder();
+        internal readonly MessageBoxRecorder messages = MessageBoxRecorder.Register();
 
         protected DeviceSession()
         {
             Directory.CreateDirectory(Constants.TEMP_PATH);
             Settings.Protocol = CommunicationProtocol.SSH;
             Settings.IpAddress = "127.0.0.1";
-            ServiceContainer.Instance.AddService<IMessageBoxService>(messages);
+            EndSession();
         }
 
         public virtual void Dispose()
+        {
+            EndSession();
+        }
+
+        private static void EndSession()
         {
             Parameters.CommunicationConnection?.Disconnect();
             Parameters.CommunicationConnection = null;
@@ -38,9 +42,10 @@ namespace MU320Configurator.Tests.Monitoring
         }
 
         /// <summary>
-        /// Logs in as the login dialog leaves it (upper-case user, plain password) and connects.
+        /// Logs in as the login dialog leaves it (upper-case user, plain password) and connects
+        /// (ConfigurationTransfer.OpenConnection, which every device job runs).
         /// </summary>
-        protected static MUResult Connect(string user, string password, bool withInfo)
+        protected static MUResult Connect(string user, string password, bool withInfo = true)
         {
             Parameters.User = user;
             Parameters.Password = password;
