@@ -9,8 +9,8 @@ namespace MU320Configurator.Tests
 {
     /// <summary>
     /// What the tests against the device stand-in (stubs/device/start.sh) share: the settings point
-    /// at it (127.0.0.1, SSH), the dialog service is a new MessageBoxRecorder, and each test starts
-    /// and ends with no session. The program reads Parameters, EquipmentInfo and Constants.TEMP_PATH, so
+    /// at it (127.0.0.1, SSH), the dialog service is a new MessageBoxRecorder, each test has a folder
+    /// of its own and starts and ends with no session. The program reads Parameters, EquipmentInfo and Constants.TEMP_PATH, so
     /// these tests run in the "TempFolder" collection.
     /// </summary>
     public abstract class DeviceSession : IDisposable
@@ -19,8 +19,14 @@ namespace MU320Configurator.Tests
 
         internal readonly MessageBoxRecorder messages = MessageBoxRecorder.Register();
 
+        /// <summary>
+        /// A folder of the test's own for the files it writes.
+        /// </summary>
+        protected readonly string folder = Path.Combine(Path.GetTempPath(), "device-" + Guid.NewGuid().ToString("N"));
+
         protected DeviceSession()
         {
+            Directory.CreateDirectory(folder);
             Directory.CreateDirectory(Constants.TEMP_PATH);
             Settings.Protocol = CommunicationProtocol.SSH;
             Settings.IpAddress = "127.0.0.1";
@@ -30,6 +36,7 @@ namespace MU320Configurator.Tests
         public virtual void Dispose()
         {
             EndSession();
+            Directory.Delete(folder, true);
         }
 
         private static void EndSession()

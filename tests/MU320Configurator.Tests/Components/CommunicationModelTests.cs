@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using CommunicationModel = Components.Communication.Model.Communication;
 using Xunit;
 
@@ -9,24 +7,12 @@ namespace MU320Configurator.Tests.ComponentModels
     /// The IP settings of the Ethernet ports in the SCL (Components.Communication.Model), as the
     /// key update carries those of the backed-up configuration into the new template.
     /// </summary>
-    public class CommunicationModelTests : IDisposable
+    public class CommunicationModelTests : ComponentsCid
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "communication-" + Guid.NewGuid().ToString("N"));
-
-        public CommunicationModelTests()
-        {
-            Directory.CreateDirectory(folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(folder, true);
-        }
-
         [Fact]
         public void EthernetSettingsOfABackupAreCarriedIntoTheTemplate()
         {
-            OpenSCL.Object backup = ComponentsCid.Load(folder);
+            OpenSCL.Object backup = Load();
             CommunicationModel port = new CommunicationModel()
             {
                 IpEthernet = "127.0.0.9",
@@ -36,7 +22,7 @@ namespace MU320Configurator.Tests.ComponentModels
             Assert.True(port.SaveEthernet(backup, 0));
             Assert.False(port.SaveEthernet(backup, 1));
 
-            OpenSCL.Object template = ComponentsCid.Load(folder);
+            OpenSCL.Object template = Load();
             CommunicationModel.SaveNewEthernet(backup, template);
 
             CommunicationModel loaded = new CommunicationModel();

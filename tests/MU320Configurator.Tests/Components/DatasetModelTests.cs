@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Components.Dataset.Model;
 using Components.IEC61850.Util;
@@ -13,25 +11,13 @@ namespace MU320Configurator.Tests.ComponentModels
     /// Datasets checked before a CID is saved or sent (DatasetModel.ValidateDatasets) and fixed
     /// with the user's consent (UpdateDatasets), as MainWindowViewModel and the driver do.
     /// </summary>
-    public class DatasetModelTests : IDisposable
+    public class DatasetModelTests : ComponentsCid
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "datasets-" + Guid.NewGuid().ToString("N"));
-
-        public DatasetModelTests()
-        {
-            Directory.CreateDirectory(folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(folder, true);
-        }
-
         [Fact]
         public void MembersWithoutDataAreFoundAndRemovedWithTheControlBlocksOfAnEmptiedDataset()
         {
-            OpenSCL.Object scl = ComponentsCid.Load(folder);
-            tLDevice ctrl = ComponentsCid.Ctrl(scl);
+            OpenSCL.Object scl = Load();
+            tLDevice ctrl = Ctrl(scl);
             List<tDataSet> datasets = null;
 
             Assert.False(DatasetModel.ValidateDatasets(ctrl, SCLObjectManagerBase.GetAllDevices(scl), ref datasets, true));

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -14,20 +13,8 @@ namespace MU320Configurator.Tests.ComponentModels
     /// sections REASON_GOOSE_REFERENCES and REASON_GOOSE_INPUTS of a CID and in the .extref file
     /// sent with it.
     /// </summary>
-    public class GooseReferencesTests : IDisposable
+    public class GooseReferencesTests : ComponentsCid
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "goose-" + Guid.NewGuid().ToString("N"));
-
-        public GooseReferencesTests()
-        {
-            Directory.CreateDirectory(folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(folder, true);
-        }
-
         private static ExtRefObject Trip(string daName)
         {
             return new ExtRefObject() { IEDName = "P1", LDInst = "LD0", LNClass = "PTRC", LNInst = "1", DOName = "Op", DAName = daName, CBLDInst = "LD0", CBName = "GoCB1", DataSetName = "Trips" };
@@ -36,11 +23,11 @@ namespace MU320Configurator.Tests.ComponentModels
         [Fact]
         public void SubscriptionsAndInputStatesAreSavedIntoTheCidAndLoadedBack()
         {
-            OpenSCL.Object scl = ComponentsCid.Load(folder);
-            ExternalReference references = new ExternalReference(ComponentsCid.Section(scl, "REASON_GOOSE_REFERENCES"));
+            OpenSCL.Object scl = Load();
+            ExternalReference references = new ExternalReference(Section(scl, "REASON_GOOSE_REFERENCES"));
             Assert.Empty(references.ExtRefs);
 
-            Goose goose = new Goose(ComponentsCid.Ctrl(scl), null, references, "MU320", true, true);
+            Goose goose = new Goose(Ctrl(scl), null, references, "MU320", true, true);
             List<GooseSubscriberObject> inputs = goose.LoadGooseSubscriber();
             Assert.Equal(new[] { 0, 1, 2 }, inputs.Select(o => o.Index));
             inputs[1].ExtRef = Trip("general");
@@ -48,7 +35,7 @@ namespace MU320Configurator.Tests.ComponentModels
             Assert.True(goose.SaveGooseSubscriber(inputs));
             Assert.True(references.Save());
 
-            GooseInputDefaultState states = new GooseInputDefaultState(ComponentsCid.Section(scl, "REASON_GOOSE_INPUTS"), 32, "OFF");
+            GooseInputDefaultState states = new GooseInputDefaultState(Section(scl, "REASON_GOOSE_INPUTS"), 32, "OFF");
             states.States[4] = "ON";
             Assert.True(states.Save());
 
@@ -56,17 +43,17 @@ namespace MU320Configurator.Tests.ComponentModels
             scl.Serialize(saved);
             OpenSCL.Object reloaded = new OpenSCL.Object(saved, "Ed2");
 
-            ExternalReference loaded = new ExternalReference(ComponentsCid.Section(reloaded, "REASON_GOOSE_REFERENCES"));
+            ExternalReference loaded = new ExternalReference(Section(reloaded, "REASON_GOOSE_REFERENCES"));
             Assert.Equal(new[] { "Ind2;P1;LD0;GoCB1;Trips", "Ind2;P1;LD0;GoCB1;Trips" }, loaded.ExtRefs.Select(o => o.IntAddr));
             Assert.Equal(new[] { "general", "q" }, loaded.ExtRefs.Select(o => o.DAName));
 
             // The logic reads the subscriptions from the ExtRefs of the GOOSE inputs node.
-            GooseSubscriberObject ind2 = new Goose(ComponentsCid.Ctrl(reloaded), null, null, "MU320", false, true).LoadGooseSubscriber().Single(o => o.ExtRef != null);
+            GooseSubscriberObject ind2 = new Goose(Ctrl(reloaded), null, null, "MU320", false, true).LoadGooseSubscriber().Single(o => o.ExtRef != null);
             Assert.Equal(1, ind2.Index);
             Assert.Equal("P1LD0/PTRC1.Op.general", ind2.ExtRef.Signal());
             Assert.Equal("q", ind2.ExtRefQuality.DAName);
 
-            GooseInputDefaultState loadedStates = new GooseInputDefaultState(ComponentsCid.Section(reloaded, "REASON_GOOSE_INPUTS"), 32, "OFF");
+            GooseInputDefaultState loadedStates = new GooseInputDefaultState(Section(reloaded, "REASON_GOOSE_INPUTS"), 32, "OFF");
             Assert.Equal("ON", loadedStates.States[4]);
             Assert.Equal(31, loadedStates.States.Count(o => o == "OFF"));
         }

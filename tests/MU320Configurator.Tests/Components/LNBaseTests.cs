@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Components.IEC61850.Base;
 using Components.Logic.Model;
@@ -14,24 +12,12 @@ namespace MU320Configurator.Tests.ComponentModels
     /// the names the logic writes, the description (user label) and the short address of each
     /// data object.
     /// </summary>
-    public class LNBaseTests : IDisposable
+    public class LNBaseTests : ComponentsCid
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "lnbase-" + Guid.NewGuid().ToString("N"));
-
-        public LNBaseTests()
-        {
-            Directory.CreateDirectory(folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(folder, true);
-        }
-
         [Fact]
         public void DataObjectsAreNamedAndReadFromTheirNode()
         {
-            OpenSCL.Object scl = ComponentsCid.Load(folder);
+            OpenSCL.Object scl = Load();
             Bininggio ln = new Bininggio("CTRL", "1");
             SpsDOI ind1 = (SpsDOI)ln.GetDOList()[0];
             SpsDOI ind3 = (SpsDOI)ln.GetDOList()[2];
@@ -48,7 +34,7 @@ namespace MU320Configurator.Tests.ComponentModels
             Assert.Equal(string.Empty, ind3.stVal.sAddr);
 
             // A user label changed in the SCL reaches the data attribute the logic shows.
-            ComponentsCid.Ctrl(scl).LN.First(o => o.prefix == "BININ").DOI[0].desc = "Breaker open";
+            Ctrl(scl).LN.First(o => o.prefix == "BININ").DOI[0].desc = "Breaker open";
             ind1.SetDescription();
             Assert.Equal("Breaker open", ind1.stVal.parentDoiDescription);
 

@@ -1,5 +1,4 @@
 using System;
-using Connections.Base;
 using Connections.SSH;
 using MU320Configurator.Util;
 using Xunit;
@@ -8,8 +7,8 @@ namespace MU320Configurator.Tests.Connections
 {
     /// <summary>
     /// SSHConnection against the device stand-in (stubs/device/start.sh: OpenSSH on 127.0.0.1:22):
-    /// the failover password, a command's outcome and a remote file's existence, which the
-    /// device jobs rest on.
+    /// the branches the device jobs' runs against the stand-in don't take, the failover to the
+    /// plain password and a remote file (the old log) that is missing.
     /// </summary>
     public class SSHConnectionTests : IDisposable
     {
@@ -31,26 +30,6 @@ namespace MU320Configurator.Tests.Connections
             Assert.Equal(MUResult.OK, failover.Connect());
             Assert.True(failover.IsConnected);
             failover.Disconnect();
-        }
-
-        [Fact]
-        public void RunCommand_GivesStdOutOnSuccess_AndExitStatusAndStdErrOnFailure()
-        {
-            connection.Connect();
-
-            RunCommandInfo ok = connection.RunCommand("echo hello");
-            Assert.Equal(MUResult.OK, ok.Result);
-            Assert.Equal(0, ok.ReturnCode);
-            Assert.Equal("hello\n", ok.StdOut);
-
-            RunCommandInfo failed = connection.RunCommand("echo out; echo oops >&2; exit 3");
-            Assert.Equal(MUResult.Failed, failed.Result);
-            Assert.Equal(3, failed.ReturnCode);
-            Assert.Equal("oops\n", failed.StdErr);
-
-            string text = string.Empty;
-            Assert.Equal(MUResult.Failed, connection.RunCommand("echo oops >&2; false", ref text));
-            Assert.Equal("oops\n", text);
         }
 
         [Fact]

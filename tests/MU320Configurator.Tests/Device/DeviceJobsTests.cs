@@ -16,20 +16,13 @@ namespace MU320Configurator.Tests.Device
     /// The device jobs whose view models can't run here (a WPF MessageBox or DispatcherTimer is
     /// on their path), through the model calls those view models make, against the device
     /// stand-in: receive (3), send (12), binary monitoring (37), firmware (42) and licence (43)
-    /// update, and the connection's refusal of a wrong password (46). What a job changes on the
-    /// stand-in (the stored configuration's owner text) is put back.
+    /// update. What a job changes on the stand-in (the stored configuration's owner text) is put
+    /// back.
     /// </summary>
     [Collection("TempFolder")]
     public class DeviceJobsTests : DeviceSession
     {
         private const string Serial = "MU2024000117";
-
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "device-" + Guid.NewGuid().ToString("N"));
-
-        public DeviceJobsTests()
-        {
-            Directory.CreateDirectory(dir);
-        }
 
         public override void Dispose()
         {
@@ -37,7 +30,6 @@ namespace MU320Configurator.Tests.Device
             // A read without a connection clears the slots read, as a disconnect does, so no
             // other test starts from them.
             BinaryStatus.ReadIOStatus(IOType.BinaryInput, NewConfigurationFixture.PartNumber, null, "binaryInputs", string.Empty);
-            Directory.Delete(dir, true);
         }
 
         /// <summary>
@@ -61,27 +53,6 @@ namespace MU320Configurator.Tests.Device
             Assert.Equal(MUResult.Success, Log.ReadLogRecords(Parameters.CommunicationConnection, ref records));
             return records;
         }
-
-        #region Connect
-
-        /// <summary>
-        /// The info read after connecting is tested through the general information window
-        /// (Monitoring).
-        /// </summary>
-        [Fact]
-        public void OpenConnection_WithAWrongPassword_GivesTheAuthenticationFailure()
-        {
-            EquipmentInfo.Serial = string.Empty;
-
-            // The transformed password and the plain one (the failover) are both refused.
-            Assert.Equal(MUResult.MUX0003HWTRANSP_AUTH_FAIL, Connect("ADM", "cfgpass"));
-
-            Assert.False(Parameters.IsConnected);
-            Assert.False(Parameters.CommunicationConnection.IsConnected);
-            Assert.Equal(string.Empty, EquipmentInfo.Serial);
-        }
-
-        #endregion
 
         #region Configuration
 
@@ -185,11 +156,11 @@ namespace MU320Configurator.Tests.Device
         /// </summary>
         private string UpdateFile(string name, string version)
         {
-            string content = Path.Combine(dir, name + ".content");
+            string content = Path.Combine(folder, name + ".content");
             Directory.CreateDirectory(content);
             File.WriteAllText(Path.Combine(content, "version"), version);
             File.WriteAllText(Path.Combine(content, "image"), "unsigned");
-            string file = Path.Combine(dir, name);
+            string file = Path.Combine(folder, name);
             TarFile.CreateFromDirectory(content, file, false);
             return file;
         }

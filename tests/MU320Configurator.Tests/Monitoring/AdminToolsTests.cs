@@ -18,19 +18,6 @@ namespace MU320Configurator.Tests.Monitoring
     [Collection("TempFolder")]
     public class AdminToolsTests : DeviceSession
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "admin-tools-tests-" + Guid.NewGuid().ToString("N"));
-
-        public AdminToolsTests()
-        {
-            Directory.CreateDirectory(dir);
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            Directory.Delete(dir, true);
-        }
-
         /// <summary>
         /// With no session the CFG password is changed after a login as CFG; an ADM session is
         /// then reused, with no login, to put it back.
@@ -54,7 +41,9 @@ namespace MU320Configurator.Tests.Monitoring
 
                 Assert.True(messages.Infos.TryTake(out string info, Timeout));
                 Assert.Equal(Resources.Password_changed_successfully, info);
+                // The old password is refused, also as the failover's plain password.
                 Assert.Equal(MUResult.AuthenticationFail, Connect("CFG", "cfgpass", false));
+                Assert.False(Parameters.IsConnected);
                 Assert.Equal(MUResult.OK, Connect("CFG", "cfgtest2", false));
             }
             finally
@@ -125,7 +114,7 @@ namespace MU320Configurator.Tests.Monitoring
         [Fact]
         public void SupportFile_PacksTheDeviceInfoLogAndConfiguration()
         {
-            messages.SaveFileName = Path.Combine(dir, "support.tar");
+            messages.SaveFileName = Path.Combine(folder, "support.tar");
             SupportFileViewModel viewModel = new SupportFileViewModel();
             viewModel.OpenDialogRequested += (s, e) =>
             {
@@ -137,7 +126,7 @@ namespace MU320Configurator.Tests.Monitoring
 
             Assert.True(messages.Infos.TryTake(out string info, Timeout));
             Assert.Equal(Resources.Downloaded_support_file_successfully, info);
-            string content = Path.Combine(dir, "content");
+            string content = Path.Combine(folder, "content");
             Assert.True(Utility.ExtractTar(messages.SaveFileName, content));
             string Read(string name) => File.ReadAllText(Directory.GetFiles(content, name, SearchOption.AllDirectories).Single());
             Assert.Contains("serial=MU2024000117", Read("info.txt"));

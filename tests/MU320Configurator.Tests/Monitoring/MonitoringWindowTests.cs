@@ -139,7 +139,7 @@ namespace MU320Configurator.Tests.Monitoring
         public void Log_ShowsTheDeviceLogNewestFirstAndExportsIt()
         {
             Assert.Equal(MUResult.OK, Connect("MON", "monpass", true));
-            string file = System.IO.Path.Combine(Constants.TEMP_PATH, "exported_log.txt");
+            string file = System.IO.Path.Combine(folder, "exported_log.txt");
             messages.SaveFileName = file;
 
             LogViewModel viewModel = new LogViewModel();

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -12,20 +11,9 @@ namespace MU320Configurator.Tests.SCL
     /// An SCL file read into the object model, changed through it and saved (OpenSCL.Object, as
     /// Configuration.SaveFile does).
     /// </summary>
-    public class SclFileTests : IDisposable
+    public class SclFileTests : ComponentsCid
     {
         private static readonly XNamespace Scl = "http://www.iec.ch/61850/2003/SCL";
-        private readonly string workDir = Path.Combine(Path.GetTempPath(), "scl-" + Guid.NewGuid().ToString("N"));
-
-        public SclFileTests()
-        {
-            Directory.CreateDirectory(workDir);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(workDir, true);
-        }
 
         /// <summary>
         /// The element tree without namespace declarations and whitespace, attributes sorted.
@@ -44,21 +32,21 @@ namespace MU320Configurator.Tests.SCL
         [Fact]
         public void ChangedDoiValueAndDatasetAreSavedAndTheRestIsKept()
         {
-            OpenSCL.Object scl = ComponentsCid.Load(workDir);
-            tLDevice ctrl = ComponentsCid.Ctrl(scl);
+            OpenSCL.Object scl = Load();
+            tLDevice ctrl = Ctrl(scl);
             ctrl.LN0.DOI.First(o => o.name == "Mod").DAI.First(o => o.name == "stVal").Val[0].Value = "off";
             tDataSet dataSet = ctrl.LN0.DataSet.First(o => o.name == "DigInput");
             dataSet.desc = "Inputs";
             dataSet.FCDA = dataSet.FCDA.Where(o => o.doName != "Ind9").ToArray();
-            string saved = Path.Combine(workDir, "changed.cid");
+            string saved = Path.Combine(folder, "changed.cid");
             scl.Serialize(saved);
 
             OpenSCL.Object reloaded = new OpenSCL.Object(saved, "Ed2");
-            Assert.Equal("off", ComponentsCid.Ctrl(reloaded).LN0.DOI.First(o => o.name == "Mod").DAI[0].Val[0].Value);
-            Assert.Equal(new[] { "Ind1", "Ind2", "Mod" }, ComponentsCid.Ctrl(reloaded).LN0.DataSet[0].FCDA.Select(o => o.doName));
+            Assert.Equal("off", Ctrl(reloaded).LN0.DOI.First(o => o.name == "Mod").DAI[0].Val[0].Value);
+            Assert.Equal(new[] { "Ind1", "Ind2", "Mod" }, Ctrl(reloaded).LN0.DataSet[0].FCDA.Select(o => o.doName));
 
             // The same changes made on the original text: nothing else may differ.
-            XDocument expected = XDocument.Load(ComponentsCid.Source);
+            XDocument expected = XDocument.Load(Source);
             XElement ln0 = expected.Descendants(Scl + "LN0").First();
             ln0.Element(Scl + "DOI").Descendants(Scl + "Val").First().Value = "off";
             ln0.Element(Scl + "DataSet").SetAttributeValue("desc", "Inputs");
