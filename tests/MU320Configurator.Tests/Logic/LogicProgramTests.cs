@@ -158,5 +158,37 @@ namespace MU320Configurator.Tests.LogicPrograms
             Assert.Equal(Input(read, 1), readLatch.SelectedReset.Element);
             Assert.Equal(new[] { Input(read, 0) }, Output(read, 1).GetLogicElements().Select(o => o.Element));
         }
+            /// <summary>
+        /// The logic compiler in Utils beside the program (its stand-in, which the build copies
+        /// there) takes the configuration's saved program, and refuses a broken statement with the
+        /// message of the code it prints.
+        /// </summary>
+        [Fact]
+        public void CompileLogicFile_AcceptsTheSavedLogicAndLogsTheCodeOfABrokenOne()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "compile-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "logic.st");
+            NLog.Targets.MemoryTarget log = new NLog.Targets.MemoryTarget() { Layout = "${message}" };
+            NLog.Config.LoggingConfiguration previous = NLog.LogManager.Configuration;
+            try
+            {
+                Assert.True(Parameters.ActiveStructuredTextConfiguration.Save(file, "1234"));
+                Assert.True(Components.Logic.Util.Utility.CompileLogicFile(file, folder));
+                Assert.NotEmpty(File.ReadAllText(Path.Combine(folder, LogicConstants.DEFAULT_OUT_DAT)));
+
+                File.WriteAllText(file, Program("DIGOUT0 := ;"));
+                NLog.Config.LoggingConfiguration configuration = new NLog.Config.LoggingConfiguration();
+                configuration.AddRule(NLog.LogLevel.Error, NLog.LogLevel.Fatal, log, "Components.Logic.Util.Utility");
+                NLog.LogManager.Configuration = configuration;
+                Assert.False(Components.Logic.Util.Utility.CompileLogicFile(file, folder));
+            }
+            finally
+            {
+                NLog.LogManager.Configuration = previous;
+                Directory.Delete(folder, true);
+            }
+            Assert.Contains("Error at equation input. Error at equation input (right part).", log.Logs);
+        }
     }
 }
