@@ -158,7 +158,8 @@ namespace MU320Configurator.Tests.LogicPrograms
             Assert.Equal(Input(read, 1), readLatch.SelectedReset.Element);
             Assert.Equal(new[] { Input(read, 0) }, Output(read, 1).GetLogicElements().Select(o => o.Element));
         }
-            /// <summary>
+
+        /// <summary>
         /// The logic compiler in Utils beside the program (its stand-in, which the build copies
         /// there) takes the configuration's saved program, and refuses a broken statement with the
         /// message of the code it prints.
