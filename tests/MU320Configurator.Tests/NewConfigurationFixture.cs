@@ -46,13 +46,26 @@ namespace MU320Configurator.Tests
         /// </summary>
         public static MainWindowViewModel OpenNew()
         {
+            return Opened(mainWindow => mainWindow.OpenDefaultConfiguration());
+        }
+
+        /// <summary>
+        /// Open of a saved .cid (MainWindow(path, false)); the caller unregisters the window's events.
+        /// </summary>
+        public static MainWindowViewModel OpenFile(string fileName)
+        {
+            return Opened(mainWindow => mainWindow.Open(fileName));
+        }
+
+        private static MainWindowViewModel Opened(Action<MainWindowViewModel> open)
+        {
             MainWindowViewModel mainWindow = new MainWindowViewModel();
             using (ManualResetEventSlim opened = new ManualResetEventSlim())
             {
                 mainWindow.OnOpenFile += (s, e) => opened.Set();
-                mainWindow.OpenDefaultConfiguration();
+                open(mainWindow);
                 if (!opened.Wait(TimeSpan.FromMinutes(2)))
-                    throw new TimeoutException("The new configuration was not opened.");
+                    throw new TimeoutException("The configuration was not opened.");
             }
             return mainWindow;
         }

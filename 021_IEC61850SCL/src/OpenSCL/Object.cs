@@ -25,8 +25,9 @@ namespace OpenSCL
         {
             Edition = edition;
 
-            // No DTD or external entity is resolved while reading.
-            XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
+            // No DTD or external entity is resolved while reading; the indentation that Serialize
+            // writes is not read back as text nodes of the private sections' elements.
+            XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null, IgnoreWhitespace = true };
 
             using (XmlReader reader = XmlReader.Create(fileName, settings))
             {

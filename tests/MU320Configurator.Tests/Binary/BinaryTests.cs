@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Components.Base.Objects;
 using Components.Binary.Model;
@@ -18,8 +19,18 @@ namespace MU320Configurator.Tests.Binary
     [Collection("TempFolder")]
     public class BinaryTests : IClassFixture<NewConfigurationFixture>
     {
+        private readonly NewConfigurationFixture fixture;
+
         public BinaryTests(NewConfigurationFixture fixture)
         {
+            this.fixture = fixture;
+        }
+
+        private static BinaryInputsViewModel InputsPanel(TreeViewBinaryViewModel tree)
+        {
+            var viewModel = new BinaryInputsViewModel();
+            viewModel.Load(tree.GetDevice("CTRL"), Utility.GetInputs("D", tree.Cortec()), "D", tree.IsBaseConfigVersion(), tree.GetBinaryInputSetting());
+            return viewModel;
         }
 
         private static tDOI Doi(TreeViewBinaryViewModel tree, string lnType, string name)
@@ -28,12 +39,11 @@ namespace MU320Configurator.Tests.Binary
         }
 
         [Fact]
-        public void InputsPanel_AppliesADebounceTimeToAllAndSavesItWithTheLabels()
+        public void InputsPanel_AppliesADebounceTimeToAllAndAPickupTime_SavedAsCidAndOpenedAgain()
         {
-            MessageBoxRecorder.Register();
+            var box = MessageBoxRecorder.Register();
             var tree = new TreeViewBinaryViewModel();
-            var viewModel = new BinaryInputsViewModel();
-            viewModel.Load(tree.GetDevice("CTRL"), Utility.GetInputs("D", tree.Cortec()), "D", tree.IsBaseConfigVersion(), tree.GetBinaryInputSetting());
+            var viewModel = InputsPanel(tree);
             var component = new BinaryInputComponentViewModel();
             component.Load(viewModel.Data);
             bool updated = false;
@@ -48,15 +58,24 @@ namespace MU320Configurator.Tests.Binary
             component.DebounceTimeGlobalValue = 20;
             component.ApplyAll("debounceTime");
             ind17.UserLabel = "Breaker open";
+            viewModel.Data[1].PickupTime.Enabled = true;
+            viewModel.Data[1].PickupTime.Value = 250;
             Assert.True(component.ValidateBinaryInputs());
             viewModel.OkCommand.Execute(null);
 
             Assert.True(updated);
             Assert.Equal("Breaker open", Doi(tree, "BININ", "Ind17").desc);
-            // Written into the private section as saving the configuration does, and read back.
-            Parameters.ActiveBinaryInputSetting.Save();
-            tBinaryInputs read = new BinaryInputSetting(Parameters.ActiveConfiguration.GetPrivateSection("REASON_BINARY_INPUTS"), Utility.GetAllInputs(tree.Cortec())).BinaryInputSettings;
-            Assert.Equal(new[] { 1, 20, 0, 100 }, new[] { read.BinaryInput22.debounceEnable, read.BinaryInput22.debounceTime, read.BinaryInput22.pickupEnable, read.BinaryInput22.pickupTime });
+            // Save As writes the private section into the .cid; Open reads it back for the panel.
+            box.SaveFileName = Path.Combine(fixture.Folder, "binary.cid");
+            Assert.True(fixture.MainWindow.SaveFileAs());
+            NewConfigurationFixture.OpenFile(box.SaveFileName).UnregisterEvents();
+
+            Assert.Empty(box.Errors);
+            var reopened = InputsPanel(new TreeViewBinaryViewModel());
+            Assert.Equal(new[] { true, true }, new[] { reopened.Data[5].DebounceTime.Enabled, reopened.Data[1].PickupTime.Enabled });
+            Assert.Equal(new[] { 20, 100, 250 }, new[] { reopened.Data[5].DebounceTime.Value, reopened.Data[5].PickupTime.Value, reopened.Data[1].PickupTime.Value });
+            Assert.Equal("Breaker open", reopened.Data[0].UserLabel);
+            tBinaryInputs read = Parameters.ActiveBinaryInputSetting.BinaryInputSettings;
             Assert.Equal(new[] { 0, 11 }, new[] { read.BinaryInput1.debounceEnable, read.BinaryInput1.debounceTime });
         }
 

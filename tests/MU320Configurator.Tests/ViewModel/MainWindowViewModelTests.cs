@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Components.Logic.Model;
 using MU320Configurator.Model;
 using MU320Configurator.ViewModel;
@@ -106,14 +105,7 @@ namespace MU320Configurator.Tests.ViewModel
             string fileName = Path.Combine(fixture.Folder, "north.cid");
             Parameters.ActiveConfiguration.SaveFile(fileName, false, true);
 
-            var mainWindow = new MainWindowViewModel();
-            using (var opened = new ManualResetEventSlim())
-            {
-                mainWindow.OnOpenFile += (s, e) => opened.Set();
-                mainWindow.Open(fileName);
-                Assert.True(opened.Wait(TimeSpan.FromMinutes(1)));
-            }
-            mainWindow.UnregisterEvents();
+            NewConfigurationFixture.OpenFile(fileName).UnregisterEvents();
 
             Assert.Equal(fileName, Parameters.ActiveConfiguration.FileName);
             Assert.Equal("Substation North", new Identification().Location);
