@@ -58,5 +58,20 @@ namespace MU320Configurator.Tests
             Parameters.Password = password;
             return ConfigurationTransfer.OpenConnection(withInfo);
         }
+
+        /// <summary>
+        /// Receives the device's configuration into the temp folder and opens it, as the worker
+        /// and the completion of MainWindowViewModel.ReadConfiguration do.
+        /// </summary>
+        protected static MUResult ReceiveAndOpen()
+        {
+            MUResult result = ConfigurationTransfer.ReceiveConfiguration(Parameters.CommunicationConnection);
+            if (result != MUResult.OK)
+                return result;
+            MU320Configurator.ViewModel.MainWindowViewModel mainWindow = new MU320Configurator.ViewModel.MainWindowViewModel();
+            result = mainWindow.OpenConfig(Path.Combine(Constants.TEMP_PATH, "configuration.cid"), true, false);
+            mainWindow.UnregisterEvents();
+            return result;
+        }
     }
 }

@@ -32,21 +32,6 @@ namespace MU320Configurator.Tests.Device
             BinaryStatus.ReadIOStatus(IOType.BinaryInput, NewConfigurationFixture.PartNumber, null, "binaryInputs", string.Empty);
         }
 
-        /// <summary>
-        /// Receives the device's configuration into the temp folder and opens it, as the worker
-        /// and the completion of MainWindowViewModel.ReadConfiguration do.
-        /// </summary>
-        private static MUResult ReceiveAndOpen()
-        {
-            MUResult result = ConfigurationTransfer.ReceiveConfiguration(Parameters.CommunicationConnection);
-            if (result != MUResult.OK)
-                return result;
-            MainWindowViewModel mainWindow = new MainWindowViewModel();
-            result = mainWindow.OpenConfig(Path.Combine(Constants.TEMP_PATH, "configuration.cid"), true, false);
-            mainWindow.UnregisterEvents();
-            return result;
-        }
-
         private static List<LogObject> ReadLog()
         {
             List<LogObject> records = new List<LogObject>();
@@ -140,7 +125,7 @@ namespace MU320Configurator.Tests.Device
             Assert.Equal(new[] { 33 }, BinaryStatus.BO.Slots.First(o => o.SlotId == "E").indList.Where(o => o.IsOn).Select(o => o.Id));
             BinaryStatus.IndGooseStatus first = BinaryStatus.GooseInputs.indList.Single(o => o.Id == 1);
             Assert.True(first.IsOn);
-            Assert.True(first.SubscriptionIsOn);
+            Assert.False(first.SubscriptionIsOn);
             Assert.Equal(new string('0', 16), first.Quality);
             Assert.Equal(MU320Configurator.Util.Properties.Resources.Not_used, first.Src);
             Assert.All(BinaryStatus.GooseInputs.indList.Where(o => o.Id != 1), o => Assert.False(o.IsOn));

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Components.GOOSE.Model;
+using Components.GOOSE.Objects;
 using MU320Configurator.Model;
 using MU320Configurator.Objects;
 using MU320Configurator.Util;
@@ -121,18 +123,44 @@ namespace MU320Configurator.Tests.Monitoring
             viewModel.CloseWindow(false);
         }
 
-        [Fact]
-        public void SubscribedIEDs_UpdateValues_ListsTheControlBlocksOfTheGooseInputs()
+        /// <summary>
+        /// Subscribes the GOOSE inputs as the GOOSE subscriber editor does, in the CID it sends.
+        /// </summary>
+        private static void SendSubscription(ExtRefObject extRef, params int[] inputs)
         {
-            Assert.Equal(MUResult.OK, Connect("MON", "monpass", true));
-            SubscribedIEDsMonitoringWindowViewModel viewModel = new SubscribedIEDsMonitoringWindowViewModel();
+            Goose goose = new Goose(Parameters.ActiveConfiguration.GetLDevice("CTRL"), Parameters.ActiveConfiguration.GetLDevice("DIG"), Parameters.ActiveExternalReferences, "MU320", true, true);
+            List<GooseSubscriberObject> subscribers = goose.LoadGooseSubscriber();
+            foreach (GooseSubscriberObject subscriber in subscribers)
+                subscriber.ExtRef = inputs.Contains(subscriber.Index + 1) ? new ExtRefObject(extRef.ToExtRef()) : null;
+            Assert.True(goose.SaveGooseSubscriber(subscribers));
+            Assert.Equal(MUResult.OK, ConfigurationTransfer.SendConfiguration(Parameters.CommunicationConnection, Parameters.ActiveDriver));
+        }
 
-            Read(viewModel);
-            viewModel.CloseWindow(false);
+        [Fact]
+        public void SubscribedIEDs_UpdateValues_ListsTheSubscribedControlBlockWithItsInputs()
+        {
+            Assert.Equal(MUResult.OK, Connect("CFG", "cfgpass", true));
+            Assert.Equal(MUResult.OK, ReceiveAndOpen());
+            try
+            {
+                SendSubscription(new ExtRefObject { IEDName = "P1", LDInst = "LD0", LNClass = "PTRC", LNInst = "1", DOName = "Op", DAName = "general", CBLDInst = "LD0", CBName = "GoCB1", DataSetName = "Trips" }, 2, 3);
+                SubscribedIEDsMonitoringWindowViewModel viewModel = new SubscribedIEDsMonitoringWindowViewModel();
 
-            // The stand-in's configuration subscribes no GOOSE control block: its inputs name none.
-            Assert.Empty(viewModel.SubscribedIEDs);
-            Assert.Empty(messages.Errors);
+                Read(viewModel);
+                viewModel.CloseWindow(false);
+
+                // The stand-in's live state has the subscribed values of inputs 2 and 3 on.
+                SubscribedIEDsMonitoringWindowViewModel.SubscribedIED block = Assert.Single(viewModel.SubscribedIEDs);
+                Assert.Equal("P1LD0/LLN0$GO$GoCB1", block.ControlBlock);
+                Assert.Equal("Ind2, Ind3", block.Inputs);
+                Assert.True(block.SubscriptionIsOn);
+                Assert.Equal("P1", BinaryStatus.GooseInputs.indList.Single(o => o.Id == 2).Src);
+                Assert.Empty(messages.Errors);
+            }
+            finally
+            {
+                SendSubscription(null);
+            }
         }
 
         [Fact]
