@@ -215,8 +215,7 @@ namespace MU320Configurator.AccessControl
         /// <summary>
         /// Maps the connection result to a status message, then always disconnects.
         /// writeMessage=false lets ChangePassword reuse this as a post-change check without
-        /// overwriting its own message. Any result other than the three handled ones is folded into
-        /// FAILED.
+        /// overwriting its own message. OpenConnection gives only the three handled results.
         /// </summary>
         public MUResult ValidateUserPassword(string user, string pass, bool writeMessage = true)
         {

@@ -118,6 +118,9 @@ namespace MU320Configurator.Model
             return retValue;
         }
 
+        /// <summary>
+        /// Clears the board data of every slot; resetAll has no effect, the slot ids always stay.
+        /// </summary>
         private static void ResetValues(bool resetAll = true)
         {
             foreach (var slot in Analog.Slots)

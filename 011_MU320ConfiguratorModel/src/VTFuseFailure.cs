@@ -197,8 +197,7 @@ namespace MU320Configurator.Model
                 else if (LNType == "VTR-N" && ReadDOINode(node, "D", "setVal") == "true")
                 {
                     // A calculated neutral has no transformer, so no input; it is kept as such so
-                    // that saving and the report find every VTR instance. Only changes the local
-                    // copy of the argument.
+                    // that saving and the report find every VTR instance.
                     inputs.Add(node.inst, "---");
                     isNeutralCalc = true;
                 }

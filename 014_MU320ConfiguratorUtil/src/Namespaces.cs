@@ -1,5 +1,5 @@
-// The namespaces below are imported by files of the first commit that read nothing from them;
-// each holds a marker so that the using lines resolve.
+// Namespaces that the code imports with "using" but takes no type from; each holds a marker so
+// that the using lines resolve.
 namespace MU320Configurator.Util.Language
 {
     internal static class NamespaceMarker { }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Commands;
 using MU320Configurator.Model;
 using MU320Configurator.Objects;
 using MU320Configurator.Util;
@@ -14,8 +13,7 @@ namespace MU320Configurator.ViewModel
     /// <summary>
     /// View model of the log window: the device's event log (general_log and general_log.old),
     /// newest first, filtered by event codes, with the time between two selected records, read
-    /// again every few seconds while auto refresh is on and nothing is selected, and exported as
-    /// a text file.
+    /// again every few seconds while auto refresh is on and nothing is selected.
     /// </summary>
     public class LogViewModel : MonitoringViewModelBase
     {
@@ -95,8 +93,6 @@ namespace MU320Configurator.ViewModel
         /// </summary>
         public bool AutoRefreshEnabled { get; set; }
 
-        public RelayCommand ExportCommand { get; private set; }
-
         protected override bool RefreshAllowed
         {
             get { return AutoRefresh && AutoRefreshEnabled; }
@@ -117,7 +113,6 @@ namespace MU320Configurator.ViewModel
         public LogViewModel() : base(true)
         {
             AutoRefreshEnabled = true;
-            ExportCommand = new RelayCommand(param => Export());
             UpdateValues();
         }
 
@@ -182,18 +177,6 @@ namespace MU320Configurator.ViewModel
                 .ToList();
 
             LogRecords = filters.Count == 0 ? records : records.Where(record => filters.Any(filter => filter.IsMatch(record.Code))).ToList();
-        }
-
-        /// <summary>
-        /// Saves the records shown as a text file that the user names.
-        /// </summary>
-        private void Export()
-        {
-            string fileName = GetService<IMessageBoxService>().SaveFileDialog(".txt", "Text Files|*.txt|All Files|*.*",
-                "log" + DateTime.Now.ToString("_ddMMyyyy_HHmmss"), string.Empty);
-
-            if (!string.IsNullOrEmpty(fileName) && !Log.SaveLogFile(fileName, LogRecords))
-                GetService<IMessageBoxService>().ShowErrorMessage(Resources.Error_saving_log_file);
         }
 
         #endregion

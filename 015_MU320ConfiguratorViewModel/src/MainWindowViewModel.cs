@@ -281,8 +281,7 @@ namespace MU320Configurator.ViewModel
                     ihmStatusCommand = new RelayCommand((param) =>
                     {
                         // The HMI status dialog opens straight away only if both the flag and the
-                        // connection report connected. Otherwise it connects first, and Connect
-                        // opens the dialog afterwards.
+                        // connection report connected. Otherwise Connect opens it once connected.
                         if (Parameters.IsConnected && Parameters.CommunicationConnection != null && Parameters.CommunicationConnection.IsConnected)
                             RaiseOpenDialog(WindowType.HMIStatus);
                         else

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
-using Components.Base.ViewModel;
 using MU320Configurator.Model;
 using MU320Configurator.Objects;
 using MU320Configurator.Util;
@@ -16,27 +14,11 @@ namespace MU320Configurator.ViewModel
     /// View model of the support file tool: it gathers the device's info ("muget info"), its
     /// event log and its configuration into one tar file that the user names.
     /// </summary>
-    public class SupportFileViewModel : ControlViewModelBase
+    public class SupportFileViewModel : DeviceToolViewModelBase
     {
         #region Members
 
         private static Logger logger = LogManager.GetLogger("MU320Configurator.ViewModel.SupportFileViewModel");
-
-        private bool enable = true;
-
-        #endregion
-
-        #region Properties
-
-        public bool Enable
-        {
-            get { return enable; }
-            set
-            {
-                enable = value;
-                RaisePropertyChanged("Enable");
-            }
-        }
 
         #endregion
 
@@ -47,70 +29,17 @@ namespace MU320Configurator.ViewModel
         /// </summary>
         protected override void OkClick()
         {
-            bool openConnection = false;
-            if (Parameters.CommunicationConnection == null || !Parameters.IsConnected || !Parameters.CommunicationConnection.IsConnected)
-            {
-                RaiseOpenDialog(WindowType.Login);
-                openConnection = true;
-
-                if (string.IsNullOrEmpty(Parameters.User) || string.IsNullOrEmpty(Parameters.Password))
-                {
-                    GetService<IMessageBoxService>().ShowErrorMessage(string.Format("{0}\n{1}",
-                        Resources.Unable_to_receive_support_file_from_device, Resources.Invalid_username_password));
-                    return;
-                }
-            }
+            bool openConnection = Parameters.CommunicationConnection == null || !Parameters.IsConnected || !Parameters.CommunicationConnection.IsConnected;
+            if (!LoggedIn(openConnection, null, Resources.Unable_to_receive_support_file_from_device))
+                return;
 
             string fileName = GetService<IMessageBoxService>().SaveFileDialog(".tar", "Support Files|*.tar|All Files|*.*",
                 "support" + DateTime.Now.ToString("_ddMMyyyy_HHmmss"), string.Empty);
             if (string.IsNullOrEmpty(fileName))
                 return;
 
-            MUResult result = MUResult.Success;
-            BackgroundWorker worker = new BackgroundWorker();
-            Parameters.ProcessRunning = true;
-            RaiseEditStarted();
-            RaiseUpdateStatus(Resources.Downloading_support_file_please_wait);
-            ProgressBarVisibility = true;
-            Enable = false;
-
-            worker.DoWork += (s, args) =>
-            {
-                if (openConnection)
-                    result = ConfigurationTransfer.OpenConnection(true);
-
-                if (result == MUResult.Success)
-                    result = CreateSupportFile(fileName);
-            };
-
-            worker.RunWorkerCompleted += (s, args) =>
-            {
-                Parameters.ProcessRunning = false;
-                RaiseEditEnded();
-                RaiseUpdateStatus(Resources.Administrative_Tools);
-                ProgressBarVisibility = false;
-                Enable = true;
-
-                switch (result)
-                {
-                    case MUResult.Success:
-                        GetService<IMessageBoxService>().ShowInfoMessage(Resources.Downloaded_support_file_successfully);
-                        break;
-                    case MUResult.AuthenticationFail:
-                        Mediator.NotifyColleagues(ViewModelMessages.DeviceDisconnected, this);
-                        GetService<IMessageBoxService>().ShowErrorMessage(Resources.Authentication_fail);
-                        break;
-                    case MUResult.ConnectionError:
-                        Mediator.NotifyColleagues(ViewModelMessages.DeviceDisconnected, this);
-                        GetService<IMessageBoxService>().ShowErrorMessage(Resources.Unable_to_connect_to_device);
-                        break;
-                    default:
-                        GetService<IMessageBoxService>().ShowErrorMessage(Resources.Unable_to_receive_support_file_from_device);
-                        break;
-                }
-            };
-
-            worker.RunWorkerAsync();
+            Run(openConnection, true, Resources.Downloading_support_file_please_wait, () => CreateSupportFile(fileName),
+                Resources.Downloaded_support_file_successfully, Resources.Unable_to_receive_support_file_from_device);
         }
 
         /// <summary>

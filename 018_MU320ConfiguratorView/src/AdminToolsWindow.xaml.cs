@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Components.Base.ViewModel;
@@ -60,18 +61,8 @@ namespace MU320Configurator.View
         /// </summary>
         private void OpenDlgEvent(object sender, ParameterEventArgs e)
         {
-            object[] parameters = e.Parameters;
-            if (parameters == null || parameters.Length == 0 || !(parameters[0] is WindowType))
-                return;
-
-            switch ((WindowType)parameters[0])
-            {
-                case WindowType.Authentication:
-                    AuthenticationWindow authentication = new AuthenticationWindow(parameters.Length > 1 ? (string)parameters[1] : null);
-                    authentication.Owner = this;
-                    authentication.ShowDialog();
-                    break;
-            }
+            if (e.Parameters?.FirstOrDefault() is WindowType.Authentication)
+                AuthenticationWindow.Open(this, e.Parameters);
         }
 
         private void OnUpdateStatus(object sender, ParameterEventArgs e)

@@ -26,6 +26,15 @@ namespace MU320Configurator.View
             };
         }
 
+        /// <summary>
+        /// Shows the login over owner until it closes; parameters[1], if given, is the user
+        /// offered first.
+        /// </summary>
+        public static void Open(Window owner, object[] parameters)
+        {
+            new AuthenticationWindow(parameters.Length > 1 ? (string)parameters[1] : null) { Owner = owner }.ShowDialog();
+        }
+
         private void button_Ok_Click(object sender, RoutedEventArgs e)
         {
             if (combobox_User.SelectedItem == null || string.IsNullOrEmpty(passwordbox_Password.Password))

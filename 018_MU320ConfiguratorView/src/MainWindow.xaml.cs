@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
@@ -156,16 +157,10 @@ namespace MU320Configurator.View
         /// </summary>
         private void OpenDlgEvent(object sender, ParameterEventArgs e)
         {
-            object[] parameters = e.Parameters;
-            if (parameters == null || parameters.Length == 0 || !(parameters[0] is WindowType))
-                return;
-
-            switch ((WindowType)parameters[0])
+            switch (e.Parameters?.FirstOrDefault())
             {
                 case WindowType.Authentication:
-                    AuthenticationWindow authentication = new AuthenticationWindow(parameters.Length > 1 ? (string)parameters[1] : null);
-                    authentication.Owner = this;
-                    authentication.ShowDialog();
+                    AuthenticationWindow.Open(this, e.Parameters);
                     break;
                 case WindowType.HMIStatus:
                     OpenHMIWindow();

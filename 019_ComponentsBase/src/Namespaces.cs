@@ -1,6 +1,6 @@
-// Namespaces that files of the first commit import while reading nothing from them (003
-// LogicOutput.cs, LogicLatchViewModel.cs, BinaryBoardComponent.xaml.cs, BlockOutputComponent.xaml.cs,
-// 018 FirmwareUpdateUserControl.xaml.cs); each holds a marker so that the using lines resolve.
+// Namespaces that the code imports while taking no type from them (003 LogicOutput.cs,
+// LogicLatchViewModel.cs, BinaryBoardComponent.xaml.cs, BlockOutputComponent.xaml.cs, 018
+// FirmwareUpdateUserControl.xaml.cs); each holds a marker so that the using lines resolve.
 namespace Components.Base
 {
     internal static class NamespaceMarker { }

@@ -16,7 +16,7 @@ namespace Components.Communication.View
     /// the serial line of the settings. OK writes the ports into the SCL and raises DataUpdated;
     /// the host binds <see cref="NetworkRedundancy"/> and saves it then.
     /// </summary>
-    public partial class CommunicationUserControl : UserControl
+    public partial class CommunicationUserControl : Components.Base.View.EditorUserControl
     {
         public static readonly DependencyProperty NetworkRedundancyProperty = DependencyProperty.Register(
             "NetworkRedundancy", typeof(NetworkRedundancyType), typeof(CommunicationUserControl),
@@ -24,15 +24,12 @@ namespace Components.Communication.View
                 (o, e) => ((CommunicationUserControl)o).ShowRedundancy()));
 
         public event EventHandler<ParameterEventArgs> DataUpdated;
-        public event EventHandler<EventArgs> EditStarted;
-        public event EventHandler<EventArgs> EditEnded;
 
         private OpenSCL.Object activeSCLObject;
         private OpenSCL.Object defaultSCLObject;
         private List<KeyValuePair<string, Model.Communication>> ports = new List<KeyValuePair<string, Model.Communication>>();
         private List<tLN> noRedundancyLCCHs = new List<tLN>();
         private List<tLN> prpLCCHs = new List<tLN>();
-        private bool editing;
         private bool loading;
 
         public CommunicationUserControl()
@@ -119,23 +116,6 @@ namespace Components.Communication.View
             loading = false;
             textblock_LCCH.Text = string.Join(", ", (prp ? prpLCCHs : noRedundancyLCCHs).Select(o => o.prefix + o.lnClass + o.inst));
             itemscontrol_Ports.ItemsSource = prp ? ports.Take(1).ToList() : ports;
-        }
-
-        private void StartEdit()
-        {
-            if (editing)
-                return;
-
-            editing = true;
-            button_Ok.IsEnabled = button_Cancel.IsEnabled = true;
-            EditStarted?.Invoke(this, EventArgs.Empty);
-        }
-
-        private void EndEdit()
-        {
-            editing = false;
-            button_Ok.IsEnabled = button_Cancel.IsEnabled = false;
-            EditEnded?.Invoke(this, EventArgs.Empty);
         }
 
         private bool Validate()

@@ -18,13 +18,11 @@ namespace Components.Dataset.View
     /// new configuration revision when its members changed), and asks the host to update its
     /// status; Cancel shows the datasets as they are in the SCL again.
     /// </summary>
-    public partial class DatasetUserControl : UserControl
+    public partial class DatasetUserControl : Components.Base.View.EditorUserControl
     {
         private static readonly string[] DATA_FC = { "ST", "MX" };
         private static readonly Regex NAME = new Regex("^[A-Za-z][A-Za-z0-9_]*$");
 
-        public event EventHandler<EventArgs> EditStarted;
-        public event EventHandler<EventArgs> EditEnded;
         public event EventHandler<EventArgs> UpdateStatusRequested;
 
         private tLDevice device;
@@ -40,7 +38,6 @@ namespace Components.Dataset.View
         /// Name each shown dataset has in the SCL; new datasets have none.
         /// </summary>
         private Dictionary<DatasetObject, string> sclNames = new Dictionary<DatasetObject, string>();
-        private bool editing;
         private bool loading;
 
         public DatasetUserControl()
@@ -150,24 +147,6 @@ namespace Components.Dataset.View
             button_Remove.IsEnabled = canRemove && dataset != null && !isDefault;
             button_New.IsEnabled = canCreate && datasets.Count < maxNumber;
             loading = false;
-        }
-
-        private void StartEdit()
-        {
-            if (editing)
-                return;
-
-            editing = true;
-            button_Ok.IsEnabled = button_Cancel.IsEnabled = true;
-            EditStarted?.Invoke(this, EventArgs.Empty);
-        }
-
-        private void EndEdit()
-        {
-            editing = false;
-            button_Ok.IsEnabled = button_Cancel.IsEnabled = false;
-            Reload();
-            EditEnded?.Invoke(this, EventArgs.Empty);
         }
 
         private static void ShowError(string message)
@@ -327,11 +306,13 @@ namespace Components.Dataset.View
 
             Save();
             UpdateStatusRequested?.Invoke(this, EventArgs.Empty);
+            Reload();
             EndEdit();
         }
 
         private void button_Cancel_Click(object sender, RoutedEventArgs e)
         {
+            Reload();
             EndEdit();
         }
 

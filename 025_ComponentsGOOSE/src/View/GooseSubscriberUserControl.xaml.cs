@@ -18,13 +18,11 @@ namespace Components.GOOSE.View
     /// subscriptions in the configuration and its external references and tells the host that
     /// the data changed; Cancel shows them as they are again.
     /// </summary>
-    public partial class GooseSubscriberUserControl : UserControl
+    public partial class GooseSubscriberUserControl : Components.Base.View.EditorUserControl
     {
         private static Logger logger = LogManager.GetLogger("Components.GOOSE.View.GooseSubscriberUserControl");
         private const string QUALITY = "q";
 
-        public event EventHandler<EventArgs> EditStarted;
-        public event EventHandler<EventArgs> EditEnded;
         public event EventHandler<EventArgs> UpdateStatusRequested;
         public event EventHandler<EventArgs> DataUpdated;
 
@@ -33,7 +31,6 @@ namespace Components.GOOSE.View
         private bool withQuality;
         private bool booleanOnly;
         private List<GooseSubscriberObject> subscribers = new List<GooseSubscriberObject>();
-        private bool editing;
 
         public GooseSubscriberUserControl()
         {
@@ -60,8 +57,6 @@ namespace Components.GOOSE.View
 
         private void Reload()
         {
-            editing = false;
-            button_Ok.IsEnabled = button_Cancel.IsEnabled = false;
             subscribers = goose.LoadGooseSubscriber();
             ShowSubscribers();
         }
@@ -151,16 +146,6 @@ namespace Components.GOOSE.View
             return da != null ? da.bType : null;
         }
 
-        private void StartEdit()
-        {
-            if (editing)
-                return;
-
-            editing = true;
-            button_Ok.IsEnabled = button_Cancel.IsEnabled = true;
-            EditStarted?.Invoke(this, EventArgs.Empty);
-        }
-
         #endregion
 
         #region Events
@@ -216,13 +201,13 @@ namespace Components.GOOSE.View
             UpdateStatusRequested?.Invoke(this, EventArgs.Empty);
             DataUpdated?.Invoke(this, EventArgs.Empty);
             Reload();
-            EditEnded?.Invoke(this, EventArgs.Empty);
+            EndEdit();
         }
 
         private void button_Cancel_Click(object sender, RoutedEventArgs e)
         {
             Reload();
-            EditEnded?.Invoke(this, EventArgs.Empty);
+            EndEdit();
         }
 
         #endregion

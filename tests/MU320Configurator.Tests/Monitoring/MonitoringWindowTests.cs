@@ -164,12 +164,9 @@ namespace MU320Configurator.Tests.Monitoring
         }
 
         [Fact]
-        public void Log_ShowsTheDeviceLogNewestFirstAndExportsIt()
+        public void Log_ShowsTheDeviceLogNewestFirst()
         {
             Assert.Equal(MUResult.OK, Connect("MON", "monpass", true));
-            string file = System.IO.Path.Combine(folder, "exported_log.txt");
-            messages.SaveFileName = file;
-
             LogViewModel viewModel = new LogViewModel();
             Assert.True(SpinWait.SpinUntil(() => viewModel.LogRecords.Count > 0, Timeout));
             viewModel.CloseLog(false);
@@ -181,10 +178,6 @@ namespace MU320Configurator.Tests.Monitoring
             Assert.Equal(records.OrderByDescending(o => o.EventID), records);
             Assert.Equal(1u, records.Last().EventID);
             Assert.Equal((uint)records.Count, records.First().EventID);
-            viewModel.ExportCommand.Execute(null);
-            string text = System.IO.File.ReadAllText(file);
-            Assert.StartsWith(EquipmentInfo.IedName, text);
-            Assert.Contains("Equipment started", text);
         }
 
         [Fact]
