@@ -125,7 +125,7 @@ namespace MU320Configurator.Tests.ViewModel
         }
 
         [Fact]
-        public void Language_ChangesOnlyToTheOtherLanguage_AndIsHandedToTheView()
+        public void Language_ChangesOnlyToTheOtherLanguage_AndItsTextsAreShown()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
             var start = new StartWindowViewModel("en-US");
@@ -141,6 +141,10 @@ namespace MU320Configurator.Tests.ViewModel
                 Assert.Equal(new[] { "pt-BR" }, saved);
                 Assert.Equal("pt-BR", Thread.CurrentThread.CurrentUICulture.Name);
                 Assert.Equal("PT", start.LanguageChecked);
+                // The program's texts come from the pt-BR resources, and from the neutral ones again after en-US.
+                Assert.Equal(new[] { "Abrir", "Entradas Binárias" }, new[] { start.OpenLabel, Components.LanguageResources.Properties.Resources.Binary_Inputs });
+                start.ChangeLanguageCommand.Execute("en-US");
+                Assert.Equal(new[] { "Open", "Binary Inputs" }, new[] { start.OpenLabel, Components.LanguageResources.Properties.Resources.Binary_Inputs });
             }
             finally
             {
