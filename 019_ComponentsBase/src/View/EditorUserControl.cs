@@ -28,10 +28,22 @@ namespace Components.Base.View
             EditStarted?.Invoke(this, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// Closes the edit (after OK saved it, or on Cancel); the view shows again what the
+        /// configuration holds.
+        /// </summary>
         protected void EndEdit()
         {
+            Reload();
             SetEditing(false);
             EditEnded?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Shows what the configuration holds; nothing here.
+        /// </summary>
+        protected virtual void Reload()
+        {
         }
 
         private void SetEditing(bool value)

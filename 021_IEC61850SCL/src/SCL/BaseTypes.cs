@@ -1,3 +1,6 @@
+using System.Globalization;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -15,13 +18,54 @@ namespace IEC61850.SCL
     }
 
     /// <summary>
+    /// Attributes that no member names are kept in AnyAttr. The optional attributes of a value
+    /// type are kept there too, as the file had them, and read and set by their members through
+    /// Get and Set: only those that the file held or the code set are written, and an absent one
+    /// reads as the schema default.
+    /// </summary>
+    [XmlType(Namespace = SclNamespaces.SCL)]
+    public abstract class tAnyAttributes
+    {
+        [XmlAnyAttribute]
+        public XmlAttribute[] AnyAttr;
+
+        protected bool Get(bool schemaDefault, [CallerMemberName] string name = null)
+        {
+            XmlAttribute attribute = Attribute(name);
+            return attribute == null ? schemaDefault : XmlConvert.ToBoolean(attribute.Value);
+        }
+
+        protected uint Get(uint schemaDefault, [CallerMemberName] string name = null)
+        {
+            XmlAttribute attribute = Attribute(name);
+            return attribute == null ? schemaDefault : XmlConvert.ToUInt32(attribute.Value);
+        }
+
+        protected void Set(object value, [CallerMemberName] string name = null)
+        {
+            XmlAttribute attribute = Attribute(name);
+            if (attribute == null)
+            {
+                attribute = new XmlDocument().CreateAttribute(name);
+                AnyAttr = (AnyAttr ?? new XmlAttribute[0]).Append(attribute).ToArray();
+            }
+            attribute.Value = value is bool flag ? XmlConvert.ToString(flag) : System.Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+
+        private XmlAttribute Attribute(string name)
+        {
+            return AnyAttr?.FirstOrDefault(o => o.LocalName == name && o.NamespaceURI.Length == 0);
+        }
+    }
+
+    /// <summary>
     /// Base of the SCL elements: elements of other namespaces, Text and the Private sections.
     /// Elements and attributes that no member names are kept in Any and AnyAttr, so a file saves
     /// back with all it held. Elements are written in member order, base class first, which is the
     /// order the schema sets.
     /// </summary>
     [XmlType(Namespace = SclNamespaces.SCL)]
-    public abstract class tBaseElement
+    public abstract class tBaseElement : tAnyAttributes
     {
         [XmlAnyElement]
         public XmlElement[] Any;
@@ -31,9 +75,6 @@ namespace IEC61850.SCL
 
         [XmlElement("Private")]
         public tPrivate[] Private;
-
-        [XmlAnyAttribute]
-        public XmlAttribute[] AnyAttr;
     }
 
     /// <summary>

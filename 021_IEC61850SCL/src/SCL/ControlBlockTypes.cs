@@ -3,8 +3,8 @@ using System.Xml.Serialization;
 
 namespace IEC61850.SCL
 {
-    // Optional attributes of a value type are written only when the file had them or the code set
-    // them (the xxxSpecified flag, set by each setter). A new object reads the schema default.
+    // Optional attributes of a value type are kept in AnyAttr (tAnyAttributes): they are written
+    // only when the file had them or the code set them. A new object reads the schema default.
 
     /// <summary>
     /// A control block of an LN0 or LN: its name and the dataset it sends.
@@ -14,6 +14,9 @@ namespace IEC61850.SCL
     {
         [XmlAttribute]
         public string datSet;
+
+        [XmlIgnore]
+        public uint confRev { get { return Get(0u); } set { Set(value); } }
     }
 
     [XmlType(Namespace = SclNamespaces.SCL)]
@@ -21,13 +24,6 @@ namespace IEC61850.SCL
     {
         [XmlAnyElement("IEDName", Namespace = SclNamespaces.SCL)]
         public XmlElement[] IEDName;
-
-        [XmlAttribute]
-        public uint confRev { get { return confRevValue; } set { confRevValue = value; confRevSpecified = true; } }
-        private uint confRevValue;
-
-        [XmlIgnore]
-        public bool confRevSpecified;
     }
 
     [XmlType(Namespace = SclNamespaces.SCL)]
@@ -35,12 +31,8 @@ namespace IEC61850.SCL
     {
         public tTrgOps TrgOps;
 
-        [XmlAttribute]
-        public uint intgPd { get { return intgPdValue; } set { intgPdValue = value; intgPdSpecified = true; } }
-        private uint intgPdValue;
-
         [XmlIgnore]
-        public bool intgPdSpecified;
+        public uint intgPd { get { return Get(0u); } set { Set(value); } }
     }
 
     [XmlType(Namespace = SclNamespaces.SCL)]
@@ -53,144 +45,67 @@ namespace IEC61850.SCL
         [XmlAttribute]
         public string rptID;
 
-        [XmlAttribute]
-        public uint confRev { get { return confRevValue; } set { confRevValue = value; confRevSpecified = true; } }
-        private uint confRevValue;
+        [XmlIgnore]
+        public bool buffered { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool confRevSpecified;
-
-        [XmlAttribute]
-        public bool buffered { get { return bufferedValue; } set { bufferedValue = value; bufferedSpecified = true; } }
-        private bool bufferedValue;
+        public uint bufTime { get { return Get(0u); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool bufferedSpecified;
-
-        [XmlAttribute]
-        public uint bufTime { get { return bufTimeValue; } set { bufTimeValue = value; bufTimeSpecified = true; } }
-        private uint bufTimeValue;
-
-        [XmlIgnore]
-        public bool bufTimeSpecified;
-
-        [XmlAttribute]
-        public bool indexed { get { return indexedValue; } set { indexedValue = value; indexedSpecified = true; } }
-        private bool indexedValue = true;
-
-        [XmlIgnore]
-        public bool indexedSpecified;
+        public bool indexed { get { return Get(true); } set { Set(value); } }
     }
 
     /// <summary>
     /// The trigger options of a report (all off by default).
     /// </summary>
     [XmlType(Namespace = SclNamespaces.SCL)]
-    public class tTrgOps
+    public class tTrgOps : tAnyAttributes
     {
-        [XmlAttribute]
-        public bool dchg { get { return dchgValue; } set { dchgValue = value; dchgSpecified = true; } }
-        private bool dchgValue;
+        [XmlIgnore]
+        public bool dchg { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool dchgSpecified;
-
-        [XmlAttribute]
-        public bool qchg { get { return qchgValue; } set { qchgValue = value; qchgSpecified = true; } }
-        private bool qchgValue;
+        public bool qchg { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool qchgSpecified;
-
-        [XmlAttribute]
-        public bool dupd { get { return dupdValue; } set { dupdValue = value; dupdSpecified = true; } }
-        private bool dupdValue;
+        public bool dupd { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool dupdSpecified;
-
-        [XmlAttribute]
-        public bool period { get { return periodValue; } set { periodValue = value; periodSpecified = true; } }
-        private bool periodValue;
+        public bool period { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool periodSpecified;
-
-        [XmlAttribute]
-        public bool gi { get { return giValue; } set { giValue = value; giSpecified = true; } }
-        private bool giValue;
-
-        [XmlIgnore]
-        public bool giSpecified;
-
-        [XmlAnyAttribute]
-        public XmlAttribute[] AnyAttr;
+        public bool gi { get { return Get(false); } set { Set(value); } }
     }
 
     /// <summary>
     /// The optional fields of a report (all off by default).
     /// </summary>
     [XmlType(Namespace = SclNamespaces.SCL)]
-    public class tReportControlOptFields
+    public class tReportControlOptFields : tAnyAttributes
     {
-        [XmlAttribute]
-        public bool seqNum { get { return seqNumValue; } set { seqNumValue = value; seqNumSpecified = true; } }
-        private bool seqNumValue;
+        [XmlIgnore]
+        public bool seqNum { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool seqNumSpecified;
-
-        [XmlAttribute]
-        public bool timeStamp { get { return timeStampValue; } set { timeStampValue = value; timeStampSpecified = true; } }
-        private bool timeStampValue;
+        public bool timeStamp { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool timeStampSpecified;
-
-        [XmlAttribute]
-        public bool dataSet { get { return dataSetValue; } set { dataSetValue = value; dataSetSpecified = true; } }
-        private bool dataSetValue;
+        public bool dataSet { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool dataSetSpecified;
-
-        [XmlAttribute]
-        public bool reasonCode { get { return reasonCodeValue; } set { reasonCodeValue = value; reasonCodeSpecified = true; } }
-        private bool reasonCodeValue;
+        public bool reasonCode { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool reasonCodeSpecified;
-
-        [XmlAttribute]
-        public bool dataRef { get { return dataRefValue; } set { dataRefValue = value; dataRefSpecified = true; } }
-        private bool dataRefValue;
+        public bool dataRef { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool dataRefSpecified;
-
-        [XmlAttribute]
-        public bool entryID { get { return entryIDValue; } set { entryIDValue = value; entryIDSpecified = true; } }
-        private bool entryIDValue;
+        public bool entryID { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool entryIDSpecified;
-
-        [XmlAttribute]
-        public bool configRef { get { return configRefValue; } set { configRefValue = value; configRefSpecified = true; } }
-        private bool configRefValue;
+        public bool configRef { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool configRefSpecified;
-
-        [XmlAttribute]
-        public bool bufOvfl { get { return bufOvflValue; } set { bufOvflValue = value; bufOvflSpecified = true; } }
-        private bool bufOvflValue;
-
-        [XmlIgnore]
-        public bool bufOvflSpecified;
-
-        [XmlAnyAttribute]
-        public XmlAttribute[] AnyAttr;
+        public bool bufOvfl { get { return Get(false); } set { Set(value); } }
     }
 
     /// <summary>
@@ -202,12 +117,8 @@ namespace IEC61850.SCL
         [XmlAnyElement("ClientLN", Namespace = SclNamespaces.SCL)]
         public XmlElement[] ClientLN;
 
-        [XmlAttribute]
-        public uint max { get { return maxValue; } set { maxValue = value; maxSpecified = true; } }
-        private uint maxValue = 1;
-
         [XmlIgnore]
-        public bool maxSpecified;
+        public uint max { get { return Get(1u); } set { Set(value); } }
     }
 
     [XmlType(Namespace = SclNamespaces.SCL)]
@@ -219,12 +130,8 @@ namespace IEC61850.SCL
         [XmlAttribute]
         public string appID;
 
-        [XmlAttribute]
-        public bool fixedOffs { get { return fixedOffsValue; } set { fixedOffsValue = value; fixedOffsSpecified = true; } }
-        private bool fixedOffsValue;
-
         [XmlIgnore]
-        public bool fixedOffsSpecified;
+        public bool fixedOffs { get { return Get(false); } set { Set(value); } }
     }
 
     [XmlType(Namespace = SclNamespaces.SCL)]
@@ -235,12 +142,8 @@ namespace IEC61850.SCL
         [XmlAttribute]
         public string smvID;
 
-        [XmlAttribute]
-        public bool multicast { get { return multicastValue; } set { multicastValue = value; multicastSpecified = true; } }
-        private bool multicastValue = true;
-
         [XmlIgnore]
-        public bool multicastSpecified;
+        public bool multicast { get { return Get(true); } set { Set(value); } }
 
         [XmlAttribute]
         public uint smpRate;
@@ -253,44 +156,21 @@ namespace IEC61850.SCL
     /// The optional fields of a sampled values message (all off by default).
     /// </summary>
     [XmlType(Namespace = SclNamespaces.SCL)]
-    public class tSmvOpts
+    public class tSmvOpts : tAnyAttributes
     {
-        [XmlAttribute]
-        public bool refreshTime { get { return refreshTimeValue; } set { refreshTimeValue = value; refreshTimeSpecified = true; } }
-        private bool refreshTimeValue;
+        [XmlIgnore]
+        public bool refreshTime { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool refreshTimeSpecified;
-
-        [XmlAttribute]
-        public bool sampleSynchronized { get { return sampleSynchronizedValue; } set { sampleSynchronizedValue = value; sampleSynchronizedSpecified = true; } }
-        private bool sampleSynchronizedValue;
+        public bool sampleSynchronized { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool sampleSynchronizedSpecified;
-
-        [XmlAttribute]
-        public bool sampleRate { get { return sampleRateValue; } set { sampleRateValue = value; sampleRateSpecified = true; } }
-        private bool sampleRateValue;
+        public bool sampleRate { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool sampleRateSpecified;
-
-        [XmlAttribute]
-        public bool dataSet { get { return dataSetValue; } set { dataSetValue = value; dataSetSpecified = true; } }
-        private bool dataSetValue;
+        public bool dataSet { get { return Get(false); } set { Set(value); } }
 
         [XmlIgnore]
-        public bool dataSetSpecified;
-
-        [XmlAttribute]
-        public bool security { get { return securityValue; } set { securityValue = value; securitySpecified = true; } }
-        private bool securityValue;
-
-        [XmlIgnore]
-        public bool securitySpecified;
-
-        [XmlAnyAttribute]
-        public XmlAttribute[] AnyAttr;
+        public bool security { get { return Get(false); } set { Set(value); } }
     }
 }

@@ -96,24 +96,17 @@ namespace IEC61850.SCL
     /// A service capability with a maximum number of instances.
     /// </summary>
     [XmlType(Namespace = SclNamespaces.SCL)]
-    public class tServiceWithMax
+    public class tServiceWithMax : tAnyAttributes
     {
         [XmlAttribute]
         public uint max;
-
-        [XmlAnyAttribute]
-        public XmlAttribute[] AnyAttr;
     }
 
     [XmlType(Namespace = SclNamespaces.SCL)]
     public class tServiceForConfDataSet : tServiceWithMax
     {
-        [XmlAttribute]
-        public uint maxAttributes { get { return maxAttributesValue; } set { maxAttributesValue = value; maxAttributesSpecified = true; } }
-        private uint maxAttributesValue;
-
         [XmlIgnore]
-        public bool maxAttributesSpecified;
+        public uint maxAttributes { get { return Get(0u); } set { Set(value); } }
     }
 
     [XmlType(Namespace = SclNamespaces.SCL)]
@@ -286,10 +279,10 @@ namespace IEC61850.SCL
     }
 
     /// <summary>
-    /// A member of a dataset: the functionally constrained data it points to.
+    /// A reference to data of a logical node: its logical device, LN, data object and attribute.
     /// </summary>
     [XmlType(Namespace = SclNamespaces.SCL)]
-    public class tFCDA
+    public abstract class tDataReference : tUnNaming
     {
         [XmlAttribute]
         public string ldInst;
@@ -308,12 +301,16 @@ namespace IEC61850.SCL
 
         [XmlAttribute]
         public string daName;
+    }
 
+    /// <summary>
+    /// A member of a dataset: the functionally constrained data it points to.
+    /// </summary>
+    [XmlType(Namespace = SclNamespaces.SCL)]
+    public class tFCDA : tDataReference
+    {
         [XmlAttribute]
         public string fc;
-
-        [XmlAnyAttribute]
-        public XmlAttribute[] AnyAttr;
     }
 
     /// <summary>
@@ -327,28 +324,10 @@ namespace IEC61850.SCL
     }
 
     [XmlType(Namespace = SclNamespaces.SCL)]
-    public class tExtRef : tUnNaming
+    public class tExtRef : tDataReference
     {
         [XmlAttribute]
         public string iedName;
-
-        [XmlAttribute]
-        public string ldInst;
-
-        [XmlAttribute]
-        public string prefix;
-
-        [XmlAttribute]
-        public string lnClass;
-
-        [XmlAttribute]
-        public string lnInst;
-
-        [XmlAttribute]
-        public string doName;
-
-        [XmlAttribute]
-        public string daName;
 
         [XmlAttribute]
         public string intAddr;

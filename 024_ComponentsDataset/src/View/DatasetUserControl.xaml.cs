@@ -123,7 +123,7 @@ namespace Components.Dataset.View
         /// <summary>
         /// Shows the datasets as the SCL holds them.
         /// </summary>
-        private void Reload()
+        protected override void Reload()
         {
             datasets = DatasetModel.LoadDatasets(device);
             sclNames = datasets.ToDictionary(o => o, o => o.DatasetName);
@@ -306,13 +306,11 @@ namespace Components.Dataset.View
 
             Save();
             UpdateStatusRequested?.Invoke(this, EventArgs.Empty);
-            Reload();
             EndEdit();
         }
 
         private void button_Cancel_Click(object sender, RoutedEventArgs e)
         {
-            Reload();
             EndEdit();
         }
 

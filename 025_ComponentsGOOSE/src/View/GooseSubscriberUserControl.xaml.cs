@@ -55,7 +55,7 @@ namespace Components.GOOSE.View
 
         #region Private methods
 
-        private void Reload()
+        protected override void Reload()
         {
             subscribers = goose.LoadGooseSubscriber();
             ShowSubscribers();
@@ -200,13 +200,11 @@ namespace Components.GOOSE.View
             goose.SaveGooseSubscriber(subscribers);
             UpdateStatusRequested?.Invoke(this, EventArgs.Empty);
             DataUpdated?.Invoke(this, EventArgs.Empty);
-            Reload();
             EndEdit();
         }
 
         private void button_Cancel_Click(object sender, RoutedEventArgs e)
         {
-            Reload();
             EndEdit();
         }
 
