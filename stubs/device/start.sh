@@ -63,6 +63,8 @@ EOF
     printf 'PROGRAM %s\n\tVAR\n\n\tEND_VAR\n\nEND_PROGRAM' "$hash" > "$STATE/cfg/logic.st"
     printf '%s' "$hash" > "$STATE/cfg/references.extref"
 fi
+# A kept state gets the live values it lacks from the template (e.g. goose_sub_on).
+awk -F= 'NR == FNR { seen[$1]; next } !($1 in seen)' "$STATE/live" "$HERE/state/live" >> "$STATE/live"
 mkdir -p /data/log
 [ -f /data/log/general_log.old ] || cp "$HERE/state/general_log.old" /data/log/
 device_log 001
