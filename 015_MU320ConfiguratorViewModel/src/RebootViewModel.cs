@@ -1,6 +1,5 @@
 using Components.Base.ViewModel;
 using MU320Configurator.Model;
-using MU320Configurator.Util;
 using MU320Configurator.Util.Properties;
 using Services;
 
