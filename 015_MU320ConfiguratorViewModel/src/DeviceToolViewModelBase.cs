@@ -38,14 +38,11 @@ namespace MU320Configurator.ViewModel
         #region Methods
 
         /// <summary>
-        /// With login, opens the login dialog (for user, or any user when null); false, after the
-        /// error "failedMessage / invalid user or password", when it leaves no such credentials.
+        /// Opens the login dialog (for user, or any user when null); false, after the error
+        /// "failedMessage / invalid user or password", when it leaves no such credentials.
         /// </summary>
-        protected bool LoggedIn(bool login, string user, string failedMessage)
+        protected bool LoggedIn(string user, string failedMessage)
         {
-            if (!login)
-                return true;
-
             RaiseOpenDialog(user == null ? new object[] { WindowType.Login } : new object[] { WindowType.Login, user });
             if ((user == null ? string.IsNullOrEmpty(Parameters.User) : Parameters.User != user) || string.IsNullOrEmpty(Parameters.Password))
             {

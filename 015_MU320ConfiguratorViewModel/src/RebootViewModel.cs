@@ -24,7 +24,7 @@ namespace MU320Configurator.ViewModel
 
             // Another user's connection, or none, sends the user through the login as ADM first.
             bool openConnection = Parameters.CommunicationConnection == null || !Parameters.IsConnected || Parameters.CommunicationConnection.User != "ADM".ToLower();
-            if (!LoggedIn(openConnection, "ADM", Resources.Unable_to_restart_the_device))
+            if (openConnection && !LoggedIn("ADM", Resources.Unable_to_restart_the_device))
                 return;
 
             // The device goes down: the session ends, and the next action logs in again.

@@ -30,7 +30,7 @@ namespace MU320Configurator.ViewModel
         protected override void OkClick()
         {
             bool openConnection = Parameters.CommunicationConnection == null || !Parameters.IsConnected || !Parameters.CommunicationConnection.IsConnected;
-            if (!LoggedIn(openConnection, null, Resources.Unable_to_receive_support_file_from_device))
+            if (openConnection && !LoggedIn(null, Resources.Unable_to_receive_support_file_from_device))
                 return;
 
             string fileName = GetService<IMessageBoxService>().SaveFileDialog(".tar", "Support Files|*.tar|All Files|*.*",
