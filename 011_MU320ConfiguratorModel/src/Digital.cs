@@ -107,11 +107,14 @@ namespace MU320Configurator.Model
 
 
             // Debouncing is written only for version 6, so for other versions the saved section
-            // keeps the object initialiser defaults for those fields.
+            // keeps the object initialiser defaults for those fields. An edited setting counts as
+            // written, as a saved one does, so a configuration update carries it over.
             if (Model.Parameters.ActiveConfiguration.ConfigVersion == 6)
             {
                 configToSave.debouncingTimeMs = this.DebouncingTime;
                 configToSave.debouncingEnable = this.IsDebouncingEnabled ? 1 : 0;
+                configToSave.debouncingTimeMsSpecified = true;
+                configToSave.debouncingEnableSpecified = true;
             }
 
             Parameters.ActiveConfiguration.PrivateParameters.DigitalConfiguration = configToSave;

@@ -31,11 +31,13 @@ namespace Components.Communication.View
         private List<tLN> noRedundancyLCCHs = new List<tLN>();
         private List<tLN> prpLCCHs = new List<tLN>();
         private bool loading;
+        private NetworkRedundancyType openedRedundancy;
 
         public CommunicationUserControl()
         {
             InitializeComponent();
             combobox_Redundancy.ItemsSource = new[] { NetworkRedundancyType.NONE, NetworkRedundancyType.PRP };
+            EditStarted += (s, e) => openedRedundancy = NetworkRedundancy;
         }
 
         /// <summary>
@@ -87,6 +89,16 @@ namespace Components.Communication.View
         #endregion
 
         #region Private methods
+
+        /// <summary>
+        /// Shows again the ports the configuration holds and the redundancy the edit opened with
+        /// (the one OK saved, after OK).
+        /// </summary>
+        protected override void Reload()
+        {
+            SetCurrentValue(NetworkRedundancyProperty, openedRedundancy);
+            LoadPorts();
+        }
 
         private void LoadPorts()
         {
@@ -162,6 +174,7 @@ namespace Components.Communication.View
                 serialSettings.Save();
 
             DataUpdated?.Invoke(this, new ParameterEventArgs(NetworkRedundancy));
+            openedRedundancy = NetworkRedundancy;
             EndEdit();
         }
 

@@ -19,8 +19,8 @@ namespace MU320Configurator.Tests.ViewModel
         /// <summary>
         /// Update CID to 6.2 on a 6.0 configuration: the content moves into the 6.2 template, the
         /// upgraded file is saved where the user chose and opened, and the identification stays,
-        /// with the firmware revision the update needs, and the saved 6.0 file's debounce setting
-        /// goes to every binary input.
+        /// with the firmware revision the update needs, and the 6.0 debounce setting last edited,
+        /// after the file was saved and reopened and not saved again, goes to every binary input.
         /// </summary>
         [Fact]
         public void UpdateFile_SavesAndOpensThe62ConfigurationWithItsIdentification()
@@ -31,10 +31,11 @@ namespace MU320Configurator.Tests.ViewModel
             identification.Location = "Substation North";
             identification.SerialNumber = "SN1234";
             identification.Save();
-            new MU320Configurator.ViewModel.DebouncingViewModel { IsDebouncingEnabled = true, DebouncingTime = 30 }.OkCommand.Execute(null);
+            new MU320Configurator.ViewModel.DebouncingViewModel { IsDebouncingEnabled = true, DebouncingTime = 12 }.OkCommand.Execute(null);
             box.SaveFileName = Path.Combine(fixture.Folder, "v60.cid");
             Assert.True(fixture.MainWindow.SaveFileAs());
             NewConfigurationFixture.OpenFile(box.SaveFileName).UnregisterEvents();
+            new MU320Configurator.ViewModel.DebouncingViewModel { IsDebouncingEnabled = true, DebouncingTime = 25 }.OkCommand.Execute(null);
             box.SaveFileName = Path.Combine(fixture.Folder, "v62.cid");
             int opened = 0;
             fixture.MainWindow.OnOpenFile += (s, e) => Interlocked.Increment(ref opened);
@@ -53,9 +54,9 @@ namespace MU320Configurator.Tests.ViewModel
             Assert.Equal("SN1234", reloaded.SerialNumber);
             Assert.Equal(NewConfigurationFixture.PartNumber, reloaded.Model);
             Assert.Equal("04A03", reloaded.FirmwareVersion);
-            // The 6.0 debounce setting is carried to every binary input of the opened file.
+            // The edited 6.0 debounce setting is carried to every binary input of the opened file.
             var inputs = Parameters.ActiveBinaryInputSetting.BinaryInputSettings;
-            Assert.Equal(new[] { 1, 30, 1, 30 }, new[] { inputs.BinaryInput1.debounceEnable, inputs.BinaryInput1.debounceTime, inputs.BinaryInput22.debounceEnable, inputs.BinaryInput22.debounceTime });
+            Assert.Equal(new[] { 1, 25, 1, 25 }, new[] { inputs.BinaryInput1.debounceEnable, inputs.BinaryInput1.debounceTime, inputs.BinaryInput22.debounceEnable, inputs.BinaryInput22.debounceTime });
             Assert.False(fixture.MainWindow.EnabledUpdateCID);
         }
     }
