@@ -120,7 +120,7 @@ namespace MU320Configurator.AccessControl
                     case "-pass1":
                         if (argsIndex < words.Length - 1)
                         {
-                            pass1 = words[argsIndex + 1];
+                            pass1 = words[++argsIndex];
                         }
 
                         break;
@@ -150,7 +150,7 @@ namespace MU320Configurator.AccessControl
                     case "-pass2":
                         if (argsIndex < words.Length - 1)
                         {
-                            pass2 = words[argsIndex + 1];
+                            pass2 = words[++argsIndex];
                         }
 
                         break;

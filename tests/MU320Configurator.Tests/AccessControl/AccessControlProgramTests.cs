@@ -35,6 +35,8 @@ namespace MU320Configurator.Tests.AccessControl
         [Theory]
         [InlineData("127.0.0.1", "cfgpass", "2000: Password validated")]
         [InlineData("127.0.0.1", "wrongpass", "2100: Invalid password")]
+        // A password may begin with a dash.
+        [InlineData("127.0.0.1", "-wrongpass", "2100: Invalid password")]
         // Nothing listens on port 22 at this address of the machine.
         [InlineData("127.0.0.2", "cfgpass", "2207: Bad connection")]
         public void ValidatePassword_PrintsTheLoginOutcome(string ip, string password, string expected)
