@@ -58,6 +58,13 @@ namespace Components.Binary.Model
             foreach (int i in binaryIndexes)
             {
                 binaryInput = (tBinaryInput)Utility.GetPropValue(BinaryInputSettings, "BinaryInput" + i);
+                if (binaryInput == null)
+                {
+                    binaryInput = new tBinaryInput();
+                    binaryInput.dropoffTime = 100;
+                    binaryInput.pickupTime = 100;
+                    Utility.SetPropValue(BinaryInputSettings, "BinaryInput" + i, binaryInput);
+                }
                 binaryInput.debounceEnable = debounceEnable;
                 binaryInput.debounceTime = debounceTime;
             }
@@ -171,10 +178,11 @@ namespace Components.Binary.Model
                         XmlNodeList nodeList = xmlDoc.ChildNodes;
                         // The writer emits an XML declaration first, so the expected nodes are the
                         // declaration and then the root element.
-                        if (nodeList.Count == 2 && nodeList[1].Name == rootElement)
+                        int existingIndex = Array.FindIndex(data.Any, o => o != null && o.Name == rootElement);
+                        if (nodeList.Count == 2 && nodeList[1].Name == rootElement && existingIndex >= 0)
                         {
-                            // Overwrites the first element of the section in place.
-                            data.Any[0] = nodeList[1];
+                            // Overwrites the matching element of the section in place.
+                            data.Any[existingIndex] = nodeList[1];
                         }
                     }
                 }
