@@ -16,7 +16,7 @@ namespace Components.Binary.View
 		public event EventHandler<EventArgs> EditEnded = delegate { };
 		public event EventHandler<EventArgs> EditStarted = delegate { };
 
-		private Dictionary<string, string> previousText;
+		private Dictionary<Tuple<string, object>, string> previousText;
 		public BinaryInputComponentViewModel binaryInputViewModel = new BinaryInputComponentViewModel();
 
 		/// <summary>
@@ -30,7 +30,7 @@ namespace Components.Binary.View
 			this.DataContext = binaryInputViewModel;
 			binaryInputViewModel.EditEnded += RaiseEditEnded;
 			binaryInputViewModel.EditStarted += RaiseEditStarted;
-			previousText = new Dictionary<string, string>();
+			previousText = new Dictionary<Tuple<string, object>, string>();
 		}
 
 		#region interface methods
@@ -91,19 +91,20 @@ namespace Components.Binary.View
 					break;
 			}
 
+			var textKey = Tuple.Create(textBox.Name, textBox.DataContext);
 			if (!string.IsNullOrEmpty(textBox.Text) &&
 				regex.IsMatch(textBox.Text))
 			{
 				// Writing Text raises TextChanged again; the restored text passes the filter, so
-				// this does not loop. Entries are keyed by control name, so all rows of one column
-				// share one entry.
-				textBox.Text = previousText.ContainsKey(textBox.Name) ? previousText[textBox.Name] : string.Empty;
+				// this does not loop. Entries are keyed by control name and row item, so each row
+				// keeps its own entry.
+				textBox.Text = previousText.ContainsKey(textKey) ? previousText[textKey] : string.Empty;
 				// Puts the caret at the end after the reset.
 				textBox.SelectionStart = textBox.Text.Length;
 			}
 			else
 			{
-				previousText[textBox.Name] = textBox.Text;
+				previousText[textKey] = textBox.Text;
 			}
 		}
 
