@@ -306,9 +306,11 @@ namespace Components.Logic.Model {
             try {
                 // Without a section that has at least one element nothing is written, and the
                 // method still returns true.
-                if( data != null && data.Any != null && data.Any.Length > 0)
-                    data.Any[0].Value = Components.Base.Util.CompressManager.Compress(Serialize());
-                else
+                if( data != null && data.Any != null && data.Any.Length > 0) {
+                    string serialized = Serialize();
+                    if (serialized.Length == 0) return false;
+                    data.Any[0].Value = Components.Base.Util.CompressManager.Compress(serialized);
+                } else
                     logger.Info(string.Format("{0}: [section not found].", msg0));
 
             } catch (Exception exc) {
@@ -328,11 +330,13 @@ namespace Components.Logic.Model {
             // Set before writing, so they change even when the write fails.
             FileName = filename;
             Hash = hash;
+            string serialized = Serialize();
+            if (serialized.Length == 0) return false;
             // Errors from opening the file are outside the try and reach the caller; only write
             // errors give false.
             using (System.IO.StreamWriter sw = new System.IO.StreamWriter(filename))
                 try {
-                    sw.Write(Serialize());
+                    sw.Write(serialized);
                     return true;
                 } catch { }
             return false;
@@ -352,17 +356,17 @@ namespace Components.Logic.Model {
                 serializerList.AddRange(query.Cast<ILogicSerializer>());
             }            
             // Ranks TwoBitLogicBase first, then AssociationLogicEquation, then any other
-            // LogicEquation, then the rest. Equal type names compare equal. List.Sort is not
+            // LogicEquation, then the rest. Items of the same rank compare equal. List.Sort is not
             // stable, so order within a rank does not follow LnList order.
             serializerList.Sort(delegate(ILogicSerializer x, ILogicSerializer y) {
                 return
                  x.GetType().Name == y.GetType().Name
                  ? 0
-                 : x is TwoBitLogicBase ? -1
+                 : x is TwoBitLogicBase ? (y is TwoBitLogicBase ? 0 : -1)
                  : y is TwoBitLogicBase ? 1
-                 : x is AssociationLogicEquation ? -1
+                 : x is AssociationLogicEquation ? (y is AssociationLogicEquation ? 0 : -1)
                  : y is AssociationLogicEquation ? 1
-                 : x is LogicEquation ? -1
+                 : x is LogicEquation ? (y is LogicEquation ? 0 : -1)
                  : y is LogicEquation ? 1
                  : 0;
             });
@@ -406,7 +410,7 @@ namespace Components.Logic.Model {
 
                 return structuredLogic;
             } catch (Exception exc) {
-                // Any failure yields an empty string, which callers store or write as is.
+                // Any failure yields an empty string, which the Save methods treat as a failure.
                 logger.ErrorException("Unable to serialize a Structured Logic", exc);
             }
             return string.Empty;
