@@ -174,23 +174,26 @@ namespace Components.Logic.Parser
 
         private static string ReplaceLogicOperators(string expression, Func<LogicOperator, string> converter)
         {
-            // Splits on whitespace, so operators and parentheses count only when separated by
-            // spaces.
+            // Splits on whitespace, so operators count only when separated by spaces; parentheses
+            // are counted wherever they appear within a word.
             List<string> words = Regex.Split(expression, @"\s+").ToList();
 
             int count = 0;
 
             string HandleWord(string word)
             {
-                if (word == "(")
+                foreach (char c in word)
                 {
-                    count++;
-                }
-                else if (word == ")")
-                {
-                    if(count > 0)
+                    if (c == '(')
                     {
-                        count--;
+                        count++;
+                    }
+                    else if (c == ')')
+                    {
+                        if(count > 0)
+                        {
+                            count--;
+                        }
                     }
                 }
 
