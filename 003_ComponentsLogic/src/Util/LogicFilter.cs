@@ -35,9 +35,9 @@ namespace Components.Logic.Util
 
         public static List<AbstractLnLogic> SelectLnLogics(List<AbstractLnLogic> logicLnList, LogicPreFilters preFilter)
         {
-            if (preFilter == LogicPreFilters.NONE)
+            if (preFilter == LogicPreFilters.ALL)
             {
-                // NONE returns the same list, not a copy.
+                // ALL returns the same list, not a copy.
                 return logicLnList;
             }
 
@@ -79,7 +79,7 @@ namespace Components.Logic.Util
 
         private static Func<AbstractLnLogic, bool> LnPredicate(LogicPreFilters preFilter)
         {
-            if (preFilter == LogicPreFilters.NONE)
+            if (preFilter == LogicPreFilters.ALL)
             {
                 return (lnLogic => true);
             }

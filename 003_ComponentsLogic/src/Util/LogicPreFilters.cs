@@ -19,11 +19,6 @@ namespace Components.Logic.Util
 
         SIML,
 
-        CONTROL,
-
-        /// <summary>
-        /// No filter: LogicFilter offers every signal, as ALL means.
-        /// </summary>
-        NONE = ALL
+        CONTROL
     }
 }

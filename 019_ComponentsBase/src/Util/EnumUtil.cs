@@ -11,7 +11,7 @@ namespace Components.Base.Util
     {
         /// <summary>
         /// Every value of the enum T once, in value order (a name that aliases another
-        /// value, such as LogicPreFilters.NONE, adds nothing).
+        /// value adds nothing).
         /// </summary>
         public static List<T> Enumerators<T>() where T : struct, Enum
         {
