@@ -255,7 +255,7 @@ namespace Components.Logic.View
 
         private void CloseDropDown()
         {
-            filterTimer.Close();
+            filterTimer.Stop();
             IsDropDownOpen = false;
         }
 
