@@ -69,10 +69,19 @@ namespace Components.Logic.View
             DataGrid dataGrid = (DataGrid)sender;
 
             // The grid's own delete is intercepted: selected rows are removed through the view
-            // model, and handling the check stops the grid deleting rows itself.
+            // model when the command executes, and handling the check stops the grid's own logic.
             if (e.Command == DataGrid.DeleteCommand)
             {
-                lisViewModel.RemoveInputs(dataGrid.SelectedItems, true);
+                e.CanExecute = dataGrid.SelectedItems.Count > 0;
+                e.Handled = true;
+            }
+        }
+
+        private void datagrid_inputs_PreviewExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            if (e.Command == DataGrid.DeleteCommand)
+            {
+                lisViewModel.RemoveInputs(datagrid_Inputs.SelectedItems, true);
                 e.Handled = true;
                 datagrid_Inputs.Items.Refresh();
             }
