@@ -27,7 +27,8 @@ namespace Components.ReportControlBlock.Model
                 uint configured = 0;
                 if (device.LN0.ReportControl != null)
                     configured = (uint)device.LN0.ReportControl.Sum(item => item.indexed ? (item.RptEnabled == null ? 1 : item.RptEnabled.max) : 1);
-                return (uint)confReportControl.max - configured;
+                uint max = (uint)confReportControl.max;
+                return configured >= max ? 0u : max - configured;
             }
         }
 
