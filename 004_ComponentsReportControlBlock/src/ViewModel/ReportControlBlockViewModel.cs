@@ -1152,12 +1152,12 @@ namespace Components.ReportControlBlock.ViewModel
                 newProcess.Dataset = this.Dataset;
                 newProcess.ReportID = this.ReportId;
                 newProcess.Bufferd = this.IsBuffered;
-                // uint.Parse throws on text that is not a number or is negative. The text fields
-                // must hold valid numbers here, including those that ValidateFields skipped.
-                newProcess.BuferTime = uint.Parse(this.BufferTime);
-                newProcess.NumInstances = uint.Parse(this.NumInstances);
+                // Text that is not a number or is negative is stored as 0. This can only happen
+                // in fields that ValidateFields skipped, because those values are not in use.
+                newProcess.BuferTime = uint.TryParse(this.BufferTime, out uint bufferTimeValue) ? bufferTimeValue : 0;
+                newProcess.NumInstances = uint.TryParse(this.NumInstances, out uint numInstancesValue) ? numInstancesValue : 0;
                 newProcess.Indexed = this.IsIndexed;
-                newProcess.IntegritPeriod = uint.Parse(this.IntegrityPeriod);
+                newProcess.IntegritPeriod = uint.TryParse(this.IntegrityPeriod, out uint integrityPeriodValue) ? integrityPeriodValue : 0;
                 newProcess.DChgTrigger = this.DChgTrigger;
                 newProcess.QChgTrigger = this.QChgTrigger;
                 newProcess.DUpdTrigger = this.DUpdTrigger;
