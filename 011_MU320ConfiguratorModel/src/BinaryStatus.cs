@@ -214,11 +214,11 @@ namespace MU320Configurator.Model
 
             foreach (var status in statusValues)
             {
-                // If no slot owns this index, slotId is null and the match below fails. The method
-                // then stops and leaves the remaining indexes unprocessed.
+                // If no slot owns this index, slotId is null and the match below fails. That
+                // index is then skipped and the remaining indexes are still processed.
                 string slotId = slotPairs.FirstOrDefault(o => o.Value.Contains(status.Key)).Key;
                 var slot = slots.FirstOrDefault(o=>o.SlotId == slotId);
-                if (slot == null) return;
+                if (slot == null) continue;
                 if (slot.indList == null)
                 {
                     slot.BoardModel = Utility.GetBoardModel(Constants.Slots[slot.SlotId], cortec);
