@@ -144,7 +144,7 @@ namespace MU320Configurator.Model
                         foreach (var slot in EquipmentInfo.Slots)
                         {
                             // A slot is filled only when all three keys exist. A slot that is not
-                            // listed keeps its earlier state, so it is not reset to empty here.
+                            // listed is reset to empty here.
                             if (fileContent.TryGetValue("slots/" + slot.SlotId + "/name", out values[0]) &&
                                 fileContent.TryGetValue("slots/" + slot.SlotId + "/serial", out values[1]) &&
                                 fileContent.TryGetValue("slots/" + slot.SlotId + "/version", out values[2]))
@@ -153,6 +153,10 @@ namespace MU320Configurator.Model
                                 slot.Serial = values[1];
                                 slot.Version = values[2];
                                 slot.IsEmpty = false;
+                            }
+                            else
+                            {
+                                slot.IsEmpty = true;
                             }
                         }
 
