@@ -320,6 +320,7 @@ namespace MU320Configurator.Model
             EquipmentStatus.Synch = ESynch.not_synch;
             EquipmentStatus.Eth0 = false;
             EquipmentStatus.Eth1 = false;
+            EquipmentStatus.Alarm_Relay = false;
             // The cleared state shows ALARM health, "---" as the date and -1 as the time source,
             // rather than values that look like readings.
             EquipmentStatus.PhyHealth = EPhyHealth.ALARM;
