@@ -50,7 +50,7 @@ namespace MU320Configurator.Model
 
         /// <summary>
         /// Replaces or adds the entry for this slot and keeps the entries sorted by id. Returns
-        /// false only when the active configuration cannot be read.
+        /// false only when the active configuration or its private parameters cannot be read.
         /// </summary>
         public static bool Write(string slotId, List<bool> vector)
         {
@@ -60,6 +60,11 @@ namespace MU320Configurator.Model
                 parameter = Parameters.ActiveConfiguration.PrivateParameters;
             }
             catch
+            {
+                return false;
+            }
+
+            if (parameter == null)
             {
                 return false;
             }
