@@ -93,10 +93,21 @@ namespace MU320Configurator.Model
                         break;
                     case Components.Communication.Util.NetworkRedundancyType.PRP:
                         prp_redundancy_t prp_redundancy = new prp_redundancy_t();
-                        // Divides by ten to store the value in units of ten milliseconds, the
-                        // reverse of the load step. Here it works on the newly created item, not
-                        // on the EntryForgetTime property.
-                        prp_redundancy.entryForgetTime = (Convert.ToInt32(prp_redundancy.entryForgetTime) / 10).ToString();
+                        // The values of a loaded PRP block are written back. Without one, the new
+                        // block keeps its defaults.
+                        if (MulticastAddress != null)
+                        {
+                            prp_redundancy.prpProfile = Profile;
+                            prp_redundancy.multicastAddress = MulticastAddress;
+                            prp_redundancy.lifeCheckInterval = LifeCheckInterval;
+                            prp_redundancy.nodeRebootInterval = NodeRebootInterval;
+                            prp_redundancy.prpVlan = Convert.ToInt32(VLAN, 16).ToString();
+                            prp_redundancy.duplicateDiscard = DuplicateDiscard;
+                            prp_redundancy.transparentReception = TransparentReception;
+                            // Divides by ten to store the value in units of ten milliseconds, the
+                            // reverse of the load step.
+                            prp_redundancy.entryForgetTime = (Convert.ToInt32(EntryForgetTime) / 10).ToString();
+                        }
                         networkRedundancy.networkRedundancyDesc.Item = prp_redundancy;
                         break;
                 }

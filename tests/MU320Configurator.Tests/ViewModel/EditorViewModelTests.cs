@@ -191,6 +191,12 @@ namespace MU320Configurator.Tests.ViewModel
             editor.SaveNetworkRedundancyPrivateData();
 
             Assert.Equal(NetworkRedundancyType.PRP, new CommunicationViewModel().Communication.NetworkRedundancy);
+            // The new PRP block keeps its defaults (entry forget time 40 x 10 ms), and a save writes
+            // back the values it read.
+            var reopened = new CommunicationViewModel();
+            Assert.Equal("400", reopened.Communication.EntryForgetTime);
+            reopened.SaveNetworkRedundancyPrivateData();
+            Assert.Equal("400", new CommunicationViewModel().Communication.EntryForgetTime);
             Assert.Equal(editor.PRP_LCCHs().Select(o => o.inst), Parameters.ActiveConfiguration.GetLDevice("BASE").LN.Where(o => o.lnClass == "LCCH").Select(o => o.inst));
 
             editor.Communication.NetworkRedundancy = NetworkRedundancyType.NONE;
