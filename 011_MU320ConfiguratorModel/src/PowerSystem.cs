@@ -446,7 +446,7 @@ namespace MU320Configurator.Model
                 {
                     tDAI dai = sdi.DAI.FirstOrDefault(o => o.name == "f");
                     if (dai != null)
-                        valueRatAFE = decimal.Parse(dai.Val[0].Value.ToString());
+                        valueRatAFE = decimal.Parse(dai.Val[0].Value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 result = valueRatAFE;

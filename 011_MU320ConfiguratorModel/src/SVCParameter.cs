@@ -181,8 +181,8 @@ namespace MU320Configurator.Model
                 // Only the first Val of each BDA is used.
                 tDA daNode = dataTypeTemplates.DOType.FirstOrDefault<tDOType>((tDOType a) => a.id == doiName).DA.FirstOrDefault<tDA>((tDA a) => a.name == "sVC");
                 tDAType daType = dataTypeTemplates.DAType.FirstOrDefault<tDAType>((tDAType a) => a.id == daNode.type);
-                this.ScaleFactor = new decimal?(decimal.Parse(daType.BDA.FirstOrDefault<tBDA>((tBDA a) => a.name == "scaleFactor").Val[0].Value));
-                this.Offset = new decimal?(decimal.Parse(daType.BDA.FirstOrDefault<tBDA>((tBDA a) => a.name == "offset").Val[0].Value));
+                this.ScaleFactor = new decimal?(decimal.Parse(daType.BDA.FirstOrDefault<tBDA>((tBDA a) => a.name == "scaleFactor").Val[0].Value, CultureInfo.InvariantCulture));
+                this.Offset = new decimal?(decimal.Parse(daType.BDA.FirstOrDefault<tBDA>((tBDA a) => a.name == "offset").Val[0].Value, CultureInfo.InvariantCulture));
                 base.ParameterName = name;
                 this.ScaleFactorFormat = this.GetScaleFactorFormat();
                 this.OffsetFormat = this.GetOffsetFormat();
@@ -202,9 +202,14 @@ namespace MU320Configurator.Model
                 tDAType daType = dataTypeTemplates.DAType.FirstOrDefault<tDAType>((tDAType a) => a.id == dataTypeTemplates.DOType.FirstOrDefault<tDOType>((tDOType a) => a.id == this.doiName).DA.FirstOrDefault<tDA>((tDA a) => a.name == "sVC").type);
                 // The formatted strings are written, so the stored values are rounded to three
                 // decimals and a null value is saved as "".
-                daType.BDA.FirstOrDefault<tBDA>((tBDA a) => a.name == "scaleFactor").Val[0].Value = this.ScaleFactorFormatted;
-                daType.BDA.FirstOrDefault<tBDA>((tBDA a) => a.name == "offset").Val[0].Value = this.OffsetFormatted;
+                daType.BDA.FirstOrDefault<tBDA>((tBDA a) => a.name == "scaleFactor").Val[0].Value = ToInvariant(this.ScaleFactorFormatted);
+                daType.BDA.FirstOrDefault<tBDA>((tBDA a) => a.name == "offset").Val[0].Value = ToInvariant(this.OffsetFormatted);
             }
+        }
+
+        private static string ToInvariant(string formatted)
+        {
+            return string.IsNullOrEmpty(formatted) ? "" : decimal.Parse(formatted).ToString(CultureInfo.InvariantCulture);
         }
 
         protected void UpdateTooltip()
