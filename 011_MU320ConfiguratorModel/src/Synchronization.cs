@@ -406,9 +406,9 @@ namespace MU320Configurator.Model
                 StartMonth = dstDefault.DaylightTransitionStart.Month;
                 StartWeek = dstDefault.DaylightTransitionStart.Week;
                 // DayOfWeek counts Sunday as 0, while the weekday table here starts at Monday as
-                // 1; adding 1 turns Sunday into 1 and Saturday into 7, which does not match the
+                // 1; the value is shifted so Monday becomes 1 and Sunday becomes 7, matching the
                 // Monday-first numbering of GetDaysOfWeek.
-                StartDayOfWeek = (int)dstDefault.DaylightTransitionStart.DayOfWeek + 1;
+                StartDayOfWeek = ((int)dstDefault.DaylightTransitionStart.DayOfWeek + 6) % 7 + 1;
 
                 // When the end month is earlier than the start month, daylight saving spans the
                 // new year, so the end transition is taken from next year's rule; for example a
@@ -426,7 +426,7 @@ namespace MU320Configurator.Model
                         EndMinute = 0;
                         EndMonth = dstDefault.DaylightTransitionEnd.Month;
                         EndWeek = dstDefault.DaylightTransitionEnd.Week;
-                        EndDayOfWeek = (int)dstDefault.DaylightTransitionEnd.DayOfWeek + 1;
+                        EndDayOfWeek = ((int)dstDefault.DaylightTransitionEnd.DayOfWeek + 6) % 7 + 1;
                     }
                     else
                     {
@@ -442,7 +442,7 @@ namespace MU320Configurator.Model
                 {
                     EndMonth = dstDefault.DaylightTransitionEnd.Month;
                     EndWeek = dstDefault.DaylightTransitionEnd.Week;
-                    EndDayOfWeek = (int)dstDefault.DaylightTransitionEnd.DayOfWeek + 1;
+                    EndDayOfWeek = ((int)dstDefault.DaylightTransitionEnd.DayOfWeek + 6) % 7 + 1;
                 }
             }
             else
