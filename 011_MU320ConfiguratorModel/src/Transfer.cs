@@ -53,7 +53,7 @@ namespace MU320Configurator.Model
             try
             {
                 string response = string.Empty;
-                string command = string.Format("sudo signed_update_license {0}", Path.GetFileName(fileName));
+                string command = string.Format("sudo signed_update_license '{0}'", Path.GetFileName(fileName));
                 RunCommandInfo info = connection.RunCommand(command);
 
                 // A null or zero return code defers to the command's own result; any unlisted code
@@ -86,7 +86,7 @@ namespace MU320Configurator.Model
                 string response = string.Empty;
                 // Output is discarded so the returned result depends only on the command run, not
                 // on its text.
-                string command = string.Format("sudo signed_firmware_update {0} > /dev/null 2>&1", Path.GetFileName(fileName));
+                string command = string.Format("sudo signed_firmware_update '{0}' > /dev/null 2>&1", Path.GetFileName(fileName));
 
                 return connection.RunCommand(command, ref response);
             }

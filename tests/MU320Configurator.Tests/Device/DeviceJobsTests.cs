@@ -179,6 +179,10 @@ namespace MU320Configurator.Tests.Device
                 Assert.Equal(MUResult.Failed, Transfer.SendFirmware(Parameters.CommunicationConnection, firmware));
                 // The upload went through: the device's update refused the file (event 004).
                 Assert.Contains(ReadLog(), o => o.Code == "004" && o.Parameters[0] == "mu320_04A04.sfw" && o.TimeStamp >= start);
+                // A file name with a space reaches the device's update whole.
+                string spaced = UpdateFile("mu320 04A04.sfw", "fwver=04A04\nmodel=MU320\nhwrev=A\ncfgver=6.2\n");
+                Assert.Equal(MUResult.Failed, Transfer.SendFirmware(Parameters.CommunicationConnection, spaced));
+                Assert.Contains(ReadLog(), o => o.Code == "004" && o.Parameters[0] == "mu320 04A04.sfw" && o.TimeStamp >= start);
             }
             finally
             {
