@@ -38,27 +38,23 @@ namespace MU320Configurator.MU320Connections
         }
 
         /// <summary>
-        /// Opens the port from Settings, drives the console back to the login prompt, sends the
-        /// credentials and classifies the reply. The port is always closed on the way out, so the
+        /// Opens the port given to the constructor, drives the console back to the login prompt,
+        /// sends the credentials and classifies the reply. The port is always closed on the way out, so the
         /// Kermit base opens it afresh.
         /// </summary>
-        private static MUResult ConnectSerial(string user, string password)
+        private MUResult ConnectSerial(string user, string password)
         {
             SerialPort port = new SerialPort();
 
-            port.PortName = $"COM{Settings.Port}";
-            port.BaudRate = int.Parse(Settings.Speed);
-            port.DataBits = int.Parse(Settings.DataBits);
-            // Any StopBits setting other than "1" gives two stop bits.
-            port.StopBits = Settings.StopBits == "1" ? StopBits.One : StopBits.Two;
+            port.PortName = $"COM{this.port}";
+            port.BaudRate = (int)baud;
+            port.DataBits = dataBits;
+            // Any stop-bit count other than 1 gives two stop bits.
+            port.StopBits = stopBits == 1 ? StopBits.One : StopBits.Two;
 
-            // Parity letters other than E or O fall back to no parity.
-            switch (Settings.Parity)
-            {
-                case "E": port.Parity = Parity.Even; break;
-                case "O": port.Parity = Parity.Odd; break;
-                default: port.Parity = Parity.None; break;
-            }
+            // The parity numbers of the Kermit settings (0 none, 1 odd, 2 even, 3 mark, 4 space)
+            // are those of Parity.
+            port.Parity = (Parity)parity;
 
             // Only writes time out; reads use ReadExisting, which returns what is already buffered
             // without waiting.

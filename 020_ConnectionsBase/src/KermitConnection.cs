@@ -13,11 +13,11 @@ namespace Connections.Kermit
     {
         protected static Logger logger = LogManager.GetLogger("Connections.KermitConnection");
 
-        private readonly int port;
-        private readonly uint baud;
-        private readonly int dataBits;
-        private readonly int parity;
-        private readonly int stopBits;
+        protected readonly int port;
+        protected readonly uint baud;
+        protected readonly int dataBits;
+        protected readonly int parity;
+        protected readonly int stopBits;
         private CLibKermit kermit;
 
         public KermitConnection(int port, string user, string password, uint baud, int dataBits, int parity, int stopBits)
