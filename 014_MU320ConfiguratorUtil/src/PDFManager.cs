@@ -568,7 +568,8 @@ namespace MU320Configurator.Util
             // MakeFit's output.
             StringBuilder finalText = new(text);
             string toFit = MakeFit(document, text, widthText, style);
-            _ = finalText.Replace(text, toFit);
+            if (text.Length > 0)
+                _ = finalText.Replace(text, toFit);
             return finalText.ToString();
         }
 
