@@ -6,6 +6,7 @@ using Components.LanguageResources.Properties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Threading;
 using Properties = MU320Configurator.Util.Properties;
@@ -127,8 +128,8 @@ namespace MU320Configurator.ViewModel
 
         public decimal GetConfigVersion
         {
-            // Throws if CfgVer is null or is not a decimal in the current culture's number format.
-            get { return Decimal.Parse(EquipmentInfo.CfgVer); }
+            // Throws if CfgVer is null or is not a decimal in the invariant number format.
+            get { return Decimal.Parse(EquipmentInfo.CfgVer, CultureInfo.InvariantCulture); }
         }
 
         #endregion
@@ -214,16 +215,21 @@ namespace MU320Configurator.ViewModel
                 // IO status is read only after the general status read succeeds.
                 if (status == MUResult.SUCCESS)
                 {
-                    // Each read overwrites status, so only the GOOSE read's result reaches the
-                    // completion handler. An earlier binary input or output failure is hidden when
-                    // the GOOSE read succeeds.
+                    // All reads run, and the first failing read's result is kept, so an earlier
+                    // binary input or output failure reaches the completion handler.
                     if (HasBI)
                         status = BinaryStatus.ReadIOStatus(IOType.BinaryInput, EquipmentInfo.Cortec, Parameters.CommunicationConnection, "binaryInputs", "sudo muget binaryInputs > binaryInputs");
 
                     if (HasBO)
-                        status = BinaryStatus.ReadIOStatus(IOType.BinaryOutput, EquipmentInfo.Cortec, Parameters.CommunicationConnection, "binaryOutputs", "sudo muget binaryOutputs > binaryOutputs");
+                    {
+                        var boStatus = BinaryStatus.ReadIOStatus(IOType.BinaryOutput, EquipmentInfo.Cortec, Parameters.CommunicationConnection, "binaryOutputs", "sudo muget binaryOutputs > binaryOutputs");
+                        if (status == MUResult.SUCCESS)
+                            status = boStatus;
+                    }
 
-                    status = BinaryStatus.ReadIOStatus(IOType.Gooseinput, EquipmentInfo.Cortec, Parameters.CommunicationConnection, "gooseInputs", "sudo muget gooseInputs > gooseInputs");
+                    var gooseStatus = BinaryStatus.ReadIOStatus(IOType.Gooseinput, EquipmentInfo.Cortec, Parameters.CommunicationConnection, "gooseInputs", "sudo muget gooseInputs > gooseInputs");
+                    if (status == MUResult.SUCCESS)
+                        status = gooseStatus;
                 }
             };
             // RunWorkerCompleted runs on the thread that started the worker, here the UI thread,
