@@ -237,8 +237,13 @@ namespace MU320Configurator.ViewModel
                     Transfer.RebootEquipment(Parameters.CommunicationConnection);
             };
 
-            bw.RunWorkerCompleted += delegate
+            bw.RunWorkerCompleted += delegate (object sender, RunWorkerCompletedEventArgs e)
             {
+                if (e.Error != null)
+                {
+                    logger.Error(e.Error.ToString());
+                    result = MUResult.UnknownError;
+                }
                 Parameters.ProcessRunning = false;
                 RaiseEditEnded();
                 RaiseUpdateStatus(Resources.Administrative_Tools);
