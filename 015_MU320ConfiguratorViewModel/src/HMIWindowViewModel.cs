@@ -225,10 +225,10 @@ namespace MU320Configurator.ViewModel
             StatusBarText = "MU320 Extended Configurator";
             // Taken once here and again on each UpdateIdentification message.
             ConnectedDevice = Parameters.ConnectedString;
-            // Throws if CfgVer is null or not a decimal in the current culture's format, so
+            // Throws if CfgVer is null or not a decimal in the invariant culture's format, so
             // construction fails rather than defaulting. A CfgVer of "6" or "6.0" gives false; any
             // other number gives true.
-            IsNotBaseCfgVersion = decimal.Parse(EquipmentInfo.CfgVer) != 6;
+            IsNotBaseCfgVersion = decimal.Parse(EquipmentInfo.CfgVer, System.Globalization.CultureInfo.InvariantCulture) != 6;
             HasAnalog = Utility.HasAnalogSlot(EquipmentInfo.Cortec);
         }
         #endregion
