@@ -532,9 +532,9 @@ namespace MU320Configurator.ViewModel
 
         #region Methods
         /// <summary>
-        /// Returns null only when the closing prompt is cancelled. It returns false when nothing
-        /// needed saving or the user chose No, and otherwise the result of SaveFile. The
-        /// non-closing prompt has no cancel, so it never returns null.
+        /// Returns null when the closing prompt is cancelled or its save does not complete. It
+        /// returns false when nothing needed saving or the user chose No, and otherwise the result
+        /// of SaveFile. The non-closing prompt has no cancel, so it never returns null.
         /// </summary>
         public bool? MustSave(bool isClosing = true)
         {
@@ -551,7 +551,7 @@ namespace MU320Configurator.ViewModel
                             System.Windows.MessageBoxResult.Cancel
                         );
                     if (messageBoxResult == System.Windows.MessageBoxResult.Yes)
-                        resultSave = SaveFile();
+                        resultSave = SaveFile() ? (bool?)true : null;
                     else if (messageBoxResult == System.Windows.MessageBoxResult.No)
                         resultSave = false;
                 }
@@ -707,6 +707,8 @@ namespace MU320Configurator.ViewModel
             // Every exit path reloads the views through RaiseOpenFile, including failures.
             bw.RunWorkerCompleted += (s, args) =>
             {
+                if (args.Error != null)
+                    result = MUResult.MUX0001MU320_INTERNAL_ERROR;
                 RaiseEditEnded();
                 RaiseOpenFile();
                 ProgressBarVisibility = false;
@@ -814,6 +816,8 @@ namespace MU320Configurator.ViewModel
 
                 bw.RunWorkerCompleted += (s, args) =>
                 {
+                    if (args.Error != null)
+                        result = MUResult.MUX0001MU320_INTERNAL_ERROR;
                     Parameters.ProcessRunning = false;
                     StatusBarText = "MU320 Extended Configurator";
                     ProgressBarVisibility = false;
@@ -1364,11 +1368,7 @@ namespace MU320Configurator.ViewModel
                     // Only a 25-character model string whose equipment type resolves to "MU320" is
                     // accepted. Anything else returns before Parameters.SelectedPartNumber or the
                     // driver is changed.
-                    if (!string.IsNullOrEmpty(cortec) && cortec.Length == 25 && Utility.GetEquipmentTypeFromCortec(cortec) == "MU320")
-                    {
-                        Parameters.SelectedPartNumber = cortec;
-                    }
-                    else
+                    if (!(!string.IsNullOrEmpty(cortec) && cortec.Length == 25 && Utility.GetEquipmentTypeFromCortec(cortec) == "MU320"))
                     {
                         logger.Error(string.Format("Cortec not supported: {0}", cortec));
                         return MUResult.MUX0005CONFIG_TRANSFER_WARN_DIFFERENT_CORTEC;
@@ -1380,6 +1380,7 @@ namespace MU320Configurator.ViewModel
                     IMU320DriverBase driver = DriverUtility.LoadDriver(value);
                     if(driver != null)
                     {
+                        Parameters.SelectedPartNumber = cortec;
                         Parameters.ActiveDriver = driver;
                         Parameters.ActiveDriver.GenerateTemplate(Constants.DEFAULT_ICD_FILE, cortec);
                         Parameters.SelectedICD = Constants.DEFAULT_ICD_FILE;
