@@ -187,17 +187,18 @@ namespace MU320DriverBase
                                 nodeStepLimit = null;
                             }
 
-                            // When the parent holds a maxVal SDI, its value is written into the
-                            // max limit node. That node belongs to the loaded XDocument, and the
-                            // document is never saved here. In the min/max-absent branch the node
+                            // When the parent holds a maxVal SDI, its value replaces the max
+                            // limit text for this check only. The limit nodes in the loaded
+                            // XDocument are left as they are. In the min/max-absent branch the node
                             // is the value itself, so the range check becomes value against value.
+                            string maxLimitText = nodeMaxLimit != null ? nodeMaxLimit.Value : null;
                             if (mulitplier != null)
                             {
-                                nodeMaxLimit.Value = mulitplier.Value;
+                                maxLimitText = mulitplier.Value;
                             }
 
                             if ((nodeMinLimit != null && decimal.TryParse(DriverUtility.RemoveCaracters(nodeMinLimit.Value), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out decimal minl1)) &&
-                                (nodeMaxLimit != null && decimal.TryParse(DriverUtility.RemoveCaracters(nodeMaxLimit.Value), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out decimal maxl1)) &&
+                                (maxLimitText != null && decimal.TryParse(DriverUtility.RemoveCaracters(maxLimitText), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out decimal maxl1)) &&
                                 (nodeStepLimit != null && decimal.TryParse(DriverUtility.RemoveCaracters(nodeStepLimit.Value), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out decimal stepl1)))
                             {
                                 // A value passes only if minl1 <= value1 <= maxl1 and, when the
