@@ -73,9 +73,8 @@ namespace MU320DriverBase_6_X
         {
             get
             {
-                // Reads ConfDataSet.maxAttributes from the first device's Services, the same value
-                // AllowedDatasetMaxAttributes returns.
-                return Convert.ToInt32(SCLObject.Devices[0].Services.ConfDataSet.maxAttributes);
+                // Reads ConfDataSet.max from the first device's Services.
+                return Convert.ToInt32(SCLObject.Devices[0].Services.ConfDataSet.max);
             }
         }
 
@@ -428,7 +427,7 @@ namespace MU320DriverBase_6_X
         /// <summary>
         /// Ratings ARtg, VRtg and HzRtg are integers (setMag.i); every other setting reads
         /// setMag.f. Min, Max, StepSize and Unit come from the DA types in DataTypeTemplates. Value
-        /// parsing uses the current culture and throws if malformed.
+        /// parsing uses the invariant culture and throws if malformed.
         /// </summary>
         public ParameterObject GetSDIParameter(tDOI node)
         {
@@ -436,7 +435,7 @@ namespace MU320DriverBase_6_X
 
             if ((node.name == "ARtg") || (node.name == "VRtg") || (node.name == "HzRtg"))
             {
-                obj.Value = Decimal.Parse(node.SDI.Where(a => a.name == "setMag").ToList()[0].DAI.Where(a => a.name == "i").ToList()[0].Val[0].Value);
+                obj.Value = Decimal.Parse(node.SDI.Where(a => a.name == "setMag").ToList()[0].DAI.Where(a => a.name == "i").ToList()[0].Val[0].Value, CultureInfo.InvariantCulture);
                 obj.Min = this.GetDecimalParameter(node.name, "minVal", "i");
                 obj.Max = this.GetDecimalParameter(node.name, "maxVal", "i");
                 obj.StepSize = this.GetDecimalParameter(node.name, "stepSize", "i");
@@ -444,7 +443,7 @@ namespace MU320DriverBase_6_X
             }
             else
             {
-                obj.Value = Decimal.Parse(node.SDI.Where(a => a.name == "setMag").ToList()[0].DAI.Where(a => a.name == "f").ToList()[0].Val[0].Value);
+                obj.Value = Decimal.Parse(node.SDI.Where(a => a.name == "setMag").ToList()[0].DAI.Where(a => a.name == "f").ToList()[0].Val[0].Value, CultureInfo.InvariantCulture);
                 obj.Min = this.GetDecimalParameter(node.name, "minVal", "f");
                 obj.Max = this.GetDecimalParameter(node.name, "maxVal", "f");
                 obj.StepSize = this.GetDecimalParameter(node.name, "stepSize", "f");
@@ -649,7 +648,7 @@ namespace MU320DriverBase_6_X
         {
             try
             {
-                return Decimal.Parse(this.GetParameter(doiName, daName, bdaName));
+                return Decimal.Parse(this.GetParameter(doiName, daName, bdaName), CultureInfo.InvariantCulture);
             }
             catch
             {
