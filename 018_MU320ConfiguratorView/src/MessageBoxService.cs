@@ -101,9 +101,9 @@ namespace MU320Configurator.View
         /// <returns></returns>
         MessageBoxResult IMessageBoxService.ShowQuestionMessage(string message, bool showCancel)
         {
-            // Always shows Yes and No, whatever showCancel holds.
+            // Shows Yes and No, plus Cancel when showCancel is set.
             MessageBoxEx messageBox = MessageBoxExManager.CreateMessageBox();
-            messageBox.AddButtons(MessageBoxButtons.YesNo);
+            messageBox.AddButtons(showCancel ? MessageBoxButtons.YesNoCancel : MessageBoxButtons.YesNo);
             messageBox.Caption = string.Empty;
             messageBox.Text = message;
             messageBox.Icon = MessageBoxExIcon.Question;
@@ -206,8 +206,8 @@ namespace MU320Configurator.View
             // only on OK, otherwise an empty string.
             dialog.RootFolder = Environment.SpecialFolder.Desktop;
             dialog.SelectedPath = defaultDirectory;
-            // The owner cast needs the main window to be a StartWindow.
-            DialogResult result = dialog.ShowDialog((StartWindow)Application.Current.MainWindow);
+            // The main window is used as owner when it can serve as one.
+            DialogResult result = dialog.ShowDialog(Application.Current.MainWindow as IWin32Window);
             return result == DialogResult.OK ? dialog.SelectedPath : string.Empty;
         }
     }
