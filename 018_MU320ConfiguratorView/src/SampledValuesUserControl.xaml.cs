@@ -84,11 +84,12 @@ namespace MU320Configurator.View
 
                 case "textbox_AppId":
                     var appIdRgx = new Regex(@"^[xa-fA-F0-9]+$");
-                    // The text must begin with "0x" (in either case). Otherwise it goes back to
+                    // The text must begin with "0x" (in either case), or be a lone "0" so the
+                    // prefix can be typed. Otherwise it goes back to
                     // the last accepted value before the regex runs. An empty field also fails
                     // this test, so it reverts to the last accepted text, or stays empty if there
                     // is none.
-                    if (textbox.Text.ToLower().IndexOf("0x") != 0)
+                    if (textbox.Text != "0" && textbox.Text.ToLower().IndexOf("0x") != 0)
                     {
                         textbox.Text = previousText.ContainsKey(textbox.Name) ? previousText[textbox.Name] : string.Empty;
                         textbox.SelectionStart = textbox.Text.Length;
