@@ -28,7 +28,7 @@ namespace MU320Configurator.View
                 {
                     var collectionViewGroup = item as CollectionViewGroup;
                     if (collectionViewGroup.IsBottomLevel)
-                        return inLevel;
+                        return inLevel + 1;
 
                     return GetLevel<T>(collectionViewGroup.Items, ++inLevel);
                 }
