@@ -1,4 +1,4 @@
-// Plain stand-in for the native Kermit module that the C++/CLI wrapper CLibKermit (010) was built
+// Plain stand-in for the native Kermit module that the C++/CLI wrapper CLibKermit was built
 // on: its protocol and settings blocks (CProt, CSettings) and its global functions (Module1). The
 // serial link leads to the device, and the Kermit protocol itself is not rebuilt here: this
 // stand-in opens and closes the serial port with the settings the wrapper wrote, and refuses every

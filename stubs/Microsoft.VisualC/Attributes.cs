@@ -1,6 +1,6 @@
 // Stand-in for the Microsoft.VisualC attributes that the C++/CLI compiler puts on native types
 // (the assembly ships with Visual C++ only, no registry serves it). They carry no behaviour: they
-// only mark the types of the Kermit wrapper (010) as they were marked.
+// only mark the types of the Kermit wrapper (CLibKermit) as they were marked.
 using System;
 
 namespace Microsoft.VisualC

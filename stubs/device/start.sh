@@ -5,14 +5,14 @@
 # (configuration, identity, live values) and its log on first run.
 # Run as root; safe to run again. Needs the Debian packages openssh-server, sudo, iputils-ping, python3.
 # Plain passwords: adm -> admpass, cfg -> cfgpass, mon -> monpass. Each account's real password is what
-# the program's Utility.PasswordTransformation (014) makes of the plain one; every run sets them back.
+# the program's Utility.PasswordTransformation (MU320Configurator.Util) makes of the plain one; every run sets them back.
 # The state (/var/lib/mu320-standin, /data/log) is kept between runs: delete it to start afresh.
 set -e
 HERE=$(cd "$(dirname "$0")" && pwd)
 STATE=/var/lib/mu320-standin
-ICD=$HERE/../../009_MU320Driver62/src/default.icd
+ICD=$HERE/../../MU320Driver_6_2/src/default.icd
 
-# Lowercase hex MD5 of plain + suffix + "\n", cut to the plain's length (014 Utility.PasswordTransformation).
+# Lowercase hex MD5 of plain + suffix + "\n", cut to the plain's length (MU320Configurator.Util's Utility.PasswordTransformation).
 transform() { printf '%s%s\n' "$1" '<SEED_SUFFIX>' | md5sum | cut -c1-${#1}; }
 
 # The device's commands, for the accounts and for sudo (whose secure_path holds /usr/local/bin).

@@ -6,7 +6,7 @@ using Xunit;
 namespace MU320Configurator.Tests.AccessControl
 {
     /// <summary>
-    /// The console program (001) run as its users run it, `dotnet MU320ConfiguratorAccessControl.dll …`,
+    /// The console program run as its users run it, `dotnet MU320ConfiguratorAccessControl.dll …`,
     /// against the device stand-in (stubs/device/start.sh: OpenSSH on 127.0.0.1:22, cfg/cfgpass).
     /// Main ends with Environment.Exit, so each run is a process of its own; the printed line is read.
     /// </summary>

@@ -1,6 +1,0 @@
-// Imported by 011 VTFuseFailure.cs, which takes no type from it; it holds a marker so that the
-// using line resolves.
-namespace MU320DriverBase.Params
-{
-    internal static class NamespaceMarker { }
-}
