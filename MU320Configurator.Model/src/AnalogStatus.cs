@@ -236,19 +236,19 @@ namespace MU320Configurator.Model
             }
         }
 
-        private static ChannelStatus CopyChannel(ChannelStatus origin, ChannelStatus source)
+        private static ChannelStatus CopyChannel(ChannelStatus target, ChannelStatus source)
         {
-            origin.PrimaryValue = source.PrimaryValue;
-            origin.Phase = source.Phase;
-            origin.Ratio = source.Ratio;
-            origin.Quality = source.Quality;
-            origin.Type = source.Type;
+            target.PrimaryValue = source.PrimaryValue;
+            target.Phase = source.Phase;
+            target.Ratio = source.Ratio;
+            target.Quality = source.Quality;
+            target.Type = source.Type;
             // The secondary value is the primary divided by the ratio. For example, 1000 A at a
             // ratio of 200 gives 5 A. A ratio of zero gives infinity or NaN rather than an
             // exception.
-            origin.SecondaryValue = double.IsNaN(origin.PrimaryValue) ? double.NaN : origin.PrimaryValue / origin.Ratio;
-            origin.Id = source.Id;
-            return origin;
+            target.SecondaryValue = double.IsNaN(target.PrimaryValue) ? double.NaN : target.PrimaryValue / target.Ratio;
+            target.Id = source.Id;
+            return target;
         }
     }
 }

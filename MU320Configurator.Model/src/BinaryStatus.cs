@@ -229,12 +229,12 @@ namespace MU320Configurator.Model
                 // When the configured IO count has dropped below the number of entries held, for
                 // example from 16 to 8, the list is trimmed to the first 8 and the board model is
                 // read again.
-                int array = isInput ? Utility.GetInputs(slotId, cortec).Count() : Utility.GetOutputs(slotId, cortec).Count();
+                int ioCount = isInput ? Utility.GetInputs(slotId, cortec).Count() : Utility.GetOutputs(slotId, cortec).Count();
                 var totalId = slot.indList.Count;
 
-                if (array < totalId)
+                if (ioCount < totalId)
                 {
-                    slot.indList.RemoveRange(array, totalId - array);
+                    slot.indList.RemoveRange(ioCount, totalId - ioCount);
                     slot.BoardModel = Utility.GetBoardModel(Constants.Slots[slot.SlotId], cortec);
                 }
 

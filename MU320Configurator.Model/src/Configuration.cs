@@ -167,14 +167,14 @@ namespace MU320Configurator.Model
 
         private void LoadPrivateParameters()
         {
-            tPrivate privateParamaeters = SCLObject.Devices[0].Private.FirstOrDefault(o => o.type.ToUpper() == "REASON_PARAMETERS");
+            tPrivate reasonSection = SCLObject.Devices[0].Private.FirstOrDefault(o => o.type.ToUpper() == "REASON_PARAMETERS");
             XmlSerializer ser;
             TextReader tr;
             // A block whose text contains "empty" followed by a newline is treated as missing, and
             // defaults are built instead.
-            if (privateParamaeters != null && privateParamaeters.Any.Length > 0 && !privateParamaeters.Any[0].Value.Contains("empty\n"))
+            if (reasonSection != null && reasonSection.Any.Length > 0 && !reasonSection.Any[0].Value.Contains("empty\n"))
             {
-                tr = new StringReader(privateParamaeters.Any[0].Value);
+                tr = new StringReader(reasonSection.Any[0].Value);
                 ser = new XmlSerializer(typeof(reasonparameters_t));
                 PrivateParameters = (reasonparameters_t)ser.Deserialize(tr);
             }
@@ -199,9 +199,7 @@ namespace MU320Configurator.Model
 
         private void SavePrivateParameters()
         {
-            // This local variable hides the property of the same name. Later lines use this. to
-            // reach the parsed parameters.
-            tPrivate PrivateParameters = SCLObject.Devices[0].Private.FirstOrDefault(o => o.type.ToUpper() == "REASON_PARAMETERS");
+            tPrivate reasonSection = SCLObject.Devices[0].Private.FirstOrDefault(o => o.type.ToUpper() == "REASON_PARAMETERS");
 
             // The Specified flags make XmlSerializer write the debounce fields, which it would
             // otherwise leave out.
@@ -213,12 +211,12 @@ namespace MU320Configurator.Model
 
             // Only rewrites an existing private block. If the file has none, the parameters are
             // not saved and only an error is logged.
-            if (PrivateParameters != null && PrivateParameters.Any != null && PrivateParameters.Any.Length > 0)
+            if (reasonSection != null && reasonSection.Any != null && reasonSection.Any.Length > 0)
             {
                 XmlSerializer ser1 = new XmlSerializer(typeof(reasonparameters_t));
                 StringWriter writer = new StringWriter();
                 ser1.Serialize(writer, this.PrivateParameters);
-                PrivateParameters.Any[0].Value = writer.GetStringBuilder().ToString();
+                reasonSection.Any[0].Value = writer.GetStringBuilder().ToString();
             }
             else
             {

@@ -159,13 +159,13 @@ namespace MU320Configurator.Model
                 this.Load();
 
                 // The second argument is the offset of the slot's two-character code in the
-                // selected part number. Slots C..H use offsets 7, 9, 11, 13, 15 and 17.
-                content = GetVoltageInfo(content, 7, Properties.Resources.Voltage_LevelC, VoltageLevelC);
-                content = GetVoltageInfo(content, 9, Properties.Resources.Voltage_LevelD, VoltageLevelD);
-                content = GetVoltageInfo(content, 11, Properties.Resources.Voltage_LevelE, VoltageLevelE);
-                content = GetVoltageInfo(content, 13, Properties.Resources.Voltage_LevelF, VoltageLevelF);
-                content = GetVoltageInfo(content, 15, Properties.Resources.Voltage_LevelG, VoltageLevelG);
-                content = GetVoltageInfo(content, 17, Properties.Resources.Voltage_LevelH, VoltageLevelH);
+                // selected part number.
+                content = GetVoltageInfo(content, Constants.Slots["C"], Properties.Resources.Voltage_LevelC, VoltageLevelC);
+                content = GetVoltageInfo(content, Constants.Slots["D"], Properties.Resources.Voltage_LevelD, VoltageLevelD);
+                content = GetVoltageInfo(content, Constants.Slots["E"], Properties.Resources.Voltage_LevelE, VoltageLevelE);
+                content = GetVoltageInfo(content, Constants.Slots["F"], Properties.Resources.Voltage_LevelF, VoltageLevelF);
+                content = GetVoltageInfo(content, Constants.Slots["G"], Properties.Resources.Voltage_LevelG, VoltageLevelG);
+                content = GetVoltageInfo(content, Constants.Slots["H"], Properties.Resources.Voltage_LevelH, VoltageLevelH);
                 // Add throws if a resource string repeats an existing key. The catch then returns
                 // the section without its field.
                 content.Add(Properties.Resources.Debouncing_configuration, this.IsDebouncingEnabled ? Properties.Resources.Enabled : Properties.Resources.Disabled);

@@ -204,15 +204,14 @@ namespace MU320Configurator.Model
 
                     // Only the first IED and its first access point are read; the first LDevice's
                     // LN0 type decides the Beh enumeration for all devices.
-                    var nodex = Parameters.ActiveConfiguration.SCLObject.Devices[0].AccessPoint[0].Server.LDevice;
-                    var ldAny = nodex.FirstOrDefault();
+                    var ldAny = Parameters.ActiveConfiguration.SCLObject.Devices[0].AccessPoint[0].Server.LDevice.FirstOrDefault();
 
-                    // Discover the Mng.Mod stVal enumeration dependent on the configuration. It must exists.
+                    // Discover the Beh stVal enumeration dependent on the configuration. It must exists.
                     var ln0lntype = Parameters.ActiveConfiguration.SCLObject.Configuration.DataTypeTemplates.LNodeType.First(ln => ln.id == ldAny.LN0.lnType);
-                    var doModName = ln0lntype.DO.First(do_ => do_.name == "Beh");
-                    var doModType = Parameters.ActiveConfiguration.SCLObject.Configuration.DataTypeTemplates.DOType.First(do_ => do_.id == doModName.type);
-                    var modEnumDa = doModType.DA.First(da => da.name == "stVal");
-                    var enumDefinition = Parameters.ActiveConfiguration.SCLObject.Configuration.DataTypeTemplates.EnumType.First(enum_ => enum_.id == modEnumDa.type);
+                    var behDo = ln0lntype.DO.First(do_ => do_.name == "Beh");
+                    var behDoType = Parameters.ActiveConfiguration.SCLObject.Configuration.DataTypeTemplates.DOType.First(do_ => do_.id == behDo.type);
+                    var behStValDa = behDoType.DA.First(da => da.name == "stVal");
+                    var enumDefinition = Parameters.ActiveConfiguration.SCLObject.Configuration.DataTypeTemplates.EnumType.First(enum_ => enum_.id == behStValDa.type);
 
                     // First load DigitalInputs from CTRL/BININGGIO1 nodes to use it in the Load binary inputs method and load it in the view.
                     LoadDigitalInputs();

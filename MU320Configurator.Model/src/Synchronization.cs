@@ -228,8 +228,7 @@ namespace MU320Configurator.Model
 
         public void ValidateTimeSource()
         {
-            // The literal 1 is expected to be the PTP source id.
-            if (TimeSource == 1)
+            if (TimeSource == (int)TimeSourceType.PTP)
             {
                 // The announce receipt timeout must be in the range 2 to 255. A non-numeric string
                 // makes Convert.ToInt32 throw FormatException rather than the parameter error.
@@ -502,11 +501,11 @@ namespace MU320Configurator.Model
             if (Parameters.DefaultConfiguration != null)
             {
                 var DataTypeTemplates = Parameters.DefaultConfiguration.SCLObject.Configuration.DataTypeTemplates;
-                var weedays = DataTypeTemplates.EnumType.Where(o => o.id == idEnum).FirstOrDefault();
+                var enumType = DataTypeTemplates.EnumType.Where(o => o.id == idEnum).FirstOrDefault();
 
                 // Throws if the enum type is absent. A duplicate ord makes Dictionary.Add throw
                 // ArgumentException.
-                foreach (var item in weedays.EnumVal)
+                foreach (var item in enumType.EnumVal)
                 {
                     resultTime.Add(Convert.ToInt32(item.ord), item.Value);
                 }

@@ -184,9 +184,9 @@ namespace MU320Configurator.Model
         /// dictionaries fails in the caller's catch. The return is always true once the loop
         /// finishes.
         /// </summary>
-        private bool LoadFuseFailureInputs(tLN[] devices, Dictionary<string, string> inputs, bool isNeutralCalc)
+        private bool LoadFuseFailureInputs(tLN[] nodes, Dictionary<string, string> inputs, bool isNeutralCalc)
         {
-            foreach (tLN node in devices)
+            foreach (tLN node in nodes)
             {
                 string LNType = node.lnType;
                 if (LNType == "VTR-P" || LNType == "VTR-N" && ReadDOINode(node, "D", "setVal") == "false")
