@@ -1,4 +1,4 @@
-// Namespaces that files of this part import while no type of this part lives in them yet.
+// Namespaces that files of this project import while no type of this project lives in them yet.
 
 namespace Components.Logic.Commands { }
 

@@ -71,7 +71,7 @@ namespace Components.Logic.Model
         public T FirstOrDefaultEquation<T>(DABase da) where T : LogicBase
         {
             List<T> equations = EquationsOfType<T>();
-            return equations.FirstOrDefault(obj => (obj as LogicBase).dataAttribute.fullName == da.fullName);
+            return equations.FirstOrDefault(obj => obj.dataAttribute.fullName == da.fullName);
         }
 
         /// <summary>

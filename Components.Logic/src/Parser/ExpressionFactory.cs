@@ -87,19 +87,19 @@ namespace Components.Logic.Parser
                 return new Latch();
             }
 
-            // Latch(S,  R)
+            // Latch(R,  S)
             string expression = RemoveModifier(text, Latch.defaultModifier);
 
-            // S, R
+            // R, S
             List<string> expressions = expression.Split(new char[] { ',' }, 2).ToList();
 
-            // S
-            string set       = expressions.FirstOrDefault().Trim();
             // R
-            string reset     = expressions.Count == 2 ? expressions.LastOrDefault().Trim() : string.Empty;
+            string reset     = expressions.FirstOrDefault().Trim();
+            // S
+            string set       = expressions.Count == 2 ? expressions.LastOrDefault().Trim() : string.Empty;
 
-            // Latch(S, R)
-            return new Latch(text, Create(set, deep + 1), Create(reset, deep + 1));
+            // Latch(R, S)
+            return new Latch(text, Create(reset, deep + 1), Create(set, deep + 1));
         }
 
         private static Variable CreateVariable(string text, Modifier modifier)

@@ -57,8 +57,8 @@ namespace Components.Logic.Parser
             text = Regex.Replace(text, @"//.+\n", "\n");
             // Each non-empty line becomes one statement, so a statement spread over several lines
             // is parsed piece by piece.
-            List<string> comments = new List<string>(text.Split(newLine, StringSplitOptions.RemoveEmptyEntries).ToList());
-            return comments.ConvertAll<Statement>(line => new Statement(line));
+            List<string> lines = new List<string>(text.Split(newLine, StringSplitOptions.RemoveEmptyEntries).ToList());
+            return lines.ConvertAll<Statement>(line => new Statement(line));
         }
 
         /// <summary>
@@ -224,9 +224,9 @@ namespace Components.Logic.Parser
             private LogicOutput CreateLogicOutput(Statement statement)
             {
                 var attribute = daMap[statement.variable.id].dataAttribute;
-                LogicOutput LogicOutput = new LogicOutput(attribute);
-                LogicOutput.SetLogicEquation(CreateLogicEquation(statement));
-                return LogicOutput;
+                LogicOutput logicOutput = new LogicOutput(attribute);
+                logicOutput.SetLogicEquation(CreateLogicEquation(statement));
+                return logicOutput;
             }
 
             private List<LogicOperator> GetOperators(Statement statement)

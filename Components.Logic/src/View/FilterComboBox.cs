@@ -267,16 +267,16 @@ namespace Components.Logic.View
 
         protected void AddPropertyChangeEvent(DependencyProperty property, EventHandler handler)
         {
-            DependencyPropertyDescriptor tmp = DependencyPropertyDescriptor.FromProperty(property, GetType());
+            DependencyPropertyDescriptor descriptor = DependencyPropertyDescriptor.FromProperty(property, GetType());
             // The descriptor keeps this control referenced until RemovePropertyChangeEvent runs in
             // Dispose.
-            tmp.AddValueChanged(this, handler);
+            descriptor.AddValueChanged(this, handler);
         }
 
         protected void RemovePropertyChangeEvent(DependencyProperty property, EventHandler handler)
         {
-            DependencyPropertyDescriptor tmp = DependencyPropertyDescriptor.FromProperty(property, GetType());
-            tmp.RemoveValueChanged(this, handler);
+            DependencyPropertyDescriptor descriptor = DependencyPropertyDescriptor.FromProperty(property, GetType());
+            descriptor.RemoveValueChanged(this, handler);
         }
 
         private void UpdateFilter()

@@ -112,7 +112,7 @@ namespace Components.Logic.View
         /// </summary>
         private void SetFocusEvent(object sender, ParameterEventArgs e)
         {
-            String param = ((Object[])(e.Parameters))[0].ToString();
+            String param = e.Parameters[0].ToString();
             if (param == "TPICKUP")
             {
                 this.textBox_timerPickUp.Focus();

@@ -112,7 +112,7 @@ namespace Components.Logic.ViewModel
         /// </summary>
         public string ToolTipValue
         {
-            get { return string.Format("{0} - {1}", 0, 3000000); }
+            get { return string.Format("{0} - {1}", 0, Constants.MAX_TIMER_VALUE); }
         }
 
         public string Title
@@ -178,7 +178,7 @@ namespace Components.Logic.ViewModel
         /// </summary>
         private bool ValidateTimerValue(uint? timerValue)
         {
-            return timerValue != null && timerValue <= 3000000u;
+            return timerValue != null && timerValue <= Constants.MAX_TIMER_VALUE;
         }
     }
 }

@@ -130,18 +130,18 @@ namespace Components.Logic.ViewModel {
 
         public void Save(ObservableCollection<LogicElement> logicElements, LatchObject latch, LogicOperator selectedOperator) {
             LatchLogicEquation logicEquation = new LatchLogicEquation(logicOutput.dataAttribute);
-            List<LogicElement> landaSetList = new List<LogicElement>(logicElements);
+            List<LogicElement> setList = new List<LogicElement>(logicElements);
             // Reset holds at most the selected reset element and stays empty when none is chosen.
             // Only the set list gets operators.
-            List<LogicElement> landaResetList = new List<LogicElement>();
+            List<LogicElement> resetList = new List<LogicElement>();
             if (latch.SelectedReset != null) {
-                landaResetList.Add(latch.SelectedReset);
+                resetList.Add(latch.SelectedReset);
             }
 
             logicEquation.isLatchEnabled = latch.IsEnabled;
-            logicEquation.SetLatchSet(new List<LogicElement>(landaSetList));
-            logicEquation.SetLatchReset(new List<LogicElement>(landaResetList));
-            logicEquation.SetLatchSetOperators(Utility.GetOperators(landaSetList, selectedOperator));
+            logicEquation.SetLatchSet(new List<LogicElement>(setList));
+            logicEquation.SetLatchReset(new List<LogicElement>(resetList));
+            logicEquation.SetLatchSetOperators(Utility.GetOperators(setList, selectedOperator));
             logicOutput.SetLogicEquation(logicEquation);
         }
 
@@ -151,21 +151,21 @@ namespace Components.Logic.ViewModel {
 
         /// <summary>
         /// A timer takes precedence over a latch, and a latch counts only when enabled; anything
-        /// else is straight-through. The local shadows the property, so PropertyChanged is raised
-        /// once, at the end.
+        /// else is straight-through. The property is set once, at the end, so PropertyChanged is
+        /// raised once.
         /// </summary>
         public void LoadMode() {
-            BinaryOutputType Mode = BinaryOutputType.NONE;
+            BinaryOutputType loadedMode = BinaryOutputType.NONE;
 
             if (logicOutput.IsOutputTimer()) {
                 BinaryOutputType parsedMode;
                 TimerType type = logicOutput.GetTimerObject().Type;
-                Mode = Enum.TryParse(type.ToString(), out parsedMode) ? parsedMode : BinaryOutputType.NONE;
+                loadedMode = Enum.TryParse(type.ToString(), out parsedMode) ? parsedMode : BinaryOutputType.NONE;
             } else if (logicOutput.IsOutputLatch() && logicOutput.GetLatchObject().IsEnabled) {
-                Mode = BinaryOutputType.LATCH;
+                loadedMode = BinaryOutputType.LATCH;
             }
 
-            this.Mode = Mode;
+            Mode = loadedMode;
         }
 
         public TimerObject GetTimerObject() {

@@ -27,7 +27,7 @@ namespace Components.ReportControlBlock.Model
                 uint configured = 0;
                 if (device.LN0.ReportControl != null)
                     configured = (uint)device.LN0.ReportControl.Sum(item => item.indexed ? (item.RptEnabled == null ? 1 : item.RptEnabled.max) : 1);
-                uint max = (uint)confReportControl.max;
+                uint max = confReportControl.max;
                 return configured >= max ? 0u : max - configured;
             }
         }
@@ -232,8 +232,8 @@ namespace Components.ReportControlBlock.Model
             objRptControlBlock.ConfigRefOpt = optField.configRef;
             objRptControlBlock.BufOvflOpt = optField.bufOvfl;
             // A missing RptEnabled yields the default max of a new tRptEnabled.
-            tRptEnabled tRptClientOpt = rptControl.RptEnabled == null ? new tRptEnabled() : rptControl.RptEnabled;
-            objRptControlBlock.NumInstances = tRptClientOpt.max;
+            tRptEnabled rptEnabled = rptControl.RptEnabled == null ? new tRptEnabled() : rptControl.RptEnabled;
+            objRptControlBlock.NumInstances = rptEnabled.max;
             return objRptControlBlock;
         }
 

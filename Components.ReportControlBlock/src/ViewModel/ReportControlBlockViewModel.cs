@@ -801,7 +801,7 @@ namespace Components.ReportControlBlock.ViewModel
         /// <summary>
         /// Model
         /// </summary>
-        private ReportControlBlockModel objReport;
+        private ReportControlBlockModel reportModel;
 
         /// <summary>
         /// Max Instanes
@@ -963,9 +963,9 @@ namespace Components.ReportControlBlock.ViewModel
             // The model is built once per view model and owns every read and write of the device's
             // report control blocks; datasets are loaded first so the dataset list exists before
             // any block is shown.
-            this.objReport = new ReportControlBlockModel(device, confReportControl);
-            this.DatasetItemSource = this.objReport.LoadDatasets();
-            this.ReportItemSource = this.objReport.LoadReport();
+            this.reportModel = new ReportControlBlockModel(device, confReportControl);
+            this.DatasetItemSource = this.reportModel.LoadDatasets();
+            this.ReportItemSource = this.reportModel.LoadReport();
             this.SelectPanelEnabled = true;
             this.EditReportPanelEnabled = true;
         }
@@ -981,7 +981,7 @@ namespace Components.ReportControlBlock.ViewModel
         {
             // The device limit on report control blocks is checked before the form opens; when it
             // is reached, the user gets an error and the edit is closed without changing anything.
-            if (this.objReport.ValidateNewReportControlBlock())
+            if (this.reportModel.ValidateNewReportControlBlock())
             {
                 // A block must reference one of the loaded datasets, and ValidateFields would
                 // reject every entry. With no datasets, the form is not opened, the list is
@@ -1031,13 +1031,13 @@ namespace Components.ReportControlBlock.ViewModel
 
                     // A new block may use only the instances the device still has free. For
                     // example, with 5 free, 1 to 5 is accepted.
-                    this.MaxInstances = this.objReport.AvailableReportInstances;
+                    this.MaxInstances = this.reportModel.AvailableReportInstances;
 
                     this.RaiseEditStarted();
                 }
                 else
                 {
-                    this.ReportItemSource = this.objReport.LoadReport();
+                    this.ReportItemSource = this.reportModel.LoadReport();
                     this.GetService<IMessageBoxService>().ShowErrorMessage(Components.Base.Properties.Resources.No_dataset_available);
                     this.RaiseEditEnded();
                 }
@@ -1089,7 +1089,7 @@ namespace Components.ReportControlBlock.ViewModel
             
             // The edited block's own instances count as available, because saving replaces it. For
             // example, 3 free plus 2 held by the block gives a maximum of 5.
-            this.MaxInstances = this.objReport.AvailableReportInstances + this.SelectedReport.NumInstances;
+            this.MaxInstances = this.reportModel.AvailableReportInstances + this.SelectedReport.NumInstances;
 
             this.RaiseEditStarted();
         }
@@ -1124,7 +1124,7 @@ namespace Components.ReportControlBlock.ViewModel
                     // For an edit, the second argument is the block's current name. The name is
                     // checked before anything is removed, so a failure leaves the original block
                     // in place.
-                    if (!this.objReport.ValidateNewMessageName(this.MessageName, this.SelectedReport.MessageName))
+                    if (!this.reportModel.ValidateNewMessageName(this.MessageName, this.SelectedReport.MessageName))
                     {
                         this.GetService<IMessageBoxService>().ShowErrorMessage(Components.Base.Properties.Resources.Invalid_Parameter);
                         this.RaiseSetFocusRequested("textbox_MessageName");
@@ -1133,12 +1133,12 @@ namespace Components.ReportControlBlock.ViewModel
 
                     // An edit is saved as a remove followed by a save of a new object. The old
                     // entry has to go first, or both would exist after SaveReport.
-                    this.objReport.RemoveReport(this.SelectedReport);
+                    this.reportModel.RemoveReport(this.SelectedReport);
                 }
                 else
                 {
                     // For a new block, the name is checked against an empty current name.
-                    if (!this.objReport.ValidateNewMessageName(this.MessageName, string.Empty))
+                    if (!this.reportModel.ValidateNewMessageName(this.MessageName, string.Empty))
                     {
                         this.GetService<IMessageBoxService>().ShowErrorMessage(Components.Base.Properties.Resources.Invalid_Parameter);
                         this.RaiseSetFocusRequested("textbox_MessageName");
@@ -1146,40 +1146,40 @@ namespace Components.ReportControlBlock.ViewModel
                     }
                 }
 
-                ReportControlBlockObject newProcess = new ReportControlBlockObject();
-                newProcess.MessageName = this.MessageName;
-                newProcess.Description = this.Description;
-                newProcess.Dataset = this.Dataset;
-                newProcess.ReportID = this.ReportId;
-                newProcess.Bufferd = this.IsBuffered;
+                ReportControlBlockObject newReport = new ReportControlBlockObject();
+                newReport.MessageName = this.MessageName;
+                newReport.Description = this.Description;
+                newReport.Dataset = this.Dataset;
+                newReport.ReportID = this.ReportId;
+                newReport.Bufferd = this.IsBuffered;
                 // Text that is not a number or is negative is stored as 0. This can only happen
                 // in fields that ValidateFields skipped, because those values are not in use.
-                newProcess.BuferTime = uint.TryParse(this.BufferTime, out uint bufferTimeValue) ? bufferTimeValue : 0;
-                newProcess.NumInstances = uint.TryParse(this.NumInstances, out uint numInstancesValue) ? numInstancesValue : 0;
-                newProcess.Indexed = this.IsIndexed;
-                newProcess.IntegritPeriod = uint.TryParse(this.IntegrityPeriod, out uint integrityPeriodValue) ? integrityPeriodValue : 0;
-                newProcess.DChgTrigger = this.DChgTrigger;
-                newProcess.QChgTrigger = this.QChgTrigger;
-                newProcess.DUpdTrigger = this.DUpdTrigger;
-                newProcess.IntegrityTrigger = this.IntegrityTrigger;
-                newProcess.GiTrigger = this.GiTrigger;
-                newProcess.SeqNumOpt = this.SeqNumOpt;
-                newProcess.ReportTimeStampOpt = this.ReportTimeStampOpt;
-                newProcess.DataSetNameOpt = this.DataSetNameOpt;
-                newProcess.ReasonForInclusionOpt = this.ReasonForInclusionOpt;
-                newProcess.DataRefOpt = this.DataRefOpt;
-                newProcess.EntryIdOpt = this.EntryIdOpt;
-                newProcess.ConfigRefOpt = this.ConfigRevOpt;
-                newProcess.BufOvflOpt = this.BufferOverFlowOpt;
+                newReport.BuferTime = uint.TryParse(this.BufferTime, out uint bufferTimeValue) ? bufferTimeValue : 0;
+                newReport.NumInstances = uint.TryParse(this.NumInstances, out uint numInstancesValue) ? numInstancesValue : 0;
+                newReport.Indexed = this.IsIndexed;
+                newReport.IntegritPeriod = uint.TryParse(this.IntegrityPeriod, out uint integrityPeriodValue) ? integrityPeriodValue : 0;
+                newReport.DChgTrigger = this.DChgTrigger;
+                newReport.QChgTrigger = this.QChgTrigger;
+                newReport.DUpdTrigger = this.DUpdTrigger;
+                newReport.IntegrityTrigger = this.IntegrityTrigger;
+                newReport.GiTrigger = this.GiTrigger;
+                newReport.SeqNumOpt = this.SeqNumOpt;
+                newReport.ReportTimeStampOpt = this.ReportTimeStampOpt;
+                newReport.DataSetNameOpt = this.DataSetNameOpt;
+                newReport.ReasonForInclusionOpt = this.ReasonForInclusionOpt;
+                newReport.DataRefOpt = this.DataRefOpt;
+                newReport.EntryIdOpt = this.EntryIdOpt;
+                newReport.ConfigRefOpt = this.ConfigRevOpt;
+                newReport.BufOvflOpt = this.BufferOverFlowOpt;
 
-                this.objReport.SaveReport(newProcess);
+                this.reportModel.SaveReport(newReport);
 
                 // After saving, the selection is cleared and the list reloaded from the model, so
                 // the view shows the stored state and not the edited copy.
                 this.SelectedReport = null;
                 this.SelectPanelEnabled = true;
                 this.EditPanelVisible = false;
-                this.ReportItemSource = this.objReport.LoadReport();
+                this.ReportItemSource = this.reportModel.LoadReport();
                 this.RaiseEditEnded();
                 this.RaiseUpdateStatus(string.Empty);
             }
@@ -1199,7 +1199,7 @@ namespace Components.ReportControlBlock.ViewModel
                 this.EditPanelVisible = false;
                 // The list is reloaded so any selection or edited state in the view is replaced by
                 // what the model holds.
-                this.ReportItemSource = this.objReport.LoadReport();
+                this.ReportItemSource = this.reportModel.LoadReport();
                 this.RaiseEditEnded();
             }
         }
@@ -1277,11 +1277,11 @@ namespace Components.ReportControlBlock.ViewModel
         {
             // The block is removed first and the list is reloaded afterwards, so the view never
             // shows the deleted entry.
-            this.objReport.RemoveReport(this.SelectedReport);
+            this.reportModel.RemoveReport(this.SelectedReport);
             this.SelectedReport = null;
             this.SelectPanelEnabled = true;
             this.EditPanelVisible = false;
-            this.ReportItemSource = this.objReport.LoadReport();
+            this.ReportItemSource = this.reportModel.LoadReport();
             this.RaiseEditEnded();
             this.RaiseUpdateStatus(string.Empty);
         }
