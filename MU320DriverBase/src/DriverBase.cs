@@ -131,7 +131,7 @@ namespace MU320DriverBase
                 {
                     // This finds the first maxVal SDI anywhere under the same parent. It replaces
                     // the DAType maxVal as the upper bound.
-                    var mulitplier = element.Parent.Descendants(XName.Get("SDI", "http://www.iec.ch/61850/2003/SCL")).Where(nodeDAI => nodeDAI.Attribute("name").Value == "maxVal").FirstOrDefault();
+                    var maxValSdi = element.Parent.Descendants(XName.Get("SDI", "http://www.iec.ch/61850/2003/SCL")).Where(nodeDAI => nodeDAI.Attribute("name").Value == "maxVal").FirstOrDefault();
 
                     // These are the DAs of the template whose id equals the parent's name
                     // attribute. The minVal, maxVal and stepSize definitions are looked up among
@@ -140,19 +140,19 @@ namespace MU320DriverBase
 
                     if (element.Name != XName.Get("DA", "http://www.iec.ch/61850/2003/SCL") && element.Attribute("name").Value == "setMag")
                     {
-                        var nodeLN = DANodes.FirstOrDefault(t => t.Attribute("name").Value == "minVal");
-                        var daType = GetDATypeNode(xDoc, nodeLN);
+                        var limitDA = DANodes.FirstOrDefault(t => t.Attribute("name").Value == "minVal");
+                        var daType = GetDATypeNode(xDoc, limitDA);
                         // The limit lists are filled only when a setMag SDI is seen. They are not
                         // cleared for later elements, so the checks on stVal, orCat and ctlModel
                         // values reuse the limits from the last setMag processed.
                         nodeMinValues = daType != null ? daType.Descendants(XName.Get("Val", "http://www.iec.ch/61850/2003/SCL")).ToList() : new List<XElement>();
 
-                        nodeLN = DANodes.FirstOrDefault(t => t.Attribute("name").Value == "maxVal");
-                        daType = GetDATypeNode(xDoc, nodeLN);
+                        limitDA = DANodes.FirstOrDefault(t => t.Attribute("name").Value == "maxVal");
+                        daType = GetDATypeNode(xDoc, limitDA);
                         nodeMaxValues = daType != null ? daType.Descendants(XName.Get("Val", "http://www.iec.ch/61850/2003/SCL")).ToList() : new List<XElement>();
 
-                        nodeLN = DANodes.FirstOrDefault(t => t.Attribute("name").Value == "stepSize");
-                        daType = GetDATypeNode(xDoc, nodeLN);
+                        limitDA = DANodes.FirstOrDefault(t => t.Attribute("name").Value == "stepSize");
+                        daType = GetDATypeNode(xDoc, limitDA);
                         nodeStepValues = daType != null ? daType.Descendants(XName.Get("Val", "http://www.iec.ch/61850/2003/SCL")).ToList() : new List<XElement>();
                     }
 
@@ -192,9 +192,9 @@ namespace MU320DriverBase
                             // XDocument are left as they are. In the min/max-absent branch the node
                             // is the value itself, so the range check becomes value against value.
                             string maxLimitText = nodeMaxLimit != null ? nodeMaxLimit.Value : null;
-                            if (mulitplier != null)
+                            if (maxValSdi != null)
                             {
-                                maxLimitText = mulitplier.Value;
+                                maxLimitText = maxValSdi.Value;
                             }
 
                             if ((nodeMinLimit != null && decimal.TryParse(DriverUtility.RemoveCaracters(nodeMinLimit.Value), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out decimal minl1)) &&

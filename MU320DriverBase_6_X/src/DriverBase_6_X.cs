@@ -257,10 +257,9 @@ namespace MU320DriverBase_6_X
                     // Assumes the first subnetwork has an "Ethernet_1" access point; if it does
                     // not, the GSE loop throws and the result is MUFileCopyError.
                     tConnectedAP connectedAP = oldConfig.Configuration.Communication.SubNetwork[0].ConnectedAP.FirstOrDefault(o => o.apName == "Ethernet_1");
-                    // Despite its name, manufacturerOld holds the manufacturer from the new
-                    // configuration, and it is written into the migrated IED and the vendor and
-                    // owner fields.
-                    string manufacturerOld = newConfig.GetIED(0).manufacturer;
+                    // The manufacturer of the new configuration is written into the migrated IED and
+                    // the vendor and owner fields.
+                    string newManufacturer = newConfig.GetIED(0).manufacturer;
 
                     foreach (var gse in connectedAP.GSE)
                     {
@@ -279,7 +278,7 @@ namespace MU320DriverBase_6_X
                     // Written with the invariant culture and one decimal place, for example 6
                     // becomes "6.0".
                     oldIEDNode.configVersion = this.ConfigVersion.ToString("0.0", CultureInfo.InvariantCulture);
-                    oldIEDNode.manufacturer = manufacturerOld;
+                    oldIEDNode.manufacturer = newManufacturer;
                     oldIEDNode.Services = newConfig.GetIED(0).Services;
 
                     tLDevice devNode = oldIEDNode.AccessPoint[0].Server.LDevice.FirstOrDefault(o => o.inst == "BASE");
@@ -353,9 +352,8 @@ namespace MU320DriverBase_6_X
                     DriverUtility.UpdateSwRev(typeDOI, fwVersion);
 
                     var firmVersion = typeDOI.DA.Where(o => o.name == "model").ToList()[0];
-                    string deviceManufacturer = manufacturerOld;
-                    typeDOI.DA.Where(o => o.name == "vendor").ToList()[0].Val[0].Value = deviceManufacturer ;
-                    typeDOI.DA.Where(o => o.name == "owner").ToList()[0].Val[0].Value = deviceManufacturer;
+                    typeDOI.DA.Where(o => o.name == "vendor").ToList()[0].Val[0].Value = newManufacturer;
+                    typeDOI.DA.Where(o => o.name == "owner").ToList()[0].Val[0].Value = newManufacturer;
 
                     DriverUtility.UpdateSwRev(oldConfig.Configuration.DataTypeTemplates.DOType.Where(o => o.id == "NamPlt").ToList()[0], fwVersion);
                     DriverUtility.UpdateSwRev(oldConfig.Configuration.DataTypeTemplates.DOType.Where(o => o.id == "NamPlt_LSR").ToList()[0], fwVersion);
@@ -490,8 +488,8 @@ namespace MU320DriverBase_6_X
 
             if (dNode != null)
             {
-                tDAI stValNode = dNode.DAI.FirstOrDefault(o => o.name == "setVal");
-                bool value = bool.Parse(stValNode.Val[0].Value);
+                tDAI setValNode = dNode.DAI.FirstOrDefault(o => o.name == "setVal");
+                bool value = bool.Parse(setValNode.Val[0].Value);
                 return Convert.ToInt32(value);
             }
             else return 0;
@@ -776,7 +774,7 @@ namespace MU320DriverBase_6_X
         {
             try
             {
-                tLDevice oldLDevNode = SCLObject.GetIED(0).AccessPoint[0].Server.LDevice.FirstOrDefault(o => o.inst == tLDeviceNode.inst);
+                tLDevice defaultLDevice = SCLObject.GetIED(0).AccessPoint[0].Server.LDevice.FirstOrDefault(o => o.inst == tLDeviceNode.inst);
 
                 if (tLDeviceNode.inst == "MU02")
                 {
@@ -787,7 +785,7 @@ namespace MU320DriverBase_6_X
                     {
                         tLDeviceNode.LN0.DataSet.FirstOrDefault(o => o.name == "PhsMeas2").name = "PhsMeas1";
                     }
-                    tLDeviceNode.LN0.DataSet.FirstOrDefault(o => o.name == "PhsMeas1").desc = oldLDevNode.LN0.DataSet.FirstOrDefault(o => o.name == "PhsMeas1").desc;
+                    tLDeviceNode.LN0.DataSet.FirstOrDefault(o => o.name == "PhsMeas1").desc = defaultLDevice.LN0.DataSet.FirstOrDefault(o => o.name == "PhsMeas1").desc;
                     if (tLDeviceNode.LN0.SampledValueControl != null)
                     {
                         foreach (var sampled in tLDeviceNode.LN0.SampledValueControl)
@@ -803,13 +801,13 @@ namespace MU320DriverBase_6_X
                 tLDeviceNode.LN0.DOI.FirstOrDefault(o => o.name == "Beh").DAI.FirstOrDefault(o => o.name == "stVal").Val = null;
 
                 tDOI doI = tLDeviceNode.LN0.DOI.FirstOrDefault(o => o.name == "Mod");
-                tDOI oldDoI = oldLDevNode.LN0.DOI.FirstOrDefault(o => o.name == "Mod");
+                tDOI defaultMod = defaultLDevice.LN0.DOI.FirstOrDefault(o => o.name == "Mod");
 
                 // Mod stVal, t and q short addresses follow the default model, so they match this
                 // firmware's mapping.
-                doI.DAI.FirstOrDefault(o => o.name == "stVal").sAddr = oldDoI.DAI.FirstOrDefault(o => o.name == "stVal").sAddr;
-                doI.DAI.FirstOrDefault(o => o.name == "t").sAddr = oldDoI.DAI.FirstOrDefault(o => o.name == "t").sAddr;
-                doI.DAI.FirstOrDefault(o => o.name == "q").sAddr = oldDoI.DAI.FirstOrDefault(o => o.name == "q").sAddr;
+                doI.DAI.FirstOrDefault(o => o.name == "stVal").sAddr = defaultMod.DAI.FirstOrDefault(o => o.name == "stVal").sAddr;
+                doI.DAI.FirstOrDefault(o => o.name == "t").sAddr = defaultMod.DAI.FirstOrDefault(o => o.name == "t").sAddr;
+                doI.DAI.FirstOrDefault(o => o.name == "q").sAddr = defaultMod.DAI.FirstOrDefault(o => o.name == "q").sAddr;
 
                 List<tDAI> daiList = doI.DAI.ToList();
                 tDAI daiCtlModel = daiList.Find(o => o.name == "ctlModel");
@@ -820,7 +818,7 @@ namespace MU320DriverBase_6_X
                     daiCtlModel = new tDAI();
                     daiCtlModel.name = "ctlModel";
 
-                    daiCtlModel.Val = oldDoI.DAI.FirstOrDefault(o => o.name == "ctlModel").Val;
+                    daiCtlModel.Val = defaultMod.DAI.FirstOrDefault(o => o.name == "ctlModel").Val;
                     daiList.Add(daiCtlModel);
                     doI.DAI = daiList.ToArray();
                 }
@@ -829,7 +827,7 @@ namespace MU320DriverBase_6_X
                 tLDeviceNode.LN0.DOI = tLDeviceNode.LN0.DOI.Where(o => o.name != "Health").ToArray();
 
                 tDOI doiGrRef = tLDeviceNode.LN0.DOI.FirstOrDefault(o => o.name == "GrRef");
-                tDOI oldDoiGrRef = oldLDevNode.LN0.DOI.FirstOrDefault(o => o.name == "GrRef");
+                tDOI defaultGrRef = defaultLDevice.LN0.DOI.FirstOrDefault(o => o.name == "GrRef");
 
                 daiList = doiGrRef.DAI.ToList();
                 tDAI daiPurpose = daiList.Find(o => o.name == "purpose");
@@ -838,7 +836,7 @@ namespace MU320DriverBase_6_X
                     daiPurpose = new tDAI();
                     daiPurpose.name = "purpose";
 
-                    daiPurpose.Val = oldDoiGrRef.DAI.FirstOrDefault(o => o.name == "purpose").Val;
+                    daiPurpose.Val = defaultGrRef.DAI.FirstOrDefault(o => o.name == "purpose").Val;
                     daiList.Add(daiPurpose);
                     doiGrRef.DAI = daiList.ToArray();
                 }
