@@ -4,7 +4,7 @@ using Services;
 using System.Windows.Forms;
 using ResourcesLanguage;
 using Microsoft.Win32;
-using Utils.LibMessageBox;
+using Utils.MessageBoxExLib;
 using Application = System.Windows.Application;
 using MessageBoxResult = Services.MessageBoxResult;
 using OpenFileDialog = Microsoft.Win32.OpenFileDialog;

@@ -1,10 +1,10 @@
-// Stand-in for the outside Utils.LibMessageBox library (no package serves it): only the members
+// Stand-in for the outside Utils.MessageBoxExLib library (no package serves it): only the members
 // that MU320Configurator.View.MessageBoxService calls, written from its callers. It shows the
 // Windows Forms message box, owned by the window given to Show, and answers with the name of the
 // button pressed ("Ok", "Cancel", "Yes", "No", "Abort", "Retry", "Ignore").
 using System.Windows.Forms;
 
-namespace Utils.LibMessageBox
+namespace Utils.MessageBoxExLib
 {
     /// <summary>
     /// The symbol the message box shows.
