@@ -564,13 +564,7 @@ namespace MU320Configurator.Util
         /// <returns>Word adjusted based on width defined</returns>
         static string AdjustIfTooWideToFitIn(Document document, Unit widthText, string text, string style)
         {
-            // Replace swaps the whole text for the wrapped version, so the result is simply
-            // MakeFit's output.
-            StringBuilder finalText = new(text);
-            string toFit = MakeFit(document, text, widthText, style);
-            if (text.Length > 0)
-                _ = finalText.Replace(text, toFit);
-            return finalText.ToString();
+            return MakeFit(document, text, widthText, style);
         }
 
         /// <summary>

@@ -268,7 +268,7 @@ namespace MU320Configurator.Util
                 if (isNewFormat)
                     versionString = string.Format("{0}.{1}.{2}", version.Major, version.Minor, version.Build);
                 else
-                    versionString = versionString = string.Format("{0,0:D2}A{1,0:D2}.{2,0:D2}", version.Major, version.Minor, version.Build);
+                    versionString = string.Format("{0,0:D2}A{1,0:D2}.{2,0:D2}", version.Major, version.Minor, version.Build);
             }
             catch (Exception ex)
             {
@@ -491,8 +491,7 @@ namespace MU320Configurator.Util
             XmlDocument xml = parser.Load(fileName);
             if (xml != null)
             {
-                string localName = string.Format("//scl:{0}", "IED");
-                var node = xml.SelectSingleNode(localName, parser.XMLManager);
+                var node = xml.SelectSingleNode("//scl:IED", parser.XMLManager);
 
                 return node != null && !string.IsNullOrEmpty(node.Attributes["configVersion"].Value)
                     ? decimal.Parse(node.Attributes["configVersion"].Value, NumberStyles.AllowDecimalPoint,
@@ -586,12 +585,12 @@ namespace MU320Configurator.Util
         {
             List<string> slots = new List<string>();
             
-            string cBoardModel = GetBoardModel(7, cortec);
-            string dBoardModel = GetBoardModel(9, cortec);
-            string eBoardModel = GetBoardModel(11, cortec);
-            string fBoardModel = GetBoardModel(13, cortec);
-            string gBoardModel = GetBoardModel(15, cortec);
-            string hBoardModel = GetBoardModel(17, cortec);
+            string cBoardModel = GetBoardModel(Constants.Slots["C"], cortec);
+            string dBoardModel = GetBoardModel(Constants.Slots["D"], cortec);
+            string eBoardModel = GetBoardModel(Constants.Slots["E"], cortec);
+            string fBoardModel = GetBoardModel(Constants.Slots["F"], cortec);
+            string gBoardModel = GetBoardModel(Constants.Slots["G"], cortec);
+            string hBoardModel = GetBoardModel(Constants.Slots["H"], cortec);
 
             if (hasBiBo(cBoardModel))
                 slots.Add("C");
@@ -616,12 +615,12 @@ namespace MU320Configurator.Util
 
         public static bool HasDigital(string cortec, bool isOutput = true)
         {
-            string cBoardModel = GetBoardModel(7, cortec);
-            string dBoardModel = GetBoardModel(9, cortec);
-            string eBoardModel = GetBoardModel(11, cortec);
-            string fBoardModel = GetBoardModel(13, cortec);
-            string gBoardModel = GetBoardModel(15, cortec);
-            string hBoardModel = GetBoardModel(17, cortec);
+            string cBoardModel = GetBoardModel(Constants.Slots["C"], cortec);
+            string dBoardModel = GetBoardModel(Constants.Slots["D"], cortec);
+            string eBoardModel = GetBoardModel(Constants.Slots["E"], cortec);
+            string fBoardModel = GetBoardModel(Constants.Slots["F"], cortec);
+            string gBoardModel = GetBoardModel(Constants.Slots["G"], cortec);
+            string hBoardModel = GetBoardModel(Constants.Slots["H"], cortec);
 
             return isOutput ? HasBO(cBoardModel) || HasBO(dBoardModel) || HasBO(eBoardModel) || HasBO(fBoardModel) || HasBO(gBoardModel) || HasBO(hBoardModel) : HasBI(cBoardModel) || HasBI(dBoardModel) || HasBI(eBoardModel) || HasBI(fBoardModel) || HasBI(gBoardModel) || HasBI(hBoardModel);
         }
@@ -720,14 +719,14 @@ namespace MU320Configurator.Util
             {
                 case "MU01":
                     if (HasAnalog("G", cortec))
-                        name = string.Format("{0} ({1})", inst, GetSlotBoardModel("G", 15, cortec));
+                        name = string.Format("{0} ({1})", inst, GetSlotBoardModel("G", Constants.Slots["G"], cortec));
                     else
                         name = inst;
                     break;
                 case "MU02":
 
                     if (HasAnalog("H", cortec))
-                        name = string.Format("{0} ({1})", inst, GetSlotBoardModel("H", 17, cortec));
+                        name = string.Format("{0} ({1})", inst, GetSlotBoardModel("H", Constants.Slots["H"], cortec));
                     else
                         name = inst;
                     break;
@@ -754,29 +753,29 @@ namespace MU320Configurator.Util
         /// </summary>
         public static Dictionary<string, string> LoadDigitalInputs(Dictionary<string, string> inputsDescription)
         {
-            Dictionary<string, string> localOptions = new Dictionary<string, string>();
+            Dictionary<string, string> inputs = new Dictionary<string, string>();
 
             foreach (var option in inputsDescription)
             {
-                var iedNameDesc = option.Value.Split('-');
-                var instName = iedNameDesc[0].Trim();
-                var descName = iedNameDesc[1].Trim();
+                var parts = option.Value.Split('-');
+                var instName = parts[0].Trim();
+                var descName = parts[1].Trim();
 
-                string iedName = string.Empty;
+                string label = string.Empty;
                 if (descName != "")
                 {
-                    iedName = string.Format("{0} - {1}", instName, descName);
+                    label = string.Format("{0} - {1}", instName, descName);
                 }
                 else
                 {
                     var resxTranslation = Components.Logic.Properties.Resources.ResourceManager.GetString(instName);
-                    iedName = string.Format("{0} - {1} {2}", instName, Components.LanguageResources.Properties.Resources.Binary_Input, resxTranslation);
+                    label = string.Format("{0} - {1} {2}", instName, Components.LanguageResources.Properties.Resources.Binary_Input, resxTranslation);
 
                 }
-                localOptions.Add(option.Key, iedName);
+                inputs.Add(option.Key, label);
             }
 
-            return localOptions;
+            return inputs;
         }
         
         /// <summary>

@@ -163,7 +163,7 @@ namespace MU320Configurator.ViewModel
 
             // The open connection must belong to the lowercase user "adm". Any other user, or no
             // connection at all, sends the technician through the connection dialog as ADM first.
-            if (Parameters.CommunicationConnection == null || !Parameters.IsConnected || ((IConnection)Parameters.CommunicationConnection).User != "ADM".ToLower())
+            if (Parameters.CommunicationConnection == null || !Parameters.IsConnected || Parameters.CommunicationConnection.User != "ADM".ToLower())
             {
                 RaiseOpenDialog(new object[] { WindowType.ConnectionDialog, "ADM" });
                 openConnection = true;

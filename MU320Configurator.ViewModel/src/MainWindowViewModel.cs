@@ -685,13 +685,11 @@ namespace MU320Configurator.ViewModel
 
                 if (result == MUResult.MUX0000MU320_SUCCESS)
                 {
-                    Configuration configSel = activeConfiguration;
-
                     //Save configuration
                     string filePath = GetService<IMessageBoxService>().SaveFileDialog(".cid", "CID Files |*.cid|All Files|*.*", Path.GetFileName(Parameters.ActiveConfiguration.FileName), Path.GetDirectoryName(Parameters.ActiveConfiguration.FileName));
                     if (!string.IsNullOrEmpty(filePath))
                     {
-                        configSel.SaveFile(filePath, true, true);
+                        activeConfiguration.SaveFile(filePath, true, true);
                         //Open activeConfiguration to generate a clean startup
                         Open(Parameters.ActiveConfiguration.FileName, false, true);
                     }

@@ -198,7 +198,7 @@ namespace MU320Configurator.ViewModel
 
         public bool EndsApplication()
         {
-            bool closeApp = true;
+            bool keepOpen = true;
             // Stays No when a process is running, so the exit is refused without asking the user.
             var dialogResult = MessageBoxResult.No;
 
@@ -207,15 +207,15 @@ namespace MU320Configurator.ViewModel
             else
                 dialogResult = GetService<Services.IMessageBoxService>().ShowQuestionMessage(Properties.Resources.Do_you_really_want_to_exit, false);
 
-            // The return value is inverted: true means keep the application open. Confirming exit
-            // disconnects and returns false, and a refusal or a running process returns true.
+            // True means keep the application open. Confirming exit disconnects and returns false,
+            // and a refusal or a running process returns true.
             if (dialogResult == MessageBoxResult.Yes)
             {
                 Disconnect();
-                closeApp = false;
+                keepOpen = false;
             }
 
-            return closeApp;
+            return keepOpen;
         }
 
         /// <summary>

@@ -132,7 +132,7 @@ namespace MU320Configurator.View
         {
             // Parameters must be an object array whose first element names the field; any other
             // shape throws here.
-            string requestedSender = ((object[])e.Parameters)[0].ToString();
+            string requestedSender = e.Parameters[0].ToString();
             if (requestedSender == "Debouncing")
             {
                 textbox_DebouncingTime.Focus();

@@ -42,7 +42,7 @@ namespace MU320Configurator.View
         {
 
             TextBox textBox = sender as TextBox;
-            bool regexResult = false;
+            bool isIncompatible = false;
 
             // Each case only decides whether to reject; rejection and remembering the accepted
             // text are shared below.
@@ -52,20 +52,20 @@ namespace MU320Configurator.View
                     // Must start with a letter, then letters, digits or underscores; "A1_b"
                     // passes, "1A" is rejected.
                     Regex messageNameRegex = new Regex(@"^([a-zA-Z]+[a-zA-Z0-9_]*)${1}");
-                    regexResult = !string.IsNullOrEmpty(textBox.Text) && !messageNameRegex.IsMatch(textBox.Text);
+                    isIncompatible = !string.IsNullOrEmpty(textBox.Text) && !messageNameRegex.IsMatch(textBox.Text);
                     break;
                 case "textbox_Description":
                     // Rejects text containing any of '<', ',' or '>'; everything else is allowed.
                     Regex descriptionregex = new Regex(@"[<,>]");
-                    regexResult = !string.IsNullOrEmpty(textBox.Text) && descriptionregex.IsMatch(textBox.Text);
+                    isIncompatible = !string.IsNullOrEmpty(textBox.Text) && descriptionregex.IsMatch(textBox.Text);
                     break;
                 case "textbox_GooseId":
                     Regex gooseIdRegex = new Regex(@"^[a-zA-Z0-9_]+$");
-                    regexResult = !string.IsNullOrEmpty(textBox.Text) && !gooseIdRegex.IsMatch(textBox.Text);
+                    isIncompatible = !string.IsNullOrEmpty(textBox.Text) && !gooseIdRegex.IsMatch(textBox.Text);
                     break;
                 case "textbox_VlanId":
                     Regex vlanIdRegex = new Regex(@"[^0-9]");
-                    regexResult = !string.IsNullOrEmpty(textBox.Text) && vlanIdRegex.IsMatch(textBox.Text);
+                    isIncompatible = !string.IsNullOrEmpty(textBox.Text) && vlanIdRegex.IsMatch(textBox.Text);
                     break;
                 case "textbox_AppId":
                     // Accepts 'x' anywhere among the hex digits; only the leading "0x" is checked
@@ -81,24 +81,24 @@ namespace MU320Configurator.View
                         textBox.Text = previousText.ContainsKey(textBox.Name) ? previousText[textBox.Name] : "";
                         textBox.SelectionStart = textBox.Text.Length;
                     }
-                    regexResult = !string.IsNullOrEmpty(textBox.Text) && !appIdHexaRegex.IsMatch(textBox.Text);
+                    isIncompatible = !string.IsNullOrEmpty(textBox.Text) && !appIdHexaRegex.IsMatch(textBox.Text);
                     break;
                 case "textbox_MacAddress":
                     // Allows hex digits and dashes only; grouping and length are not checked, so
                     // "0-a" passes.
                     Regex macAddressHexaRegex = new Regex(@"^[a-fA-F0-9\-]+$");
-                    regexResult = !string.IsNullOrEmpty(textBox.Text) && !macAddressHexaRegex.IsMatch(textBox.Text);
+                    isIncompatible = !string.IsNullOrEmpty(textBox.Text) && !macAddressHexaRegex.IsMatch(textBox.Text);
                     break;
                 case "textbox_MinTime":
                 case "textbox_MaxTime":
                     Regex numberRegex = new Regex(@"^[0-9]+$");
-                    regexResult = !string.IsNullOrEmpty(textBox.Text) && !numberRegex.IsMatch(textBox.Text);
+                    isIncompatible = !string.IsNullOrEmpty(textBox.Text) && !numberRegex.IsMatch(textBox.Text);
                     break;
                 default:
                     break;
             }
 
-            if (regexResult)
+            if (isIncompatible)
             {
                 // Setting Text raises TextChanged again; the restored value was accepted before,
                 // so the nested call stores it and stops.
@@ -162,7 +162,7 @@ namespace MU320Configurator.View
         {
             // Expects the first parameter to be the TextBox name; names matching no field are
             // ignored.
-            string requestedSender = ((object[])e.Parameters)[0].ToString();
+            string requestedSender = e.Parameters[0].ToString();
             if (requestedSender == textbox_MessageName.Name)
             {
                 textbox_MessageName.Focus();

@@ -56,7 +56,7 @@ namespace MU320Configurator.View
         {
             // A non-null first parameter is used as the dialog result. Assigning DialogResult
             // closes a window shown with ShowDialog.
-            object[] parameters = (object[])e.Parameters;
+            object[] parameters = e.Parameters;
             if (parameters.Length > 0 && parameters[0] != null)
             {
                 DialogResult = (bool?)parameters[0];

@@ -44,7 +44,7 @@ namespace MU320Configurator.View
         /// </summary>
         private void OpenDlgEvent(object sender, ParameterEventArgs e)
         {
-            object[] parameters = (object[])e.Parameters;
+            object[] parameters = e.Parameters;
             if (parameters == null)
             {
                 return;
@@ -79,7 +79,7 @@ namespace MU320Configurator.View
         /// </summary>
         private void OnCloseRequested(object sender, ParameterEventArgs e)
         {
-            object[] parameters = (object[])e.Parameters;
+            object[] parameters = e.Parameters;
             if (parameters.Length != 0 && parameters[0] != null)
             {
                 // Setting DialogResult on a window shown as a dialog also closes it.

@@ -154,7 +154,7 @@ namespace MU320Configurator.View
         /// </summary>
         private void OnFocusRequested(object sender, ParameterEventArgs e)
         {
-            string field = ((object[])e.Parameters)[0].ToString();
+            string field = e.Parameters[0].ToString();
             switch (field)
             {
                 case "IDENTIFIER":

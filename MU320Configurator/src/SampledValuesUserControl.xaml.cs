@@ -184,7 +184,7 @@ namespace MU320Configurator.View
         {
             // The first parameter must be the x:Name of a field. Names that match no text box are
             // ignored.
-            string fieldName = ((object[])e.Parameters)[0].ToString();
+            string fieldName = e.Parameters[0].ToString();
             if (fieldName == textbox_MessageName.Name)
             {
                 textbox_MessageName.Focus();

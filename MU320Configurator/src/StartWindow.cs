@@ -165,14 +165,14 @@ namespace MU320Configurator.View
             {
                 // Parameters must be an object array whose first item is a WindowType; any other
                 // shape throws here.
-                WindowType dialogType= (WindowType)((object[])e.Parameters)[0];
+                WindowType dialogType= (WindowType)e.Parameters[0];
 
                 switch (dialogType)
                 {
                     //Authentication
                     case WindowType.Authentication:
                         // The user name is optional; without a second item the window gets null.
-                        OpenAuthenticationWindow(((object[])e.Parameters).Length>1 ? (string)((object[])e.Parameters)[1] : null);
+                        OpenAuthenticationWindow(e.Parameters.Length>1 ? (string)e.Parameters[1] : null);
                         break;
                     //HMI
                     case WindowType.HMI:
@@ -287,7 +287,7 @@ namespace MU320Configurator.View
         {
             //save configuration
             if (e.Parameters!=null)
-                AppConfiguration.AppCulture = ((object[])e.Parameters)[0].ToString();
+                AppConfiguration.AppCulture = e.Parameters[0].ToString();
         }
         #endregion
 

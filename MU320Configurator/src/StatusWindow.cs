@@ -68,8 +68,8 @@ namespace MU320Configurator.View
             // A non-null first parameter becomes the DialogResult, which also closes the window
             // but only works when it was opened with ShowDialog. Otherwise closing is queued on
             // the dispatcher so it runs after the current handler returns.
-            if (((object[])e.Parameters).Length != 0 && ((object[])e.Parameters)[0] != null)
-                this.DialogResult = (bool)((object[])e.Parameters)[0];
+            if (e.Parameters.Length != 0 && e.Parameters[0] != null)
+                this.DialogResult = (bool)e.Parameters[0];
             else
                 System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() => { this.Close(); }));
         }

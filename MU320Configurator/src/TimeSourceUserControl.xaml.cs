@@ -124,7 +124,7 @@ namespace MU320Configurator.View
         private void OnFocusRequested(object sender, ParameterEventArgs e)
         {
             // The first parameter names the field to focus; unknown names leave focus unchanged.
-            string p = ((object[])e.Parameters)[0].ToString();
+            string p = e.Parameters[0].ToString();
             switch (p)
             {
                 case "AnnounceReceiptTimeout":

@@ -61,9 +61,7 @@ namespace MU320Configurator.View
                 }
                 if (item is T)
                 {
-                    var failureItem = (T)item;
-
-                    retValue.Add(failureItem);
+                    retValue.Add((T)item);
                 }
             }
 
