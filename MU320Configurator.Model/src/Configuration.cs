@@ -324,10 +324,10 @@ namespace MU320Configurator.Model
                             // Removes the sampled value control with a rate of 256. If there is
                             // none, SMV is null and the line that uses its name throws, so every
                             // device after it is skipped and the SMV list is not written back.
-                            tSampledValueControl SMV = ((tLN0)lDevice.LN0).SampledValueControl.FirstOrDefault(t => t.smpRate == 256);
-                            List<tSampledValueControl> listSMV = ((tLN0)lDevice.LN0).SampledValueControl.ToList();
+                            tSampledValueControl SMV = lDevice.LN0.SampledValueControl.FirstOrDefault(t => t.smpRate == 256);
+                            List<tSampledValueControl> listSMV = lDevice.LN0.SampledValueControl.ToList();
                             listSMV.Remove(SMV);
-                            ((tLN0)lDevice.LN0).SampledValueControl = listSMV.ToArray();
+                            lDevice.LN0.SampledValueControl = listSMV.ToArray();
 
                             // Only the block name is upper-cased, so it matches only when the
                             // control name is already in upper case.

@@ -48,8 +48,8 @@ namespace MU320Configurator.Model
                 // A null GSEControl means no blocks exist, so a new one is always allowed.
                 // Otherwise the count must stay strictly below the driver maximum. Any failure
                 // disallows the add.
-                if (((IEC61850.SCL.tLN0)device.LN0).GSEControl != null)
-                    valid = ((IEC61850.SCL.tLN0)device.LN0).GSEControl.Length < Parameters.ActiveDriver.AllowedGseControlMaxNumber;
+                if (device.LN0.GSEControl != null)
+                    valid = device.LN0.GSEControl.Length < Parameters.ActiveDriver.AllowedGseControlMaxNumber;
             }
             catch (Exception ex)
             {
@@ -68,9 +68,9 @@ namespace MU320Configurator.Model
             List<GOOSETransmitObject> listGooseTransmit = new List<GOOSETransmitObject>();            
             try
             {
-                if (((IEC61850.SCL.tLN0)device.LN0).GSEControl != null)
+                if (device.LN0.GSEControl != null)
                 {
-                    listGooseTransmit = ((IEC61850.SCL.tLN0)device.LN0).GSEControl.Select(t =>
+                    listGooseTransmit = device.LN0.GSEControl.Select(t =>
                     {
                         GOOSETransmitObject gooseTransmit = CreateGOOSETransmit(Parameters.ActiveConfiguration, t, true);
                         return gooseTransmit;
@@ -87,11 +87,11 @@ namespace MU320Configurator.Model
                 {
                     tLDevice defaultDevice = Parameters.DefaultConfiguration.GetLDevice("CTRL");
 
-                    if (((IEC61850.SCL.tLN0)defaultDevice.LN0).GSEControl != null)
+                    if (defaultDevice.LN0.GSEControl != null)
                     {
                         // This takes the first control block only. An empty array here throws, and
                         // the whole list is replaced by an empty one.
-                        tGSEControl gseControl = ((IEC61850.SCL.tLN0)defaultDevice.LN0).GSEControl.ToList()[0];
+                        tGSEControl gseControl = defaultDevice.LN0.GSEControl.ToList()[0];
                         GOOSETransmitObject gooseTransmit = CreateGOOSETransmit(Parameters.DefaultConfiguration, gseControl, false);
                         listGooseTransmit.Add(gooseTransmit);
                     }
@@ -178,10 +178,10 @@ namespace MU320Configurator.Model
                 gso.fixedOffs = objGooseTransmit.Encoding;
 
                 List<tGSEControl> listGso = new List<tGSEControl>();
-                if (((IEC61850.SCL.tLN0)device.LN0).GSEControl != null)
-                    listGso = ((IEC61850.SCL.tLN0)device.LN0).GSEControl.ToList();
+                if (device.LN0.GSEControl != null)
+                    listGso = device.LN0.GSEControl.ToList();
                 listGso.Add(gso);
-                ((IEC61850.SCL.tLN0)device.LN0).GSEControl = listGso.ToArray();
+                device.LN0.GSEControl = listGso.ToArray();
 
                 Parameters.MustSave = true;
                 return true;
@@ -202,12 +202,12 @@ namespace MU320Configurator.Model
         {
             try
             {               
-                List<tGSEControl> listGso = ((IEC61850.SCL.tLN0)device.LN0).GSEControl.ToList();
+                List<tGSEControl> listGso = device.LN0.GSEControl.ToList();
                 // Names are matched case-insensitively, so every control block and address entry
                 // whose name differs only in case is removed too. This throws if GSEControl or GSE
                 // is null, and then the method returns false.
                 listGso.RemoveAll(t => t.name.ToUpper() == objGooseTransmit.MessageName.ToUpper());
-                ((IEC61850.SCL.tLN0)device.LN0).GSEControl = listGso.ToArray();
+                device.LN0.GSEControl = listGso.ToArray();
                 
                 // The control blocks are already written back before this line. If this part
                 // throws, the address entries stay in place without their control block.
@@ -236,8 +236,8 @@ namespace MU320Configurator.Model
             List<tGSEControl> tgsecontrol = new List<tGSEControl>();
             try
             {
-                if (((IEC61850.SCL.tLN0)device.LN0).GSEControl != null)
-                    tgsecontrol = ((IEC61850.SCL.tLN0)device.LN0).GSEControl.Where(t => t.name.ToUpper() == name.ToUpper() && t.name.ToUpper() != editName.ToUpper()).ToList();
+                if (device.LN0.GSEControl != null)
+                    tgsecontrol = device.LN0.GSEControl.Where(t => t.name.ToUpper() == name.ToUpper() && t.name.ToUpper() != editName.ToUpper()).ToList();
             }
             catch (Exception ex)
             {
