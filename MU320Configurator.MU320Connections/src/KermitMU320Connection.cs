@@ -39,8 +39,8 @@ namespace MU320Configurator.MU320Connections
 
         /// <summary>
         /// Opens the port given to the constructor, drives the console back to the login prompt,
-        /// sends the credentials and classifies the reply. The port is always closed on the way out, so the
-        /// Kermit base opens it afresh.
+        /// sends the credentials and classifies the reply. The port is always closed on the way out,
+        /// so the Kermit base opens it afresh.
         /// </summary>
         private MUResult ConnectSerial(string user, string password)
         {

@@ -1366,7 +1366,7 @@ namespace MU320Configurator.ViewModel
                     // Only a 25-character model string whose equipment type resolves to "MU320" is
                     // accepted. Anything else returns before Parameters.SelectedPartNumber or the
                     // driver is changed.
-                    if (!(!string.IsNullOrEmpty(cortec) && cortec.Length == 25 && Utility.GetEquipmentTypeFromCortec(cortec) == "MU320"))
+                    if (string.IsNullOrEmpty(cortec) || cortec.Length != 25 || Utility.GetEquipmentTypeFromCortec(cortec) != "MU320")
                     {
                         logger.Error(string.Format("Cortec not supported: {0}", cortec));
                         return MUResult.MUX0005CONFIG_TRANSFER_WARN_DIFFERENT_CORTEC;

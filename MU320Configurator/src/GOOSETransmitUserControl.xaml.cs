@@ -71,9 +71,9 @@ namespace MU320Configurator.View
                     // Accepts 'x' anywhere among the hex digits; only the leading "0x" is checked
                     // separately above.
                     Regex appIdHexaRegex = new Regex(@"^[xa-fA-F0-9]+$");
-                    // Any text not starting with "0x" (case-insensitive), other than a lone "0" being
-                    // typed, including an empty box, is reverted first; with no stored value it becomes
-                    // empty and passes.
+                    // Any text not starting with "0x" (case-insensitive), other than a lone "0"
+                    // being typed, including an empty box, is reverted first; with no stored value
+                    // it becomes empty and passes.
                     if (textBox.Text != "0" && textBox.Text.ToLower().IndexOf("0x") != 0)
                     {
                         // This assignment re-enters this handler, which validates and stores the
