@@ -3,8 +3,10 @@ using MU320Configurator.Util;
 using NLog;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml.Serialization;
 using static Components.Base.Util.Utility;
 using static MU320Configurator.Util.Constants;
 using Properties = MU320Configurator.Util.Properties;
@@ -461,26 +463,40 @@ namespace MU320Configurator.Model
             {
                 // Copies the whole LTIM DOI list and the LTIM LNodeType DO list from the default
                 // configuration, so every LTIM setting is replaced, not just the daylight saving
-                // dates. The lists are assigned, not cloned, so both configurations share the same
-                // objects afterwards.
+                // dates. The lists are cloned, so later edits leave the default configuration as it
+                // was.
                 var baseDeviceDefaut = Parameters.DefaultConfiguration.GetLDevice("BASE");
 
                 if (baseDeviceDefaut != null)
                 {
                     var ltimeDefault = baseDeviceDefaut.LN.Where(o => o.lnClass == "LTIM").FirstOrDefault().DOI;
 
-                    Parameters.ActiveConfiguration.GetLDevice("BASE").LN.Where(o => o.lnClass == "LTIM").FirstOrDefault().DOI = ltimeDefault;
+                    Parameters.ActiveConfiguration.GetLDevice("BASE").LN.Where(o => o.lnClass == "LTIM").FirstOrDefault().DOI = Clone(ltimeDefault);
                 }
 
                 var tDataTypeDefault = Parameters.DefaultConfiguration.SCLObject.Configuration.DataTypeTemplates.LNodeType.Where(o => o.lnClass == "LTIM").FirstOrDefault();
                 if (tDataTypeDefault != null)
                 {
-                    Parameters.ActiveConfiguration.SCLObject.Configuration.DataTypeTemplates.LNodeType.Where(o => o.lnClass == "LTIM").FirstOrDefault().DO = tDataTypeDefault.DO;
+                    Parameters.ActiveConfiguration.SCLObject.Configuration.DataTypeTemplates.LNodeType.Where(o => o.lnClass == "LTIM").FirstOrDefault().DO = Clone(tDataTypeDefault.DO);
                 }
             }
             catch (Exception ex)
             {
                 _logger.ErrorException("Error Loading DaylightTimeManual", ex);
+            }
+        }
+
+        /// <summary>
+        /// A copy of SCL elements through their XML form, sharing no object with the original.
+        /// </summary>
+        private static T Clone<T>(T elements)
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(T));
+            using (StringWriter writer = new StringWriter())
+            {
+                serializer.Serialize(writer, elements);
+                using (StringReader reader = new StringReader(writer.ToString()))
+                    return (T)serializer.Deserialize(reader);
             }
         }
 

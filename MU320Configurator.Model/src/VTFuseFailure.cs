@@ -57,8 +57,9 @@ namespace MU320Configurator.Model
         }
 
         /// <summary>
-        /// Resets the flags and reloads the digital input list before walking the logical devices.
-        /// A device missing from the configuration is skipped, and its flag stays false.
+        /// Resets the flags and the input lists and reloads the digital input list before walking
+        /// the logical devices. A device missing from the configuration is skipped, and its flag
+        /// stays false.
         /// </summary>
         public void LoadVTFuseFailure()
         {
@@ -71,6 +72,8 @@ namespace MU320Configurator.Model
                     IsMU02Enabled = false;
                     IsNeutral1Calc = false;
                     IsNeutral2Calc = false;
+                    vtFuseFailureInputsMU1.Clear();
+                    vtFuseFailureInputsMU2.Clear();
                     LoadDigitalInputs();
                     foreach (string currentLD in lDevices)
                     {
@@ -80,13 +83,15 @@ namespace MU320Configurator.Model
                         switch (currentLD)
                         {
                             case "MU01":
-                                // The neutral flag is passed by value, so the callee's assignment
-                                // never reaches IsNeutral1Calc, which stays false after loading.
-                                IsMU01Enabled = LoadFuseFailureInputs(device.LN, vtFuseFailureInputsMU1, IsNeutral1Calc);
+                                bool isNeutral1Calc = false;
+                                IsMU01Enabled = LoadFuseFailureInputs(device.LN, vtFuseFailureInputsMU1, ref isNeutral1Calc);
+                                IsNeutral1Calc = isNeutral1Calc;
                                 break;
 
                             case "MU02":
-                                IsMU02Enabled = LoadFuseFailureInputs(device.LN, vtFuseFailureInputsMU2, IsNeutral2Calc);
+                                bool isNeutral2Calc = false;
+                                IsMU02Enabled = LoadFuseFailureInputs(device.LN, vtFuseFailureInputsMU2, ref isNeutral2Calc);
+                                IsNeutral2Calc = isNeutral2Calc;
                                 break;
                         }
                     }
@@ -100,7 +105,7 @@ namespace MU320Configurator.Model
 
         /// <summary>
         /// Writes each stored input back as an InRef1 reference. A VTR node whose inst was never
-        /// loaded throws KeyNotFoundException, which ends the whole save in the catch below.
+        /// loaded keeps its reference.
         /// </summary>
         public void SaveVTFuseFailure()
         {
@@ -119,9 +124,9 @@ namespace MU320Configurator.Model
                                 foreach (tLN node in device.LN)
                                 {
                                     string LNType = node.lnType;
-                                    if (LNType == "VTR-P" || LNType == "VTR-N")
+                                    if ((LNType == "VTR-P" || LNType == "VTR-N") && vtFuseFailureInputsMU1.TryGetValue(node.inst, out string input))
                                     {
-                                        SaveDAINode(node, "InRef1", "setSrcRef", input2InRef(vtFuseFailureInputsMU1[node.inst]));
+                                        SaveDAINode(node, "InRef1", "setSrcRef", input2InRef(input));
                                     }
                                 }
                                 break;
@@ -130,9 +135,9 @@ namespace MU320Configurator.Model
                                 foreach (tLN node in device.LN)
                                 {
                                     string LNType = node.lnType;
-                                    if (LNType == "VTR-P" || LNType == "VTR-N")
+                                    if ((LNType == "VTR-P" || LNType == "VTR-N") && vtFuseFailureInputsMU2.TryGetValue(node.inst, out string input))
                                     {
-                                        SaveDAINode(node, "InRef1", "setSrcRef", input2InRef(vtFuseFailureInputsMU2[node.inst]));
+                                        SaveDAINode(node, "InRef1", "setSrcRef", input2InRef(input));
                                     }
                                 }
                                 break;
@@ -180,11 +185,9 @@ namespace MU320Configurator.Model
         /// Keys each VTR-P node, and each VTR-N node whose D setting reads "false", by its inst,
         /// mapping it to its input; a VTR-N node whose D reads "true" (calculated neutral) maps to
         /// no input. Because &amp;&amp; binds tighter than ||, VTR-P nodes are taken whatever
-        /// their D value. Add throws on a duplicate inst, so loading twice into the same
-        /// dictionaries fails in the caller's catch. The return is always true once the loop
-        /// finishes.
+        /// their D value. The return is always true once the loop finishes.
         /// </summary>
-        private bool LoadFuseFailureInputs(tLN[] nodes, Dictionary<string, string> inputs, bool isNeutralCalc)
+        private bool LoadFuseFailureInputs(tLN[] nodes, Dictionary<string, string> inputs, ref bool isNeutralCalc)
         {
             foreach (tLN node in nodes)
             {

@@ -305,9 +305,12 @@ namespace Components.Logic.ViewModel
 
         public void SetResetInput()
         {
-            // If no input has that name the element wraps null, and SelectedReset is still set, so
-            // Validate will pass.
+            // A name that matches no input sets no reset, as in the input selection's AddInput.
             LogicBase selectedInputItem = LogicInputs.FirstOrDefault(da => da.IEC61850Name == SelectedInput);
+            if (ReferenceEquals(null, selectedInputItem))
+            {
+                return;
+            }
             SelectedReset = new LogicElement(selectedInputItem, false);
         }
 

@@ -77,7 +77,8 @@ namespace MU320Configurator.Tests.LogicPrograms
 
         /// <summary>
         /// The groups of the input selection: all signals, a node type's, and the control group's
-        /// collision signals only.
+        /// collision signals only. The latch's reset is one of its signals; a name that matches
+        /// none sets no reset.
         /// </summary>
         [Fact]
         public void InputSelection_OffersTheSignalsOfTheChosenGroup()
@@ -93,6 +94,14 @@ namespace MU320Configurator.Tests.LogicPrograms
             Assert.NotEmpty(inputs.DataAttributes);
             Assert.All(inputs.DataAttributes, o => Assert.Contains(o.dataAttribute.parentDoiName, new[] { "OpnCol", "ClsCol" }));
             Assert.True(all > Utility.GetAllInputs(NewConfigurationFixture.PartNumber).Count + inputs.OperandsItemSource.Count);
+
+            var latch = new LogicLatchViewModel { LogicLnList = tree.GetLogicLnList() };
+            latch.SelectedInput = "CTRL/BININGGIO1.Ind999.stVal";
+            latch.SetResetInput();
+            Assert.Null(latch.SelectedReset);
+            latch.SelectedInput = latch.OperandsItemSource.First();
+            latch.SetResetInput();
+            Assert.Equal(latch.SelectedInput, latch.SelectedReset.Element.IEC61850Name);
         }
 
         /// <summary>

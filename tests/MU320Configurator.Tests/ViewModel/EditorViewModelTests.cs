@@ -25,8 +25,8 @@ namespace MU320Configurator.Tests.ViewModel
 
         /// <summary>
         /// A new configuration holds no manual daylight saving dates: choosing manual dates takes
-        /// the template's nodes and writes the edited dates into them. Equal start and end are
-        /// refused.
+        /// copies of the template's nodes and writes the edited dates into them. Equal start and
+        /// end are refused.
         /// </summary>
         [Fact]
         public void ManualDaylightSavingDatesAreWrittenAndEqualDatesRefused()
@@ -53,6 +53,8 @@ namespace MU320Configurator.Tests.ViewModel
             Synchronization saved = new LocalTimeSettingsViewModel().Synchronization;
             Assert.True(saved.ManualDst);
             Assert.Equal(new[] { 2, 7, 10, 2, 7, 2, 1 }, new[] { saved.StartWeek, saved.StartDayOfWeek, saved.StartMonth, saved.EndWeek, saved.EndDayOfWeek, saved.EndMonth, saved.EndHour });
+            tDOI template = Parameters.DefaultConfiguration.GetLDevice("BASE").LN.Single(o => o.lnClass == "LTIM").DOI.Single(o => o.name == "TmChgStdTm");
+            Assert.Equal("0", template.SDI[0].DAI.Single(o => o.name == "hr").Val[0].Value);
         }
 
         /// <summary>
@@ -206,7 +208,8 @@ namespace MU320Configurator.Tests.ViewModel
 
         /// <summary>
         /// A calculated neutral has no VT fuse input; the other inputs, also those of the second
-        /// device, are still saved.
+        /// device, are still saved, even when an instance is missing from the loaded inputs. The
+        /// model, loaded again for the report, keeps both devices.
         /// </summary>
         [Fact]
         public void FuseInputsAreSavedWithTheNeutralVoltageCalculated()
@@ -220,9 +223,14 @@ namespace MU320Configurator.Tests.ViewModel
             Assert.Equal("---", fuse.InputsMU01["4"]);
             string input = fuse.InputItemSource.Keys.Last(o => o != fuse.InputsMU02["1"]);
             fuse.InputsMU02["1"] = input;
+            fuse.InputsMU01.Remove("4");
             fuse.OkCommand.Execute(null);
 
             Assert.Equal(input, new VTFuseFailureViewModel().InputsMU02["1"]);
+            var model = new VTFuseFailure();
+            model.LoadVTFuseFailure();
+            Assert.True(model.IsNeutral1Calc);
+            Assert.Equal(2, model.LoadPDFSection().Fields.Count);
         }
 
         /// <summary>
