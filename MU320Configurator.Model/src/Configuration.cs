@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using System.Xml.Serialization;
 
 namespace MU320Configurator.Model
@@ -209,9 +210,15 @@ namespace MU320Configurator.Model
                 this.PrivateParameters.DigitalConfiguration.debouncingTimeMsSpecified = true;
             }
 
-            // Only rewrites an existing private block. If the file has none, the parameters are
-            // not saved and only an error is logged.
-            if (reasonSection != null && reasonSection.Any != null && reasonSection.Any.Length > 0)
+            // A file without the private block, whose parameters were built at load time, gets a
+            // new one. An existing block without text is not rewritten; only an error is logged.
+            if (reasonSection == null)
+            {
+                reasonSection = new tPrivate() { type = "REASON_PARAMETERS", Any = new XmlNode[] { new XmlDocument().CreateTextNode(string.Empty) } };
+                AddPrivateSection(reasonSection);
+            }
+
+            if (reasonSection.Any != null && reasonSection.Any.Length > 0)
             {
                 XmlSerializer ser1 = new XmlSerializer(typeof(reasonparameters_t));
                 StringWriter writer = new StringWriter();

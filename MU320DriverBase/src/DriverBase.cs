@@ -121,12 +121,14 @@ namespace MU320DriverBase
             nodeSDIList.AddRange(nodeDAIList);
             nodeSDIList.AddRange(nodeDAList);
 
-            List<XElement> nodeMinValues = new List<XElement>();
-            List<XElement> nodeMaxValues = new List<XElement>();
-            List<XElement> nodeStepValues = new List<XElement>();
-
             foreach (var element in nodeSDIList)
             {
+                // Each element is checked against its own limits only, so an element that is not a
+                // setMag has none.
+                List<XElement> nodeMinValues = new List<XElement>();
+                List<XElement> nodeMaxValues = new List<XElement>();
+                List<XElement> nodeStepValues = new List<XElement>();
+
                 if (element.Parent != null)
                 {
                     // This finds the first maxVal SDI anywhere under the same parent. It replaces
@@ -142,9 +144,7 @@ namespace MU320DriverBase
                     {
                         var limitDA = DANodes.FirstOrDefault(t => t.Attribute("name").Value == "minVal");
                         var daType = GetDATypeNode(xDoc, limitDA);
-                        // The limit lists are filled only when a setMag SDI is seen. They are not
-                        // cleared for later elements, so the checks on stVal, orCat and ctlModel
-                        // values reuse the limits from the last setMag processed.
+                        // The limit lists are filled only for a setMag SDI.
                         nodeMinValues = daType != null ? daType.Descendants(XName.Get("Val", "http://www.iec.ch/61850/2003/SCL")).ToList() : new List<XElement>();
 
                         limitDA = DANodes.FirstOrDefault(t => t.Attribute("name").Value == "maxVal");

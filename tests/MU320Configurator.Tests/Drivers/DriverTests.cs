@@ -79,8 +79,8 @@ namespace MU320Configurator.Tests.Drivers
         /// <summary>
         /// ValidateFile (run before a configuration is sent) accepts an edited, saved
         /// configuration; it refuses one whose limit definitions (minVal, maxVal, stepSize) differ
-        /// from the template's, even where the values still lie within them, and one the SCL
-        /// schema refuses.
+        /// from the template's, even where the values still lie within them, one with a number
+        /// for a mode (which has no limits of its own), and one the SCL schema refuses.
         /// </summary>
         [Fact]
         public void ValidateFileAcceptsAnEditedFileAndRefusesAChangedLimitOrAnInvalidFile()
@@ -99,6 +99,12 @@ namespace MU320Configurator.Tests.Drivers
             string limit = Path.Combine(fixture.Folder, "limit.cid");
             file.Save(limit);
             Assert.False(driver.ValidateFile(limit, NewConfigurationFixture.PartNumber));
+
+            file = XDocument.Load(fileName);
+            file.Descendants(Scl + "DOI").First(o => (string)o.Attribute("name") == "Mod").Descendants(Scl + "Val").First().Value = "1";
+            string number = Path.Combine(fixture.Folder, "number.cid");
+            file.Save(number);
+            Assert.False(driver.ValidateFile(number, NewConfigurationFixture.PartNumber));
 
             file = XDocument.Load(fileName);
             // A data object after the GOOSE control block: the schema orders them the other way.

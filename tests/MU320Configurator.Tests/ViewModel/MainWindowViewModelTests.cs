@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Components.Logic.Model;
 using MU320Configurator.Model;
 using MU320Configurator.ViewModel;
@@ -115,6 +116,26 @@ namespace MU320Configurator.Tests.ViewModel
             Assert.Equal(input.IEC61850Name, element.Element.IEC61850Name);
             Assert.False(Parameters.MustSave);
             Assert.Empty(box.Errors);
+        }
+
+        /// <summary>
+        /// A file without the private parameters block is given one when it is saved, holding the
+        /// parameters built when it was read and changed since.
+        /// </summary>
+        [Fact]
+        public void SaveFile_AddsThePrivateParametersAFileLacks()
+        {
+            string fileName = Path.Combine(fixture.Folder, "older.cid");
+            Parameters.ActiveConfiguration.SaveFile(fileName, false, true);
+            XDocument file = XDocument.Load(fileName);
+            file.Descendants().Single(o => o.Name.LocalName == "Private" && (string)o.Attribute("type") == "REASON_PARAMETERS").Remove();
+            file.Save(fileName);
+
+            var older = new Configuration(fileName);
+            older.PrivateParameters.TimeSourceConfiguration.sourceId = 2;
+            older.SaveFile(fileName, false, false);
+
+            Assert.Equal(2, new Configuration(fileName).PrivateParameters.TimeSourceConfiguration.sourceId);
         }
 
         [Fact]
