@@ -34,14 +34,13 @@ namespace MU320Configurator.View
 
         public void Load()
         {
-            // The view model is replaced before Dispose runs, so the UnregisterEvents call inside
-            // Dispose goes to this new view model.
+            // Dispose empties the editor dictionary and the board nodes; without it the rebuild
+            // below would add the same item names again and Dictionary.Add would throw. It runs
+            // before the view model is replaced, so it unregisters the old one's events.
+            Dispose();
+
             tvbViewModel = new TreeViewBinaryViewModel();
             this.DataContext = tvbViewModel;
-
-            // Dispose empties the editor dictionary and the board nodes; without it the rebuild
-            // below would add the same item names again and Dictionary.Add would throw.
-            Dispose();
 
             BuildBinaryOutputsBoards();
             BuildBinaryInputs();
@@ -86,6 +85,12 @@ namespace MU320Configurator.View
             {
                 var uc = (Components.Binary.View.BinaryOutputsUserControl)binaryUserControl[currentName];
                 uc.Load();
+                // Old subscriptions are removed first, so an editor shown again calls each
+                // handler once; the other branches do the same.
+                uc.EditStarted -= UserControl_EditStarted;
+                uc.EditEnded -= UserControl_EditEnded;
+                uc.UpdateStatusRequested -= UserControl_UpdateStatus;
+                uc.DataUpdated -= UserControl_DataUpdated;
                 uc.EditStarted += UserControl_EditStarted;
                 uc.EditEnded += UserControl_EditEnded;
                 uc.UpdateStatusRequested += UserControl_UpdateStatus;
@@ -97,6 +102,10 @@ namespace MU320Configurator.View
             {
                 var uc = (BinaryInputsUserControl)binaryUserControl[currentName];
                 uc.Load(tvbViewModel.IsBaseConfigVersion(), tvbViewModel.GetBinaryInputSetting());
+                uc.EditStarted -= UserControl_EditStarted;
+                uc.EditEnded -= UserControl_EditEnded;
+                uc.UpdateStatusRequested -= UserControl_UpdateStatus;
+                uc.DataUpdated -= UserControl_DataUpdated;
                 uc.EditStarted += UserControl_EditStarted;
                 uc.EditEnded += UserControl_EditEnded;
                 uc.UpdateStatusRequested += UserControl_UpdateStatus;
@@ -108,6 +117,8 @@ namespace MU320Configurator.View
             {
                 var uc = (DebouncingUserControl)binaryUserControl[currentName];
                 uc.Load();
+                uc.EditStarted -= UserControl_EditStarted;
+                uc.EditEnded -= UserControl_EditEnded;
                 uc.EditStarted += UserControl_EditStarted;
                 uc.EditEnded += UserControl_EditEnded;
                 dockpanel_Binary.Children.Add(uc);
@@ -119,6 +130,10 @@ namespace MU320Configurator.View
                 // This reads tvbViewModel, which ClearSelectedItem sets to null; Load must run
                 // again before this branch is reached.
                 uc.Load(tvbViewModel.IsBaseConfigVersion());
+                uc.EditStarted -= UserControl_EditStarted;
+                uc.EditEnded -= UserControl_EditEnded;
+                uc.UpdateStatusRequested -= UserControl_UpdateStatus;
+                uc.DataUpdated -= UserControl_DataUpdated;
                 uc.EditStarted += UserControl_EditStarted;
                 uc.EditEnded += UserControl_EditEnded;
                 uc.UpdateStatusRequested += UserControl_UpdateStatus;

@@ -386,8 +386,10 @@ namespace MU320Configurator.View
                 if (name.StartsWith("treeviewitem_BinaryOutput") && binaryBoards.ContainsKey(name))
                 {
                     BinaryBoardComponent bbc = binaryBoards[name];
-                    // These subscriptions are made each time the item is selected and are only
-                    // removed in DisposeChildren.
+                    // Old subscriptions are removed first, so a board selected again calls each
+                    // handler once; the other boards do the same.
+                    bbc.EditEnded -= EditEnded;
+                    bbc.EditStarted -= EditStarted;
                     bbc.EditEnded += EditEnded;
                     bbc.EditStarted += EditStarted;
                     dockpanel_Logic.Children.Add(bbc);
@@ -397,6 +399,8 @@ namespace MU320Configurator.View
                 if (name.StartsWith("treeviewitem_Monitoring") && dataModelBoards.ContainsKey(name))
                 {
                     DataModelBoardComponent dmbc = dataModelBoards[name];
+                    dmbc.EditEnded -= EditEnded;
+                    dmbc.EditStarted -= EditStarted;
                     dmbc.EditEnded += EditEnded;
                     dmbc.EditStarted += EditStarted;
                     dockpanel_Logic.Children.Add(dmbc);
@@ -406,6 +410,8 @@ namespace MU320Configurator.View
                 if (name.StartsWith("treeviewitem_XCBR") && xcbrBoards.ContainsKey(name))
                 {
                     XcbrBoardComponent xbc = xcbrBoards[name];
+                    xbc.EditEnded -= EditEnded;
+                    xbc.EditStarted -= EditStarted;
                     xbc.EditEnded += EditEnded;
                     xbc.EditStarted += EditStarted;
                     dockpanel_Logic.Children.Add(xbc);
@@ -415,6 +421,8 @@ namespace MU320Configurator.View
                 if (name.StartsWith("treeviewitem_XSWI") && xswiBoards.ContainsKey(name))
                 {
                     XswiBoardComponent xsc = xswiBoards[name];
+                    xsc.EditEnded -= EditEnded;
+                    xsc.EditStarted -= EditStarted;
                     xsc.EditEnded += EditEnded;
                     xsc.EditStarted += EditStarted;
                     dockpanel_Logic.Children.Add(xsc);
